@@ -1,0 +1,30 @@
+using Boo.Lang.Runtime;
+using System;
+using UnityEngine;
+using UnityScript.Lang;
+
+/// <summary>
+/// One named animation group: its clips play in order and an optional sound plays with the first.
+/// </summary>
+[Serializable]
+public class AnimSet
+{
+    public AnimGroup Key;
+    public string audioKey;
+    public bool loopAudio;
+    public string[] Clips;
+    private AudioClip audioClip;
+
+    public virtual void Initialize()
+    {
+        // Empty audioKey loads nothing, so PlaySound stays silent.
+        if (!string.IsNullOrEmpty(audioKey)) audioClip = (AudioClip) RuntimeServices.Coerce(UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Audio/", audioKey)), typeof(AudioClip));
+        return;
+    }
+
+    public virtual void PlaySound()
+    {
+        if ((bool)(UnityEngine.Object)audioClip) Audio.PlaySound(audioClip, loopAudio);
+        return;
+    }
+}

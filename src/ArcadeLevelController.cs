@@ -1,0 +1,64 @@
+using System;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using UnityScript.Lang;
+
+/// <summary>
+/// One button in the arcade level grid; selecting it sends its EnemyLevel to the ArcadeController.
+/// </summary>
+[Serializable]
+public class ArcadeLevelController : MonoBehaviour
+{
+    private ArcadeController Controller;
+    public UILabel Label;
+    public string Prefix;
+    public int EnemyLevel;
+
+    public ArcadeLevelController()
+    {
+        Prefix = "Level";
+
+    }
+
+    public virtual void OnEnable()
+    {
+        ArcadeController a = (ArcadeController) RuntimeServices.Coerce(UnityEngine.Object.FindObjectOfType(typeof(ArcadeController)), typeof(ArcadeController));
+        // Takes the ArcadeController found in the scene; if none exists this line throws.
+        Controller = (ArcadeController) RuntimeServices.Coerce(((UnityEngine.Component)a).GetComponent(typeof(ArcadeController)), typeof(ArcadeController));
+        if (Localization.instance != null) OnLocalize(Localization.instance);
+        return;
+    }
+
+    public virtual void OnLocalize(Localization loc)
+    {
+        string a = loc.Get("DlgFont");
+        if (a != "DlgFont" && ((UnityEngine.Object)Label.font).name != a)
+        {
+            GameObject gameObject = (GameObject) RuntimeServices.Coerce(UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Fonts/", a)), typeof(GameObject));
+            Label.font = (UIFont)gameObject.GetComponent(typeof(UIFont));
+        }
+        string a2 = loc.Get(Prefix);
+        // Keeps the old Prefix when the key has no translation; after a translation Prefix holds
+        // that text, not the key.
+        if (a2 != Prefix)
+            Prefix = a2;
+        return;
+    }
+
+    public virtual void Initialize()
+    {
+        // Label reads Prefix, a space, then the level, e.g. "Level 3"; localize first so Prefix is
+        // translated.
+        Label.text = Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Prefix, " "), (object)EnemyLevel);
+        return;
+    }
+
+    public virtual void OnSelect()
+    {
+        ((Component)Controller).SendMessage("OnLevelSelect", (object)EnemyLevel, SendMessageOptions.DontRequireReceiver);
+        return;
+    }
+    public new void Main()
+    {
+    }
+}

@@ -1,0 +1,68 @@
+using System;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using UnityScript.Lang;
+
+
+/// <summary>
+/// Fills the level grid with one button per level from 1 to P2's ArcadeLevel, and clears it on
+/// disable.
+/// </summary>
+[Serializable]
+public class ArcadeLevelGenerator : MonoBehaviour
+{
+    public Transform gridParent;
+    public UIPanel gridPanel;
+    public GameObject gridItem;
+    public virtual void OnEnable()
+    {
+        int index = 0;
+        // An ArcadeLevel of zero or less makes no buttons.
+        while (index < Game.Manager.P2.ArcadeLevel)
+        {
+            GameObject gameObject1 = (GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)gridItem, Vector3.zero, Quaternion.identity);
+            ((UnityEngine.Object)gameObject1).name = Boo.Lang.Runtime.RuntimeServices.op_Addition("Level ", string.Format("{0:000}", (object)(index + 1)));
+            gameObject1.transform.parent = gridParent;
+            gameObject1.transform.localScale = Vector3.one;
+            UIDragObject component1 = (UIDragObject) gameObject1.GetComponent(typeof(UIDragObject));
+            component1.target = gridParent;
+            ArcadeLevelController component2 = (ArcadeLevelController) gameObject1.GetComponent(typeof(ArcadeLevelController));
+            // Levels are numbered from 1, so button index 4 is EnemyLevel 5.
+            component2.EnemyLevel = index + 1;
+            component2.Initialize();
+            ++index;
+        }
+        UIGrid component = (UIGrid) gridParent.gameObject.GetComponent(typeof(UIGrid));
+        component.Reposition();
+        Vector3 localPosition = gridParent.transform.localPosition;
+        // After Reposition the grid is moved back to a fixed y so the list opens at its top.
+        localPosition.y = 138.5f;
+        gridParent.transform.localPosition = localPosition;
+    }
+
+    /// <summary>
+    /// Children are removed on disable so a new enable does not stack a second set of buttons.
+    /// </summary>
+    public virtual void OnDisable()
+    {
+        System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator((object)gridParent.transform);
+        while (enumerator.MoveNext())
+        {
+            object current = enumerator.Current;
+            if (!(current is UnityEngine.Transform)) current = (object) RuntimeServices.Coerce(current, typeof(UnityEngine.Transform));
+            Transform item = (UnityEngine.Transform)current;
+            // Destroy takes effect at the end of the frame, so the child list stays intact while
+            // it is walked.
+            UnityEngine.Object.Destroy((UnityEngine.Object)((Component)item).gameObject);
+            UnityRuntimeServices.Update(enumerator, (object)item);
+        }
+    }
+
+    public virtual void Update()
+    {
+        return;
+    }
+    public new void Main()
+    {
+    }
+}

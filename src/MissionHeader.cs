@@ -1,0 +1,6 @@
+using UnityEngine;
+ 
+public class MissionHeader : MonoBehaviour{
+    public void Start(){}
+    public void Update(){}
+}
