@@ -1,10 +1,6 @@
 using UnityEngine;
 
-[System.Serializable]
 public partial class BattleController : MonoBehaviour {
-
-	[System.NonSerialized]
-	public static BattleController Manager;
 
 	public virtual void DealCards ( )
 	{

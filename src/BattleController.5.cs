@@ -87,7 +87,7 @@ public partial class BattleController : MonoBehaviour
 
 			// Example: baseHealth 100, Level 3, hpModifier 10 gives 100 + (30 - 20) = 110.
 			health = Game.Manager.P1.baseHealth + (Game.Manager.P1.Level * Game.Manager.P1.hpModifier - 20);
-			Game.Manager.P1.Health = health;
+			Game.Manager.P1.Health = (int)health;
 		}
 		
 		float[] temp = null;

@@ -199,29 +199,6 @@ public partial class BattleController : MonoBehaviour {
 		}
 	}
 
-	public IEnumerator EnemyAction(ActionTypes iVal) {
-		if (Game.Mode == GameModes.Multiplayer) {
-			if (P2Action[EnemyIndex] == ActionTypes.None)
-				P2Action[EnemyIndex] = iVal;
-
-			if (EnemyIndex < 2) {
-				EnemyIndex++;
-			} else if (P1Action[2] != ActionTypes.None && P2Action[2] != ActionTypes.None) {
-				for (int i = 0; i <= 2; i++)
-					GenerateActionState(i);
-				if (AttackOpen) AttackActions.Play(true);
-				if (DefenseOpen) DefenseActions.Play(true);
-				if (BreakOpen) BreakActions.Play(true);
-				yield return new WaitForSeconds(0.1f);
-				BattleState = BattleStates.Action;
-			}
-		} else {
-			// Outside multiplayer, the enemy slot is indexed by the player's ActionIndex so both
-			// picks line up for the same step.
-			P2Action[ActionIndex] = iVal;
-		}
-	}
-
 	public IEnumerator ProcessBattleState() {
 		if (BattleState == BattleStates.Start) {
 			// Stays in Start, re-entered each call, until both sides report ready.

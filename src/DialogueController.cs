@@ -19,3 +19,19 @@ public class DialogueEntry{
 	/// </summary>
 	public float letterPause = 0.1f;
 }
+
+public partial class DialogueController
+{
+	// Types the current entry out: while typing, one more letter of charArray every letterPause
+	// seconds, into the bubble and the narrator label alike. OnNext resets charIndex.
+	private void TypeDialogue()
+	{
+		if (isTyping && charIndex < charArray.Length && Time.time - lastType >= entries[entryIndex].letterPause)
+		{
+			txtDialogue.text += charArray[charIndex];
+			narrator.text += charArray[charIndex];
+			charIndex++;
+			lastType = Time.time;
+		}
+	}
+}

@@ -540,7 +540,7 @@ public class Game : MonoBehaviour
 		} else {
 			fadeColor = (TweenColor)FadeUI.gameObject.GetComponent (typeof(TweenColor));
 
-			fadeDirection = FadeDirection.FadeOut;
+			fadeDirection = FadeDirection.FadeIn;
 			fadeColor.Play (true);
 
 			isFading = true;

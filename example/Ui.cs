@@ -1,0 +1,117 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+// Marks the panel that takes every touch while it is open (the notification dialog): a tap
+// elsewhere does not reach its button, as the panel's full-screen collider stopped it.
+public class ModalPanel : MonoBehaviour {}
+
+// Helpers to build a level's objects as the scene held them.
+public static class Ui
+{
+	public static AudioClip ClickClip = new AudioClip { name = "Click", length = 0.2f };
+
+	public static GameObject Obj(string name, GameObject parent = null, bool active = true)
+	{
+		GameObject o = new GameObject(name);
+		if (parent != null) o.transform.parent = parent.transform;
+		o.SetActive(active);
+		return o;
+	}
+
+	public static T Add<T>(string name, GameObject parent = null) where T : Component
+	{
+		return Obj(name, parent).AddComponent<T>();
+	}
+
+	public static UILabel Label(GameObject parent, string name, string text = "")
+	{
+		UILabel label = Add<UILabel>(name, parent);
+		label.text = text;
+		return label;
+	}
+
+	public static UISprite Sprite(GameObject parent, string name, string sprite = "")
+	{
+		UISprite s = Add<UISprite>(name, parent);
+		s.spriteName = sprite;
+		return s;
+	}
+
+	// A button as the scenes made them: a collider, the project's UIButtonEvent naming the
+	// handler on its target, and the managed click sound.
+	public static GameObject Button(GameObject parent, string name, GameObject target, string function, int param = 0)
+	{
+		GameObject button = Obj(name, parent);
+		button.AddComponent<BoxCollider>();
+		UIButtonEvent e = button.AddComponent<UIButtonEvent>();
+		e.targets = new TargetObject[] { new TargetObject { target = target, functionName = function, param = param } };
+		button.AddComponent<UIButtonManagedSound>().audioClip = ClickClip;
+		Label(button, "Label", name);
+		return button;
+	}
+
+	public static UISlider Slider(GameObject parent, string name, GameObject receiver, string function, float value)
+	{
+		UISlider slider = Add<UISlider>(name, parent);
+		slider.sliderValue = value;
+		slider.eventReceiver = receiver;
+		slider.functionName = function;
+		return slider;
+	}
+
+	public static T Tween<T>(GameObject o, float duration, GameObject receiver = null, string callWhenFinished = null) where T : UITweener
+	{
+		T tween = o.AddComponent<T>();
+		tween.duration = duration;
+		tween.eventReceiver = receiver;
+		tween.callWhenFinished = callWhenFinished;
+		tween.enabled = false;
+		return tween;
+	}
+
+	// A clip on the object's Animation, with its events (time, function) sent to that object.
+	public static AnimationClip Clip(GameObject o, string name, float length, WrapMode mode = WrapMode.Once, params object[] events)
+	{
+		Animation anim = o.GetComponent<Animation>() ?? o.AddComponent<Animation>();
+		AnimationClip clip = new AnimationClip();
+		clip.name = name;
+		clip.length = length;
+		clip.wrapMode = mode;
+		for (int i = 0; i < events.Length; i += 2)
+			clip.AddEvent(new AnimationEvent { time = Convert.ToSingle(events[i]), functionName = (string)events[i + 1] });
+		anim.AddClip(clip, name);
+		return clip;
+	}
+
+	// Every inspector field the builder left empty that only shows something gets a blank
+	// placeholder (a child named after the field); empty arrays and lists stay empty, not null.
+	public static T Fill<T>(T component) where T : Component
+	{
+		for (Type type = component.GetType(); type != null && type.Assembly != typeof(GameObject).Assembly && type.Assembly != typeof(UILabel).Assembly; type = type.BaseType)
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+			{
+				if (field.IsDefined(typeof(System.NonSerializedAttribute)) || field.GetValue(component) != null) continue;
+				Type t = field.FieldType;
+				object blank = null;
+				if (t == typeof(GameObject)) blank = Obj(field.Name, component.gameObject);
+				else if (t == typeof(Transform)) blank = Obj(field.Name, component.gameObject).transform;
+				else if (t == typeof(AudioClip)) blank = ClickClip;
+				else if (t == typeof(UITweener)) blank = Tween<TweenScale>(Obj(field.Name, component.gameObject), 0.2f);
+				else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t.Assembly != typeof(Session).Assembly && !typeof(MonoBehaviour).IsAssignableFrom(t) || t == typeof(UILabel) || t == typeof(UISprite) || t == typeof(UITexture) || t == typeof(UISlider) || t.IsSubclassOf(typeof(UITweener)) || t == typeof(UIGrid) || t == typeof(UIPanel))
+				{
+					Component c = Obj(field.Name, component.gameObject).AddComponent(t);
+					if (c is UITweener) ((UITweener)c).enabled = false;
+					blank = c;
+				}
+				else if (t.IsArray) blank = Array.CreateInstance(t.GetElementType(), 0);
+				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) blank = Activator.CreateInstance(t);
+				if (blank != null) field.SetValue(component, blank);
+			}
+		}
+		return component;
+	}
+}

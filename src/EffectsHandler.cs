@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// Base of EffectsController, the effects component on the fighter prefabs.
+[System.Serializable]
+public class EffectsHandler : MonoBehaviour
+{
+}

@@ -1,0 +1,14 @@
+// Stand-in for NGUI 2.x's TweenRotation (not NGUI's code): tweens localRotation between two sets
+// of Euler angles.
+using UnityEngine;
+
+public class TweenRotation : UITweener
+{
+	public Vector3 from;
+	public Vector3 to;
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		transform.localRotation = Quaternion.Euler(from * (1f - factor) + to * factor);
+	}
+}

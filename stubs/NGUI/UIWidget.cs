@@ -1,0 +1,25 @@
+// Stand-in for NGUI 2.x's UIWidget (not NGUI's code): the base of every drawn widget; keeps a
+// colour and a depth. Nothing is drawn, so MakePixelPerfect has nothing to do.
+using UnityEngine;
+
+public class UIWidget : MonoBehaviour
+{
+	[SerializeField] private Color mColor = Color.white;
+	[SerializeField] private int mDepth = 0;
+
+	public Color color
+	{
+		get { return mColor; }
+		set { mColor = value; }
+	}
+
+	public int depth
+	{
+		get { return mDepth; }
+		set { mDepth = value; }
+	}
+
+	public virtual void MakePixelPerfect()
+	{
+	}
+}

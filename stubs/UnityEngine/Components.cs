@@ -1,0 +1,153 @@
+// Stand-in for the Unity engine (not Unity's code): Camera, AudioClip, AudioSource, Collider,
+// BoxCollider, ParticleSystem, Projector and Material. Nothing is rendered or heard: they keep
+// their state (an AudioSource plays for its clip's length).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public sealed class Camera : Behaviour
+	{
+		// The first enabled camera tagged "MainCamera" on an active object.
+		public static Camera main
+		{
+			get
+			{
+				foreach (Camera c in allCameras)
+					if (c.go.CompareTag("MainCamera")) return c;
+				return null;
+			}
+		}
+
+		public static Camera[] allCameras
+		{
+			get
+			{
+				List<Camera> list = new List<Camera>();
+				foreach (Object o in Engine.FindObjects(typeof(Camera)))
+					if (((Camera)o).isEnabled) list.Add((Camera)o);
+				return list.ToArray();
+			}
+		}
+	}
+
+	public sealed class AudioClip : Object
+	{
+		public AudioClip() { }
+
+		// Settable here (Unity reads it from the sound data): the host gives each clip its length.
+		public float length { get; set; }
+	}
+
+	public sealed class AudioSource : Behaviour
+	{
+		float startedAt;
+		bool playing;
+
+		public AudioClip clip { get; set; }
+
+		public bool loop { get; set; }
+
+		public bool mute { get; set; }
+
+		public float volume { get; set; } = 1f;
+
+		public float minDistance { get; set; } = 1f;
+
+		// Playing for the clip's length after Play (unscaled time), or until Stop when looping.
+		public bool isPlaying
+		{
+			get { return playing && clip != null && (loop || Time.unscaledTime - startedAt < clip.length); }
+		}
+
+		public void Play()
+		{
+			playing = clip != null;
+			startedAt = Time.unscaledTime;
+		}
+
+		public void Stop() { playing = false; }
+
+		internal override void EngineDisable() { playing = false; }
+
+		internal override void CopyFrom(Component original, Dictionary<Object, Object> map)
+		{
+			base.CopyFrom(original, map);
+			AudioSource a = (AudioSource)original;
+			clip = a.clip;
+			loop = a.loop;
+			mute = a.mute;
+			volume = a.volume;
+			minDistance = a.minDistance;
+		}
+	}
+
+	// Unity 4: a Collider is a Component with its own enabled flag (no OnEnable/OnDisable).
+	public class Collider : Component
+	{
+		public bool enabled { get; set; } = true;
+
+		public bool isTrigger { get; set; }
+
+		internal override void CopyFrom(Component original, Dictionary<Object, Object> map)
+		{
+			Collider c = (Collider)original;
+			enabled = c.enabled;
+			isTrigger = c.isTrigger;
+		}
+	}
+
+	public sealed class BoxCollider : Collider
+	{
+		public Vector3 center { get; set; }
+
+		public Vector3 size { get; set; } = Vector3.one;
+
+		internal override void CopyFrom(Component original, Dictionary<Object, Object> map)
+		{
+			base.CopyFrom(original, map);
+			BoxCollider b = (BoxCollider)original;
+			center = b.center;
+			size = b.size;
+		}
+	}
+
+	public sealed class ParticleSystem : Component
+	{
+		bool playing;
+
+		public bool isPlaying { get { return playing; } }
+
+		public void Play() { Play(true); }
+
+		public void Play(bool withChildren)
+		{
+			playing = true;
+			if (withChildren) foreach (ParticleSystem p in go.GetComponentsInChildren<ParticleSystem>(true)) p.playing = true;
+		}
+
+		public void Stop() { Stop(true); }
+
+		public void Stop(bool withChildren)
+		{
+			playing = false;
+			if (withChildren) foreach (ParticleSystem p in go.GetComponentsInChildren<ParticleSystem>(true)) p.playing = false;
+		}
+	}
+
+	public sealed class Projector : Behaviour
+	{
+		public float orthographicSize { get; set; } = 10f;
+
+		internal override void CopyFrom(Component original, Dictionary<Object, Object> map)
+		{
+			base.CopyFrom(original, map);
+			Projector p = (Projector)original;
+			orthographicSize = p.orthographicSize;
+		}
+	}
+
+	public class Material : Object
+	{
+		public Material() { }
+	}
+}

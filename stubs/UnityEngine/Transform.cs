@@ -1,0 +1,165 @@
+// Stand-in for the Unity engine (not Unity's code): Transform, the parent/child hierarchy with
+// local position, rotation and scale (world values composed as Unity's TRS).
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum Space
+	{
+		World = 0,
+		Self = 1
+	}
+
+	public class Transform : Component, IEnumerable
+	{
+		internal Transform parentTransform;
+		internal readonly List<Transform> children = new List<Transform>();
+		Vector3 localPos = Vector3.zero;
+		Quaternion localRot = Quaternion.identity;
+		Vector3 localScl = Vector3.one;
+
+		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
+
+		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
+
+		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
+
+		public Vector3 localEulerAngles
+		{
+			get { return localRot.eulerAngles; }
+			set { localRot = Quaternion.Euler(value); }
+		}
+
+		public Vector3 position
+		{
+			get { return parentTransform == null ? localPos : parentTransform.TransformPoint(localPos); }
+			set { localPos = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
+		}
+
+		public Quaternion rotation
+		{
+			get { return parentTransform == null ? localRot : parentTransform.rotation * localRot; }
+			set { localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
+		}
+
+		public Vector3 eulerAngles
+		{
+			get { return rotation.eulerAngles; }
+			set { rotation = Quaternion.Euler(value); }
+		}
+
+		public Vector3 lossyScale
+		{
+			get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); }
+		}
+
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
+
+		public Vector3 up { get { return rotation * Vector3.up; } }
+
+		public Vector3 right { get { return rotation * Vector3.right; } }
+
+		public Vector3 TransformPoint(Vector3 position)
+		{
+			Vector3 p = localPos + localRot * Vector3.Scale(localScl, position);
+			return parentTransform == null ? p : parentTransform.TransformPoint(p);
+		}
+
+		public Vector3 InverseTransformPoint(Vector3 position)
+		{
+			Vector3 p = parentTransform == null ? position : parentTransform.InverseTransformPoint(position);
+			return Divide(Quaternion.Inverse(localRot) * (p - localPos), localScl);
+		}
+
+		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
+
+		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
+
+		static Vector3 Divide(Vector3 v, Vector3 s)
+		{
+			return new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
+		}
+
+		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
+
+		public void Translate(Vector3 translation, Space relativeTo)
+		{
+			position += relativeTo == Space.World ? translation : TransformDirection(translation);
+		}
+
+		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
+
+		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
+
+		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
+
+		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
+
+		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+		{
+			Vector3 dir = worldPosition - position;
+			if (dir.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(dir, worldUp);
+		}
+
+		// Setting the parent keeps the world position, rotation and (as far as it can) scale.
+		public Transform parent
+		{
+			get { return parentTransform; }
+			set
+			{
+				if (value == parentTransform) return;
+				Vector3 worldPos = position;
+				Quaternion worldRot = rotation;
+				Vector3 worldScale = lossyScale;
+				bool wasActive = go.activeInHierarchy;
+				if (parentTransform != null) parentTransform.children.Remove(this);
+				parentTransform = value;
+				if (value != null) value.children.Add(this);
+				position = worldPos;
+				rotation = worldRot;
+				localScl = value == null ? worldScale : Divide(worldScale, value.lossyScale);
+				if (wasActive != go.activeInHierarchy) Engine.RefreshTree(go);
+			}
+		}
+
+		public Transform root
+		{
+			get
+			{
+				Transform t = this;
+				while (t.parentTransform != null) t = t.parentTransform;
+				return t;
+			}
+		}
+
+		public int childCount { get { return children.Count; } }
+
+		public Transform GetChild(int index) { return children[index]; }
+
+		// Path lookup under this transform ("a/b/c"); inactive children are found too.
+		public Transform Find(string name)
+		{
+			Transform t = this;
+			foreach (string part in name.Split('/'))
+			{
+				Transform next = null;
+				foreach (Transform child in t.children)
+					if (child.go.name == part) { next = child; break; }
+				if (next == null) return null;
+				t = next;
+			}
+			return t;
+		}
+
+		public void DetachChildren()
+		{
+			foreach (Transform child in children.ToArray()) child.parent = null;
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			for (int i = 0; i < children.Count; i++) yield return children[i];
+		}
+	}
+}
