@@ -110,6 +110,8 @@ public class Session
 	{
 		GameObject target = Find(name, true);
 		if (target == null) { output.WriteLine("nothing to tap: " + name); return false; }
+		// A child with its own collider lies on top of its parent button and takes the touch.
+		for (Collider cover = Cover(target); cover != null; cover = Cover(target)) target = cover.gameObject;
 		Collider collider = target.GetComponent<Collider>();
 		if (collider != null && !collider.enabled) { output.WriteLine("not tappable: " + name); return false; }
 		GameObject modal = Host.SceneObjects().LastOrDefault(o => o.activeInHierarchy && o.GetComponent<ModalPanel>() != null);
@@ -150,6 +152,16 @@ public class Session
 		string path = o.name;
 		for (Transform t = o.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
 		return path;
+	}
+
+	private static Collider Cover(GameObject button)
+	{
+		foreach (Transform child in button.transform)
+		{
+			Collider collider = child.GetComponent<Collider>();
+			if (child.gameObject.activeInHierarchy && collider != null) return collider;
+		}
+		return null;
 	}
 
 	private static bool IsUnder(Transform t, Transform root)

@@ -11,7 +11,17 @@ public class ModalPanel : MonoBehaviour {}
 // Helpers to build a level's objects as the scene held them.
 public static class Ui
 {
-	public static AudioClip ClickClip = new AudioClip { name = "Click", length = 0.2f };
+	private static AudioClip click;
+
+	// The buttons' click sound (blank art: a clip with a length only).
+	public static AudioClip ClickClip
+	{
+		get
+		{
+			if (click == null) click = new AudioClip { name = "Click", length = 0.2f };
+			return click;
+		}
+	}
 
 	public static GameObject Obj(string name, GameObject parent = null, bool active = true)
 	{
@@ -51,6 +61,40 @@ public static class Ui
 		button.AddComponent<UIButtonManagedSound>().audioClip = ClickClip;
 		Label(button, "Label", name);
 		return button;
+	}
+
+	// The buttons that pass a number: the project's UIAnimatedButton, which plays its sprite
+	// frames (the atlas sprites named by its prefix) back, then sends its handler.
+	public static GameObject AnimatedButton(GameObject parent, string name, GameObject target, string function, int param = 0)
+	{
+		GameObject button = Obj(name, parent);
+		button.AddComponent<UISprite>().atlas = ButtonAtlas;
+		UIAnimatedButton b = button.AddComponent<UIAnimatedButton>();
+		b.Label = Label(button, "Label", name).gameObject;
+		b.prefix = "Button ";
+		b.target = target;
+		b.functionName = function;
+		b.param = param;
+		return button;
+	}
+
+	private static UIAtlas atlas;
+
+	// The atlas of the animated buttons' frames (blank art: the names only).
+	public static UIAtlas ButtonAtlas
+	{
+		get
+		{
+			if (atlas == null)
+				atlas = Host.BuildAsset(() =>
+				{
+					UIAtlas a = Obj("Buttons Atlas").AddComponent<UIAtlas>();
+					foreach (string frame in new[] { "Button 1", "Button 2", "Button 3" })
+						a.spriteList.Add(new UIAtlas.Sprite { name = frame });
+					return a;
+				});
+			return atlas;
+		}
 	}
 
 	public static UISlider Slider(GameObject parent, string name, GameObject receiver, string function, float value)

@@ -51,8 +51,8 @@ public static class Boot
 		Ui.Obj("Localization").AddComponent<Localization>();
 		Ui.Obj("Character").AddComponent<Character>().Characters = GameData.Load<CharacterSheet[]>("Characters");
 		Ui.Fill(Ui.Obj("Item").AddComponent<Item>());
-		Ui.Fill(Ui.Obj("Campaign").AddComponent<Campaign>());
+		Ui.Obj("Campaign").AddComponent<Campaign>().Missions = GameData.Load<CampaignEntry[]>("Campaign");
 		Ui.Fill(Ui.Obj("Survival").AddComponent<Survival>());
-		Ui.Fill(Ui.Obj("Arena").AddComponent<Arena>());
+		Ui.Obj("Arena").AddComponent<Arena>().arenas = GameData.Load<ArenaEntry[]>("Arenas");
 	}
 }

@@ -25,6 +25,7 @@ public class BootTests
 		{
 			game.Run("tap Shop", "wait 0.4");
 			Assert.True(Game.Manager.LoadingUI.gameObject.activeSelf);
+			Assert.Matches("Game/Loading/Progress: [0-9]+%", game.Run("show"));
 			game.Run("wait 2");
 			Assert.Equal(10, Application.loadedLevel);
 			Assert.False(Game.Manager.LoadingUI.gameObject.activeSelf);

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+// Prefabs that several levels load from Resources: the 3D portraits of the roster
+// (CharacterPortrait/<Name> Portrait, with RotateObject) and the font prefabs (Fonts/<name>).
+// Art is not part of this program: a portrait is a blank model.
+public static class Prefabs
+{
+	[Resources]
+	public static void Register()
+	{
+		foreach (CharacterSheet sheet in GameData.Load<CharacterSheet[]>("Characters"))
+		{
+			string name = sheet.Name;
+			Host.RegisterResource("CharacterPortrait/" + name + " Portrait", () =>
+			{
+				GameObject portrait = Ui.Obj(name + " Portrait");
+				portrait.AddComponent<RotateObject>().omnitrix = Ui.Obj("Omnitrix", portrait);
+				return portrait;
+			});
+		}
+		foreach (string font in new[] { "DlgFont", "Font" })
+		{
+			string name = font;
+			Host.RegisterResource("Fonts/" + name, () => Ui.Add<UIFont>(name).gameObject);
+		}
+	}
+}
