@@ -17,6 +17,8 @@ public static class Prefabs
 				portrait.AddComponent<RotateObject>().omnitrix = Ui.Obj("Omnitrix", portrait);
 				return portrait;
 			});
+			// The fighter's callout (Audio/Callouts/<Name>): blank art, a clip with a length only.
+			Host.RegisterResource("Audio/Callouts/" + name, () => new AudioClip { name = name, length = 1f });
 		}
 		foreach (string font in new[] { "DlgFont", "Font" })
 		{

@@ -50,7 +50,7 @@ public static class Boot
 
 		Ui.Obj("Localization").AddComponent<Localization>();
 		Ui.Obj("Character").AddComponent<Character>().Characters = GameData.Load<CharacterSheet[]>("Characters");
-		Ui.Fill(Ui.Obj("Item").AddComponent<Item>());
+		Ui.Obj("Item").AddComponent<Item>().Items = GameData.Load<ItemEntry[]>("Items");
 		Ui.Obj("Campaign").AddComponent<Campaign>().Missions = GameData.Load<CampaignEntry[]>("Campaign");
 		Ui.Fill(Ui.Obj("Survival").AddComponent<Survival>());
 		Ui.Obj("Arena").AddComponent<Arena>().arenas = GameData.Load<ArenaEntry[]>("Arenas");
