@@ -114,8 +114,8 @@ public class MissionBuyController : MonoBehaviour
 			//Unlock Mission
 			switch (Game.SelectedItemIndex)
 			{
-				// Each pack unlocks four missions in a row from its first one; entries 11 and 12
-				// take coins but unlock nothing here.
+				// Packs 8, 9 and 10 unlock four missions in a row from their first one; 11 and 12
+				// unlock eight (3 to 10, 7 to 14).
 				case(8):
 					Campaign.Manager.Missions[3].Unlocked = true;
 					Campaign.Manager.Missions[4].Unlocked = true;
@@ -135,6 +135,12 @@ public class MissionBuyController : MonoBehaviour
 					Campaign.Manager.Missions[12].Unlocked = true;
 					Campaign.Manager.Missions[13].Unlocked = true;
 					Campaign.Manager.Missions[14].Unlocked = true;
+					break;
+				case(11):
+					for (int i = 3; i <= 10; i++) Campaign.Manager.Missions[i].Unlocked = true;
+					break;
+				case(12):
+					for (int i = 7; i <= 14; i++) Campaign.Manager.Missions[i].Unlocked = true;
 					break;
 				case(13):
 					// Entry 13 unlocks every campaign mission.
