@@ -134,17 +134,20 @@ public class Session
 	}
 
 	// An active object by its name, or by the end of its path ("Options/Back"); for a tap, one
-	// with a collider first.
+	// with a collider first. "Go#4" is the fourth of several alike, in the screen's order.
 	public static GameObject Find(string name, bool button = false)
 	{
 		GameObject found = null;
+		int mark = name.LastIndexOf('#'), nth;
+		if (mark > 0 && int.TryParse(name.Substring(mark + 1), out nth)) name = name.Substring(0, mark);
+		else nth = mark = 0;
 		foreach (GameObject o in Host.SceneObjects())
 			if (o.activeInHierarchy && (o.name == name || Path(o).EndsWith("/" + name)))
 			{
-				if (!button || o.GetComponent<Collider>() != null) return o;
+				if ((!button || o.GetComponent<Collider>() != null) && --nth <= 0) return o;
 				if (found == null) found = o;
 			}
-		return found;
+		return mark > 0 ? null : found;
 	}
 
 	public static string Path(GameObject o)
