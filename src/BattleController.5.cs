@@ -231,12 +231,12 @@ public partial class BattleController : MonoBehaviour
 				{
 					Manager.P2DamageType.text = HealthText;
 					// The heal shown, the heal applied and the damage kept must use the same
-					// expression. Without the Critical combo it is half; with it, 70% rounded up.
-					// Example: 20 gives 10 normally, or 14 with the Critical combo.
-					Manager.P2Damage.text = "[00FF00]+" + string.Format("{0:N0}", p2combo != ComboEffect.Critical ? damage * 0.5f : Mathf.CeilToInt(damage * 0.7f)) + "[-]";
+					// expression. Without the 70/70 combo (HealthDamageBonus) it is half; with it, 70%
+					// rounded up. Example: 20 gives 10 normally, or 14 with the 70/70 combo.
+					Manager.P2Damage.text = "[00FF00]+" + string.Format("{0:N0}", p2combo != ComboEffect.HealthDamageBonus ? damage * 0.5f : Mathf.CeilToInt(damage * 0.7f)) + "[-]";
 					Manager.P2DamageIndicator.animation.Play("RightDamageInOut");
-					Game.Manager.P2Health = Mathf.Clamp(Game.Manager.P2Health + (p2combo != ComboEffect.Critical ? damage * 0.5f : Mathf.CeilToInt(damage * 0.7f)), 0, Game.Manager.P2.Health);
-					damage = p2combo != ComboEffect.Critical ? damage * 0.5f : Mathf.CeilToInt(damage * 0.7f);
+					Game.Manager.P2Health = Mathf.Clamp(Game.Manager.P2Health + (p2combo != ComboEffect.HealthDamageBonus ? damage * 0.5f : Mathf.CeilToInt(damage * 0.7f)), 0, Game.Manager.P2.Health);
+					damage = p2combo != ComboEffect.HealthDamageBonus ? damage * 0.5f : Mathf.CeilToInt(damage * 0.7f);
 				}
 				else if (action == ActionTypes.HealthBreak)
 				{
@@ -259,7 +259,7 @@ public partial class BattleController : MonoBehaviour
 			if (combo == ComboEffect.ReducedDamage && damage != 0)
 			{
 				Manager.P1DamageType.text = string.Empty;
-				Manager.P1Damage.text += string.Format("{0:N0}", (damage + "[-]")) + "\n[009cff]-" + string.Format("{0:N0}", (damage / 2)) + "[-]";
+				Manager.P1Damage.text += string.Format("{0:N0}", damage) + "[-]\n[009cff]-" + string.Format("{0:N0}", (damage / 2)) + "[-]";
 			}
 			else if (p2combo == ComboEffect.SpeedBonus && damage != 0)
 			{
@@ -269,7 +269,7 @@ public partial class BattleController : MonoBehaviour
 			else if (p2combo == ComboEffect.AddDamage && damage != 0)
 			{
 				Manager.P1DamageType.text = string.Empty;
-				Manager.P1Damage.text += string.Format("{0:N0}", (damage + "[-]")) + "\n[FF0000]+" + string.Format("{0:N0}", (damage * 0.2f)) + "[-]";
+				Manager.P1Damage.text += string.Format("{0:N0}", damage) + "[-]\n[FF0000]+" + string.Format("{0:N0}", (damage * 0.2f)) + "[-]";
 			}
 			else if (p2combo == ComboEffect.Critical && damage != 0)
 			{
@@ -407,10 +407,10 @@ public partial class BattleController : MonoBehaviour
 				else if (action == ActionTypes.Break)
 				{
 					Manager.P1DamageType.text = HealthText;
-					Manager.P1Damage.text = "[00FF00]+" + string.Format("{0:N0}", combo != ComboEffect.Critical ? damage * 0.5f : Mathf.CeilToInt(damage * 0.7f)) + "[-]";
+					Manager.P1Damage.text = "[00FF00]+" + string.Format("{0:N0}", combo != ComboEffect.HealthDamageBonus ? damage * 0.5f : Mathf.CeilToInt(damage * 0.7f)) + "[-]";
 					Manager.P1DamageIndicator.animation.Play("LeftDamageInOut");
-					Game.Manager.P1Health = Mathf.Clamp(Game.Manager.P1Health + (combo != ComboEffect.Critical ? damage * 0.5f : Mathf.CeilToInt(damage * 0.7f)), 0, Game.Manager.P1.Health);
-					damage = combo != ComboEffect.Critical ? damage * 0.5f : Mathf.CeilToInt(damage * 0.7f);
+					Game.Manager.P1Health = Mathf.Clamp(Game.Manager.P1Health + (combo != ComboEffect.HealthDamageBonus ? damage * 0.5f : Mathf.CeilToInt(damage * 0.7f)), 0, Game.Manager.P1.Health);
+					damage = combo != ComboEffect.HealthDamageBonus ? damage * 0.5f : Mathf.CeilToInt(damage * 0.7f);
 				}
 				else if (action == ActionTypes.HealthBreak)
 				{
@@ -426,7 +426,7 @@ public partial class BattleController : MonoBehaviour
 				}
 			}
 			if (p2combo == ComboEffect.ReducedDamage && damage != 0)
-				Manager.P2Damage.text += string.Format("{0:N0}", (damage + "[-]")) + "\n[009cff]-" + string.Format("{0:N0}", (damage / 2)) + "[-]";
+				Manager.P2Damage.text += string.Format("{0:N0}", damage) + "[-]\n[009cff]-" + string.Format("{0:N0}", (damage / 2)) + "[-]";
 			else if (combo == ComboEffect.SpeedBonus && damage != 0)
 			{
 				Manager.P2DamageType.text = "Speed X2";
@@ -435,7 +435,7 @@ public partial class BattleController : MonoBehaviour
 			else if (combo == ComboEffect.AddDamage && damage != 0)
 			{
 				Manager.P2DamageType.text = string.Empty;
-				Manager.P2Damage.text += string.Format("{0:N0}", (damage + "[-]")) + "\n[FF0000]+" + string.Format("{0:N0}", (damage * 0.2f)) + "[-]";
+				Manager.P2Damage.text += string.Format("{0:N0}", damage) + "[-]\n[FF0000]+" + string.Format("{0:N0}", (damage * 0.2f)) + "[-]";
 			}
 			else if (combo == ComboEffect.Critical && damage != 0)
 			{
