@@ -66,6 +66,10 @@ public class Session
 				if (initial is System.Collections.ICollection) initial = Activator.CreateInstance(initial.GetType());
 				field.SetValue(null, initial);
 			}
+			// A random generator made once per process from a fixed seed (BattleController's
+			// battleRandom) is made again by the type's initializer, as a new process makes it.
+			if (!first && type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Any(f => f.FieldType == typeof(System.Random)))
+				type.TypeInitializer.Invoke(null, null);
 		}
 	}
 
