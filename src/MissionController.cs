@@ -38,6 +38,9 @@ public class MissionController : MonoBehaviour
 		
 		// The same value is passed for both level arguments of GenerateCharacter.
 		Game.Manager.P2 = enemySheet.GenerateCharacter(enemyLevel,enemyLevel);
+		Game.Manager.P1Sub = Character.Manager.GetCharacter(3);
+		Game.Manager.P2Sub = Character.Manager.GenerateCharacter(enemyLevel, enemyLevel, new int[] {11, 13, 14});
+		Game.BattleArena = Arena.Manager.GetArena(missionStage);
 		
 		Game.Manager.LoadLevel(Arena.Manager.GetIndex(missionStage));
 	}

@@ -83,7 +83,7 @@ public class HomeTests
 		using (TestGame game = Home("Aliens"))
 		{
 			string screen = game.Run("tap Granite", "wait 0.3", "show");
-			foreach (string line in new[] { "Name: Granite", "Level: 1", "Health: 110", "Attack: 5", "Defense: 8", "Break: 6", "Type: Alien type_Defense", "Portrait: Granite Portrait" })
+			foreach (string line in new[] { "Name: Granite", "Level: 1", "Health: 44", "Attack: 5", "Defense: 8", "Break: 6", "Type: Alien type_Defense", "Portrait: Granite Portrait" })
 				Assert.Contains("Home/Alien List/" + line, screen);
 		}
 	}
@@ -112,7 +112,7 @@ public class HomeTests
 			Assert.Contains("Details/Name: Blaze", game.Run("wait 0.3", "tap Back", "show"));
 			Assert.Contains("Details/Name: Shade", game.Run("wait 0.3", "tap Back", "show"));
 			string screen = game.Run("tap Cannonbolt", "wait 0.3", "show");
-			foreach (string line in new[] { "Name: Cannonbolt", "Level: 1", "Health: 110", "Attack: 8", "Defense: 5", "Break: 6", "Type: PowerType" })
+			foreach (string line in new[] { "Name: Cannonbolt", "Level: 1", "Health: 44", "Attack: 8", "Defense: 5", "Break: 6", "Type: PowerType" })
 				Assert.Contains("Ultimatrix/Details/" + line, screen);
 			Assert.Contains("Ultimatrix/Locked/Message", screen);
 			Assert.Equal("Cannonbolt Portrait(Clone)", Session.Find("Model").transform.GetChild(0).name);

@@ -30,6 +30,9 @@ public class StoryTests
 	static void ToWorldMap(TestGame game)
 	{
 		game.Run("tap Story", "wait 2.5");
+		// What the won battles before it leave: both sides' subs.
+		Game.Manager.P1Sub = Character.Manager.GetCharacter(3);
+		Game.Manager.P2Sub = Character.Manager.GetCharacter(11);
 		Game.DialogueState = DialogueStates.Mission2End;
 		Game.Manager.LoadLevel(11);
 		game.Run("wait 2.5", "tap Skip", "wait 2.5");

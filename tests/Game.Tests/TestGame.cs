@@ -39,6 +39,6 @@ public class TestGame : IDisposable
 
 	public void Dispose()
 	{
-		Assert.Empty(Host.Errors);
+		Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
 	}
 }
