@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 
@@ -17,5 +18,16 @@ public static class GameData
 	{
 		string path = Path.Combine(AppContext.BaseDirectory, "Data", name + ".json");
 		return JsonSerializer.Deserialize<T>(File.ReadAllText(path), options);
+	}
+
+	// Sets a component's inspector fields from src/Data/<name>.json, one member a field.
+	public static T Into<T>(T target, string name)
+	{
+		foreach (JsonProperty member in Load<JsonElement>(name).EnumerateObject())
+		{
+			FieldInfo field = typeof(T).GetField(member.Name);
+			field.SetValue(target, member.Value.Deserialize(field.FieldType, options));
+		}
+		return target;
 	}
 }

@@ -52,7 +52,7 @@ public static class Boot
 		Ui.Obj("Character").AddComponent<Character>().Characters = GameData.Load<CharacterSheet[]>("Characters");
 		Ui.Obj("Item").AddComponent<Item>().Items = GameData.Load<ItemEntry[]>("Items");
 		Ui.Obj("Campaign").AddComponent<Campaign>().Missions = GameData.Load<CampaignEntry[]>("Campaign");
-		Ui.Fill(Ui.Obj("Survival").AddComponent<Survival>());
+		GameData.Into(Ui.Obj("Survival").AddComponent<Survival>(), "Survival");
 		Ui.Obj("Arena").AddComponent<Arena>().arenas = GameData.Load<ArenaEntry[]>("Arenas");
 	}
 }

@@ -1,0 +1,107 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class SurvivalTests
+{
+	// A game on a save that holds these int keys (coins, survival progress).
+	static TestGame WithSave(string ints)
+	{
+		string file = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid() + ".json");
+		File.WriteAllText(file, "{\"int\": {" + ints + "}}");
+		return new TestGame(file);
+	}
+
+	[Fact]
+	public void TheMapShowsItsNodesAndAnEnemyNodeOpensCharacterSelectThenItsArena()
+	{
+		using (TestGame game = new TestGame())
+		{
+			string screen = game.Run("tap Survival", "wait 2", "show");
+			Assert.Contains("Map/Node 1/Count: 3\n  label  Survival Map/Map/Node 2/Label: Node 2\n  sprite Survival Map/Map/Node 2/Lock: Lock\n", screen);
+			Assert.Contains("Map/Reward 2/Count: +1500\nCoins!\n  sprite Survival Map/Map/Reward 2/Lock: Lock", screen);
+			Assert.DoesNotContain("Node 2/Count", screen);
+			Assert.DoesNotContain("Check", screen);
+
+			screen = game.Run("tap Node 1", "wait 1", "show");
+			Assert.Contains("Character Select/P2/Name: " + Game.Manager.P2.Name, screen);
+			Assert.DoesNotContain("Map/Node", screen);
+			Assert.Equal(1, Survival.CurrentNodeProgress);
+			Assert.Equal("Bellwood City", Game.BattleArena.Name);
+			Assert.Contains("Map/Node 1/Count: 3", game.Run("tap Character Select/Back", "wait 1", "show"));
+
+			game.Run("tap Node 1", "wait 1", "key escape", "wait 2");
+			Assert.Equal(1, Application.loadedLevel);
+			game.Run("tap Survival", "wait 2", "tap Map/Back", "wait 2");
+			Assert.Equal(1, Application.loadedLevel);
+			game.Run("tap Survival", "wait 2", "key escape", "wait 2");
+			Assert.Equal(1, Application.loadedLevel);
+			game.Run("tap Survival", "wait 2", "tap Node 1", "wait 1", "tap Go", "wait 2");
+			Assert.Equal(3, Application.loadedLevel);
+		}
+	}
+
+	[Fact]
+	public void AnUnlockedRewardPaysItsCoinsOnceAndShowsItsCheck()
+	{
+		using (TestGame game = WithSave("\"Coins\": 1000, \"SurvivalRewards0Unlocked\": 1"))
+		{
+			string screen = game.Run("tap Survival", "wait 2", "tap Reward 1", "wait 1", "show");
+			Assert.Contains("Reward 1/Count: +500\nCoins!\n  sprite Survival Map/Map/Reward 1/Check: Check", screen);
+			Assert.Equal(1500, SecurePrefs.GetInt("Coins"));
+			game.Run("tap Reward 1", "wait 1");
+			Assert.Equal(1500, Game.Coins);
+		}
+	}
+
+	[Fact]
+	public void ALockedNodeOrRewardRefusesTheTap()
+	{
+		using (TestGame game = WithSave("\"Coins\": 1000"))
+		{
+			string screen = game.Run("tap Survival", "wait 2", "tap Node 2", "tap Reward 1", "wait 1", "show");
+			Assert.Contains("Map/Node 2/Lock: Lock", screen);
+			Assert.DoesNotContain("Check", screen);
+			Assert.Null(Game.BattleArena);
+			Assert.Equal(1000, Game.Coins);
+		}
+	}
+
+	[Fact]
+	public void AFinishedRewardShowsItsCheckAndDoesNotPayAgain()
+	{
+		using (TestGame game = WithSave("\"Coins\": 1000, \"SurvivalRewards0Unlocked\": 1, \"SurvivalRewards0Finished\": 1"))
+		{
+			Assert.Contains("Reward 1/Check: Check", game.Run("tap Survival", "wait 2", "tap Reward 1", "wait 1", "show"));
+			Assert.Equal(1000, Game.Coins);
+			Assert.Equal(1.2f, Session.Find("Reward 1/Count").transform.localScale.x, 3);
+		}
+	}
+
+	[Fact]
+	public void NodeResultsAndRewardsAreSavedAndASecondStartShowsThem()
+	{
+		using (TestGame game = new TestGame())
+		{
+			game.Run("tap Survival", "wait 2", "tap Node 1", "wait 1");
+			// What winning the node's last battle runs (the battle scenes come later).
+			Survival.Manager.ProcessNodeResults();
+			string screen = game.Run("key escape", "wait 2", "tap Survival", "wait 2", "tap Reward 1", "wait 1", "show");
+			Assert.Contains("Map/Node 2/Count: 4", screen);
+			string save = File.ReadAllText(game.SaveFile);
+			foreach (string key in new[] { "Survival0Finished", "Survival1Unlocked", "SurvivalRewards0Unlocked", "SurvivalRewards0Finished" })
+				Assert.Contains("\"" + key + "\": 1", save);
+			Assert.Contains("\"Survival2Unlocked\": 0", save);
+
+			using (TestGame again = game.Restart())
+			{
+				screen = again.Run("tap Survival", "wait 2", "show");
+				Assert.Contains("Map/Node 1/Count: 3\n  sprite Survival Map/Map/Node 1/Check: Check\n  label  Survival Map/Map/Node 2/Label: Node 2\n  label  Survival Map/Map/Node 2/Count: 4\n  label  Survival Map/Map/Node 3/Label: Node 3\n  sprite Survival Map/Map/Node 3/Lock: Lock", screen);
+				Assert.Contains("Reward 1/Check: Check\n  label  Survival Map/Map/Reward 2/Label: Reward 2\n  label  Survival Map/Map/Reward 2/Count: +1500\nCoins!\n  sprite Survival Map/Map/Reward 2/Lock: Lock", screen);
+				again.Run("tap Node 2", "wait 1", "tap Go", "wait 2");
+				Assert.Equal(6, Application.loadedLevel);
+			}
+		}
+	}
+}
