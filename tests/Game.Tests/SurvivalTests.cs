@@ -5,12 +5,26 @@ using Xunit;
 
 public class SurvivalTests
 {
-	// A game on a save that holds these int keys (coins, survival progress).
-	static TestGame WithSave(string ints)
+	// A game on a save that holds these int keys (coins, survival progress) and string keys.
+	static TestGame WithSave(string ints, string strings = "")
 	{
 		string file = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid() + ".json");
-		File.WriteAllText(file, "{\"int\": {" + ints + "}}");
+		File.WriteAllText(file, "{\"int\": {" + ints + "}, \"string\": {" + strings + "}}");
 		return new TestGame(file);
+	}
+
+	// The spin button pressed whenever it can be (as BattleTests.Fight), until the screen shows
+	// the text.
+	static string Until(TestGame game, string text)
+	{
+		string screen = game.Run("show");
+		for (int i = 0; i < 2000 && !screen.Contains(text); i++)
+		{
+			BattleController battle = BattleController.Manager;
+			bool spin = battle.BattleState != BattleStates.End && battle.slotMachineBTN.enabled;
+			screen = game.Run(spin ? "tap Spin" : "wait 0.1", "wait 0.2", "show");
+		}
+		return screen;
 	}
 
 	[Fact]
@@ -102,6 +116,76 @@ public class SurvivalTests
 				again.Run("tap Node 2", "wait 1", "tap Go", "wait 2");
 				Assert.Equal(6, Application.loadedLevel);
 			}
+		}
+	}
+
+	[Fact]
+	public void ARunWonToTheEndFinishesTheNodeAndPaysAtExit()
+	{
+		// Blaze with trained stats and health in the save, so that three fights in a row are won
+		// (the last win's experience then lifts the level to what the stats make, 5).
+		using (TestGame game = WithSave("\"Coins\": 1000", "\"BlazeCharacterSheet\": \"120|16|10|12|0|0|0|3|1|1\""))
+		{
+			string screen = game.Run("tap Survival", "wait 2", "tap Node 1", "wait 1", "tap Go", "wait 3", "show");
+			for (int progress = 1; progress < 3; progress++)
+			{
+				Assert.Contains("Life Bars/P1/HP: HP: " + Mathf.Ceil(Game.Manager.P1Health) + "\n", screen);
+				Assert.Contains("Survival Progress/Count: " + progress + "/3", screen);
+				// A win reloads the arena behind the loading screen, with the next enemy.
+				CharacterSheet enemy = Game.Manager.P2;
+				Assert.DoesNotContain("Game/Loading/Progress", Until(game, "Game/Loading/Survival Progress: " + (progress + 1) + "/3"));
+				Assert.True(BattleController.HasWon);
+				Assert.NotSame(enemy, Game.Manager.P2);
+				float health = Game.Manager.P1Health;
+				Assert.True(health < 120);
+				screen = game.Run("wait 3", "show");
+				Assert.Equal(3, Application.loadedLevel);
+				Assert.Equal(health, Game.Manager.P1Health);
+			}
+			Assert.False(Survival.Manager.Nodes[0].Finished);
+			// Exit is tapped once the results have faded in: a tap during the fade pays and stays.
+			Until(game, "Results/Details/Exit");
+			Assert.Contains("Banner/Text: You Win", game.Run("wait 1", "show"));
+			Assert.True(Survival.Manager.Nodes[0].Finished);
+			int gained = (int)Game.CoinsGained;
+			Assert.True(gained > 0);
+
+			// The coins of the three fights are paid once, and the map shows the node finished.
+			Assert.Contains("Game/Loading/Progress", game.Run("tap Exit", "wait 0.5", "show"));
+			screen = game.Run("wait 3", "show");
+			Assert.Equal(1000 + gained, SecurePrefs.GetInt("Coins"));
+			Assert.Contains("Map/Node 1/Check: Check\n  label  Survival Map/Map/Node 2/Label: Node 2\n  label  Survival Map/Map/Node 2/Count: 4\n", screen);
+			Assert.DoesNotContain("Reward 1/Lock", screen);
+
+			using (TestGame again = game.Restart())
+			{
+				screen = again.Run("tap Survival", "wait 2", "show");
+				Assert.Contains("Map/Node 1/Check: Check\n  label  Survival Map/Map/Node 2/Label: Node 2\n  label  Survival Map/Map/Node 2/Count: 4\n", screen);
+				Assert.DoesNotContain("Reward 1/Lock", screen);
+			}
+		}
+	}
+
+	[Fact]
+	public void ALossEndsTheRunAndTheNextRunStartsAfresh()
+	{
+		using (TestGame game = WithSave("\"Coins\": 1000"))
+		{
+			game.Run("tap Survival", "wait 2", "tap Node 1", "wait 1", "tap Go", "wait 3");
+			Until(game, "Results/Details/Exit");
+			Assert.Contains("Banner/Text: You Lose", game.Run("wait 1", "show"));
+			int gained = (int)Game.CoinsGained;
+
+			string screen = game.Run("tap Exit", "wait 3", "show");
+			Assert.Equal(18, Application.loadedLevel);
+			Assert.Equal(1000 + gained / 2, Game.Coins);
+			Assert.DoesNotContain("Check", screen);
+			Assert.Contains("Node 2/Lock: Lock", screen);
+
+			screen = game.Run("tap Node 1", "wait 1", "tap Go", "wait 3", "show");
+			Assert.Contains("Survival Progress/Count: 1/3", screen);
+			Assert.Contains("Life Bars/P1/HP: HP: 40\n", screen);
+			Assert.Equal(0, Game.CoinsGained);
 		}
 	}
 }
