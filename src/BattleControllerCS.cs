@@ -73,9 +73,7 @@ public partial class BattleController : MonoBehaviour
 					
 					if(Game.Manager.P2.ReviveHealth > 0)
 					{
-						// The revive path for player 2 plays the dazed animation on player 1's
-						// animator, not player 2's.
-						P1Animator.PlayGroup(AnimGroup.Dazed);
+						P2Animator.PlayGroup(AnimGroup.Dazed);
 						BattleState = BattleStates.Revive;
 					}
 					else

@@ -88,6 +88,7 @@ public class CharacterSheet
 		temp.Speed = Speed;
 		temp.Luck = Luck;
 		temp.Type = Type;
+		temp.useWideCam = useWideCam;
 		temp.Foresight = 0;
 		temp.ReviveHealth = 0;
 		temp.ArcadeLevel = ArcadeLevel;

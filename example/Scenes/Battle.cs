@@ -5,8 +5,8 @@ using UnityEngine;
 // camera, CameraController, and "Battle UI" with BattleController and every field it reads: the
 // life bars, the action menus, the banner, the damage and combo indicators, the card monte
 // (CardMonte, three Cards), the slot machine (SlotMachineController, three reels and the spin
-// button), the results panel (CharacterPanel) and the pause menu (PauseController). The fighters
-// and their cameras come from the prefabs of Fighters.
+// button), the results panel (CharacterPanel) and the pause menu (PauseController); the floor
+// (GroundController). The fighters and their cameras come from the prefabs of Fighters.
 public static class BattleScene
 {
 	[Level(3)]
@@ -23,6 +23,12 @@ public static class BattleScene
 		p2Start.transform.position = new Vector3(4, 0, 0);
 		Ui.Add<Camera>("Main Camera").gameObject.tag = "MainCamera";
 		Ui.Add<CameraController>("Camera Controller");
+		GameObject floor = Ui.Obj("Ground");
+		floor.transform.position = new Vector3(2, -0.5f, 0);
+		floor.AddComponent<BoxCollider>().size = new Vector3(40, 1, 40);
+		GroundController ground = floor.AddComponent<GroundController>();
+		ground.groundFX = Host.BuildAsset(() => Ui.Obj("Dust").transform);
+		ground.sprayFX = Host.BuildAsset(() => Ui.Obj("Spray").transform);
 
 		GameObject ui = Ui.Obj("Battle UI");
 		BattleController battle = ui.AddComponent<BattleController>();
@@ -187,7 +193,8 @@ public static class BattleScene
 	}
 
 	// The results: the fighter's level, stats and coins, the level-up notice, the upgrades page,
-	// and Exit; the experience bars and the upgrade button are hidden for a preset fighter.
+	// a caption a game mode (ToggleOnStartup), and Exit, which also asks BattleController to
+	// RateUs; the experience bars and the upgrade button are hidden for a preset fighter.
 	public static CharacterPanel Results(GameObject parent)
 	{
 		GameObject root = Ui.Obj("Results", parent, false);
@@ -210,7 +217,10 @@ public static class BattleScene
 		panel.P1DefenseProgress = Ui.Slider(experience, "Defense Progress", null, null, 0);
 		panel.P1BreakProgress = Ui.Slider(experience, "Break Progress", null, null, 0);
 		Ui.Button(experience, "Upgrade", root, "OnUpgrade");
-		Ui.Button(details, "Exit", root, "OnExit");
+		GameObject exit = Ui.Button(details, "Exit", root, "OnExit");
+		exit.GetComponent<UIButtonEvent>().targets = new[] { exit.GetComponent<UIButtonEvent>().targets[0], new TargetObject { target = parent, functionName = "RateUs" } };
+		foreach (GameModes mode in System.Enum.GetValues(typeof(GameModes)))
+			Ui.Label(root, mode + " Caption", mode + " Result").gameObject.AddComponent<ToggleOnStartup>().mode = mode;
 		panel.UpgradesUI = Ui.Obj("Upgrades", root);
 		Ui.Button(panel.UpgradesUI, "Back", root, "OnBack");
 		panel.LevelupUI = Ui.Obj("Level Up", root);
@@ -219,10 +229,40 @@ public static class BattleScene
 		return panel;
 	}
 
-	// The pause menu's object with its three pages (their content is the pause menu's own).
+	// The pause menu: the items (one ItemController row a usable item), the options (the version
+	// shows, the volume sliders) and the buy panel (ItemBuyController, as in the shop, with its
+	// not-enough-coins popup beside the menu); Resume, Options, Get More, Quit and Back.
 	public static PauseController PauseMenu(GameObject parent)
 	{
-		return Ui.Fill(Ui.Obj("Pause Menu", parent, false).AddComponent<PauseController>());
+		GameObject root = Ui.Obj("Pause Menu", parent, false);
+		PauseController pause = root.AddComponent<PauseController>();
+		pause.ItemUI = Ui.Obj("Item Panel", root);
+		foreach (int i in Home.UsableItems) Home.ItemRow(pause.ItemUI, i);
+		Ui.Button(pause.ItemUI, "Resume", root, "OnResumeGame");
+		Ui.Button(pause.ItemUI, "Options", root, "OnOptions");
+		Ui.Button(pause.ItemUI, "Get More", root, "OnItemsGetMore");
+		Ui.Button(pause.ItemUI, "Quit", root, "OnExit");
+
+		pause.OptionsUI = Ui.Obj("Option Panel", root);
+		Ui.Slider(pause.OptionsUI, "Music", root, "OnMusicUpdate", Audio.musicVolume);
+		Ui.Slider(pause.OptionsUI, "Sound", root, "OnSoundUpdate", Audio.soundVolume);
+		Ui.Button(pause.OptionsUI, "Items", root, "OnItems");
+		Ui.Button(pause.OptionsUI, "Get More", root, "OnOptionsGetMore");
+		Ui.Button(pause.OptionsUI, "Back", root, "OnOptionExit");
+
+		pause.BuyUI = Ui.Obj("Buy Panel", root);
+		ItemBuyController buy = pause.BuyUI.AddComponent<ItemBuyController>();
+		Shop.Labels(pause.BuyUI, out buy.Name, out buy.Price, out buy.Desc, out buy.Coins, out buy.Pic);
+		buy.Qty = Ui.Label(pause.BuyUI, "Qty");
+		Shop.Offers(pause.BuyUI, 0, 7);
+		Ui.Button(pause.BuyUI, "Buy", pause.BuyUI, "OnItemBuy");
+		Ui.Button(pause.BuyUI, "Back", root, "OnItemsExit");
+		buy.PopUp = Ui.Obj("Not Enough Coins", parent, false);
+		buy.PopUp.AddComponent<ModalPanel>();
+		Ui.Label(buy.PopUp, "Message", "Not enough coins. Get more coins?");
+		Ui.Button(buy.PopUp, "Yes", pause.BuyUI, "OnYesUpgrades");
+		Ui.Button(buy.PopUp, "Cancel", pause.BuyUI, "OnCancelUpgrades");
+		return pause;
 	}
 }
 

@@ -3,7 +3,7 @@ using UnityEngine;
 // The character select panel that the arcade, the battle map, survival and the multiplayer lobby
 // share: CharacterSelectController with the player's and the enemy's panels, one button a
 // character (a CharacterLock covers the locked ones), main/sub toggles, the locked-character popup,
-// and Go and Back sent to the screen's own controller.
+// a caption a game mode (ToggleOnStartup), and Go and Back sent to the screen's own controller.
 public static class CharacterSelectUi
 {
 	public static CharacterSelectController Build(GameObject parent, GameObject screen, string goFunction, string backFunction)
@@ -53,6 +53,8 @@ public static class CharacterSelectUi
 		Ui.Button(select.PopupUI, "Unlock", root, "OnUnlock");
 		Ui.Button(select.PopupUI, "Cancel", root, "OnCancel");
 
+		foreach (GameModes mode in System.Enum.GetValues(typeof(GameModes)))
+			Ui.Label(root, mode + " Caption", mode + " Mode").gameObject.AddComponent<ToggleOnStartup>().mode = mode;
 		Ui.Button(root, "Go", screen, goFunction);
 		Ui.Button(root, "Back", screen, backFunction);
 		return select;

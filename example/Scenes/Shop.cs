@@ -80,7 +80,7 @@ public static class Shop
 		shop.CoinsUI = coins;
 	}
 
-	static void Labels(GameObject panel, out UILabel name, out UILabel price, out UILabel desc, out UILabel coins, out UISprite pic)
+	public static void Labels(GameObject panel, out UILabel name, out UILabel price, out UILabel desc, out UILabel coins, out UISprite pic)
 	{
 		name = Ui.Label(panel, "Name");
 		price = Ui.Label(panel, "Price");
@@ -90,7 +90,7 @@ public static class Shop
 	}
 
 	// One button an item of the panel, named after the item, passing its index to OnItemSelect.
-	static void Offers(GameObject panel, int first, int last)
+	public static void Offers(GameObject panel, int first, int last)
 	{
 		GameObject offers = Ui.Obj("Offers", panel);
 		for (int i = first; i <= last; i++) Ui.AnimatedButton(offers, Item.Manager.Items[i].Name, panel, "OnItemSelect", i);

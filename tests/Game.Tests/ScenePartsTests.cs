@@ -30,4 +30,107 @@ public class ScenePartsTests
 			Assert.Equal("Click", click.clip.name);
 		}
 	}
+
+	[Fact]
+	public void ModeCaptionsShowOnlyInTheirMode()
+	{
+		using (TestGame game = new TestGame())
+		{
+			string screen = game.Run("tap Arcade", "wait 2", "tap Golem", "wait 1", "tap Level 001", "wait 1");
+			Assert.Contains("Character Select/Arcade Caption: Arcade Mode", screen);
+			Assert.DoesNotContain("Survival Caption", screen);
+			game.Run("tap Go", "wait 0.5", "tap Go", "wait 3");
+			screen = BattleTests.Fight(game);
+			Assert.Contains("Results/Arcade Caption: Arcade Result", screen);
+			Assert.DoesNotContain("Story Caption", screen);
+		}
+	}
+
+	[Fact]
+	public void RateUsShowsAfterTheTutorialsLastBattleUntilRated()
+	{
+		using (TestGame game = new TestGame())
+		{
+			// What the map leaves for the third battle of the second mission.
+			Campaign.CurrentMissionIndex = 1;
+			Campaign.CurrentNodeIndex = 2;
+			BattleTests.Enter(game);
+			BattleTests.Fight(game);
+			Assert.Contains("Game/Rate Us/Message: Like this game? Please rate it.", game.Run("tap Exit", "wait 3"));
+			Assert.DoesNotContain("Rate Us", game.Run("tap Close"));
+			Assert.False(PlayerPrefs.HasKey("RateUs"));
+
+			BattleTests.Enter(game);
+			BattleTests.Fight(game);
+			Assert.Contains("Game/Rate Us/Message", game.Run("tap Exit", "wait 3"));
+			Assert.DoesNotContain("Rate Us", game.Run("tap Rate"));
+			Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=PLAY_STORE_PACKAGE_ID", game.Output.ToString());
+			Assert.Equal(1, PlayerPrefs.GetInt("RateUs"));
+
+			BattleTests.Enter(game);
+			BattleTests.Fight(game);
+			Assert.DoesNotContain("Rate Us", game.Run("tap Exit", "wait 3"));
+		}
+	}
+
+	[Fact]
+	public void FightersKeepTheirShadowsUnderThemAndCarryEffects()
+	{
+		using (TestGame game = new TestGame())
+		{
+			Campaign.Manager.Missions[1].Nodes[0].Finished = true;
+			BattleTests.Enter(game);
+			GameObject blaze = GameObject.Find("Blaze"), golem = GameObject.Find("Golem");
+			Assert.NotNull(blaze.GetComponent<EffectsController>());
+			Assert.NotNull(golem.GetComponent<EffectsController>());
+			// Blaze's blob shadow follows it; the wide Golem's shadow is cast down to the floor.
+			blaze.transform.position = new Vector3(1, 2, 0);
+			golem.transform.position = new Vector3(4, 2, 0);
+			game.Run("wait 0.1");
+			GameObject blob = GameObject.Find("Blob Shadow(Clone)");
+			Assert.Equal(new Vector3(1, 2, 0), blob.transform.position);
+			Assert.Equal(0.1f, golem.transform.Find("Shadow").position.y, 3);
+			// Tagged out, Blaze's shadow goes with it.
+			game.Run("tap P1/Sub", "wait 0.5");
+			Assert.False(blob.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void VoltsAttackLaunchesAMissileThatHitsItsTarget()
+	{
+		using (TestGame game = new TestGame())
+		{
+			BattleExtrasTests.Enter(game, "Golem", "Volt", "Swift");
+			BattleExtrasTests.Round(game, new[] { ActionTypes.Taunt, ActionTypes.Taunt, ActionTypes.Taunt }, "Attack", "Normal Attack", "Normal Attack", "Normal Attack");
+			BattleExtrasTests.Until(game, () => GameObject.Find("Volt Missile(Clone)") != null);
+			Transform missile = GameObject.Find("Volt Missile(Clone)").transform;
+			Assert.True(missile.forward.x > 0.9f);	// turned to Golem
+			float x = missile.position.x;
+			game.Run("wait 0.2");
+			Assert.True(missile.position.x > x);
+			BattleExtrasTests.Until(game, () => GameObject.Find("Missile FX(Clone)") != null);
+			Assert.Contains(Game.Manager.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == "Missile Hit");
+			game.Run("wait 0.1");
+			Assert.True(missile == null);
+		}
+	}
+
+	[Fact]
+	public void AMissileThatMissesIsGoneAfterThreeSeconds()
+	{
+		using (TestGame game = new TestGame())
+		{
+			BattleExtrasTests.Enter(game, "Golem", "Volt", "Swift");
+			BattleExtrasTests.Round(game, new[] { ActionTypes.Taunt, ActionTypes.Taunt, ActionTypes.Taunt }, "Attack", "Normal Attack", "Normal Attack", "Normal Attack");
+			BattleExtrasTests.Until(game, () => GameObject.Find("Volt Missile(Clone)") != null);
+			GameObject missile = GameObject.Find("Volt Missile(Clone)");
+			GameObject.Find("Golem").transform.position = new Vector3(0, 0, 50);
+			game.Run("wait 2.8");
+			Assert.False(missile == null);
+			game.Run("wait 0.3");
+			Assert.True(missile == null);
+			Assert.Null(GameObject.Find("Missile FX(Clone)"));
+		}
+	}
 }
