@@ -16,7 +16,7 @@ public class BattleExtrasTests
 	public static string Until(TestGame game, Func<bool> done)
 	{
 		for (int i = 0; i < 200 && !done(); i++) game.Run("wait 0.1");
-		Assert.True(done(), BattleController.Manager.BattleState + " " + BattleController.ActionStateIndex + " " + string.Join(",", BattleController.P1Action) + " / " + string.Join(",", BattleController.P2Action) + " " + string.Join(",", Game.ActionState) + " sum " + BattleController.P1ActionSum + " hp " + Game.Manager.P1Health + " " + Game.Manager.P2Health);
+		Assert.True(done(), "state " + BattleController.Manager.BattleState);
 		return game.Run();
 	}
 
