@@ -20,7 +20,7 @@ public class LevelAttribute : Attribute
 public class ResourcesAttribute : Attribute {}
 
 // One run of the game: the engine set up with every level and resource of this program, and the
-// typed commands of the README (tap, slide, key, wait, show, background, foreground, quit).
+// typed commands of the README (tap, slide, key, wait, show, background, foreground, peer, quit).
 public class Session
 {
 	public const float FrameTime = 1f / 30f;
@@ -97,6 +97,7 @@ public class Session
 			case "background": Host.Pause(true); break;
 			case "foreground": Host.Pause(false); break;
 			case "quit": Host.Quit(); break;
+			case "peer": Peer(rest); break;
 			default: output.WriteLine("unknown command: " + verb); break;
 		}
 	}
@@ -125,6 +126,17 @@ public class Session
 		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		Host.Frame(FrameTime);
 		return true;
+	}
+
+	// The other player's own moves on the stand-in peer plug-in: `peer back` steps back a panel,
+	// `peer drop` leaves (the link drops).
+	private void Peer(string move)
+	{
+		PeerPlugin peer = (PeerPlugin)UnityEngine.Object.FindObjectOfType(typeof(PeerPlugin));
+		if (move == "back") peer.Back();
+		else if (move == "drop") peer.Drop();
+		else output.WriteLine("unknown peer move: " + move);
+		Host.Frame(FrameTime);
 	}
 
 	// An NGUI slider dragged to a value: the value set, and the slider tells its receiver.

@@ -228,6 +228,8 @@ public class CharacterSelectController : MonoBehaviour {
 		Game.Manager.P2.Attack = UnityBuiltins.parseFloat(sStats[2]);
 		Game.Manager.P2.Defense = UnityBuiltins.parseFloat(sStats[3]);
 		Game.Manager.P2.Throw = UnityBuiltins.parseFloat(sStats[4]);
+		// The battle needs P2's tag partner, which the peer does not send: made as the other modes make it.
+		Game.Manager.P2Sub = Character.Manager.GenerateCharacter(basicLvl, basicLvl, new int[] { 11, 13, 14 });
 		P2Fade.Reset();
 		P2SlideIn.Reset();
 		UpdatePanel();

@@ -12,6 +12,7 @@ public static class Boot
 		Game game = root.AddComponent<Game>();
 		root.AddComponent<Audio>();
 		root.AddComponent<MunerisPlugin>();
+		root.AddComponent<PeerPlugin>();
 		game.VersionText = "1.0";
 
 		GameObject fade = Ui.Obj("Fade", root);
