@@ -26,7 +26,6 @@ public class PeerPlugin : MonoBehaviour
 	public bool connected;
 
 	static readonly string[] Moves = { "OnEnemyNormalAttack", "OnEnemyFastAttack", "OnEnemyChargeAttack", "OnEnemyBlock", "OnEnemyTaunt", "OnEnemyCounter", "OnEnemyNormalBreak", "OnEnemyDamageBreak", "OnEnemyHealthBreak" };
-	private Component scene;
 	private GameObject panel;
 	private int step;
 	private float clock;
@@ -58,12 +57,6 @@ public class PeerPlugin : MonoBehaviour
 	{
 		if (!connected || Static("Mode").ToString() != "Multiplayer") return;
 		Component lobby = Find("MultiplayerController"), battle = Find("BattleController");
-		if ((lobby ?? battle) != scene)
-		{
-			scene = lobby ?? battle;
-			panel = null;
-			ended = false;
-		}
 		if (lobby != null) Lobby(lobby);
 		else if (battle != null) Battle(battle);
 	}
@@ -73,6 +66,7 @@ public class PeerPlugin : MonoBehaviour
 	{
 		GameObject chars = (GameObject)Get(lobby, "CharSelectUI"), stages = (GameObject)Get(lobby, "StageSelectUI");
 		GameObject open = stages.activeSelf ? stages : chars.activeSelf ? chars : null;
+		ended = false;
 		if (open != panel)
 		{
 			panel = open;

@@ -15,7 +15,7 @@ public class MultiplayerTests
 	}
 
 	// On the P1 side, Go before the peer's: stage select, Harbor Docks and Go; the battle begins.
-	public static string Fight(TestGame game)
+	public static string ToBattle(TestGame game)
 	{
 		return game.Run("tap Go", "wait 1.5", "tap Harbor Docks", "wait 0.5", "tap Go", "wait 3");
 	}
@@ -25,6 +25,8 @@ public class MultiplayerTests
 	{
 		using (TestGame game = new TestGame())
 		{
+			Peer.localId = "1";
+			Peer.remoteId = "2";
 			string screen = game.Run("tap Multiplayer", "wait 2");
 			Assert.Equal(GameModes.Multiplayer, Game.Mode);
 			Assert.Contains("Lobby/Scan/Scan/Label: Scan", screen);
@@ -126,7 +128,7 @@ public class MultiplayerTests
 		using (TestGame game = new TestGame())
 		{
 			Connect(game);
-			Fight(game);
+			ToBattle(game);
 			BattleController battle = BattleController.Manager;
 			Assert.Contains("not tappable: Pause", game.Run("wait 0.5", "tap Pause") + game.Output);
 			Assert.Equal(BattleStates.Select, battle.BattleState);
@@ -176,7 +178,7 @@ public class MultiplayerTests
 			Assert.Contains("Character Select/P2/Name: Volt", screen);
 
 			// The peer leaves during the battle: the lobby, scanning again.
-			Fight(game);
+			ToBattle(game);
 			screen = game.Run("peer drop", "wait 3");
 			Assert.StartsWith("level 5", screen);
 			Assert.False(Game.isConnected);
