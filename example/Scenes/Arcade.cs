@@ -56,7 +56,7 @@ public static class Arcade
 		GameObject arenas = Ui.Obj("Arenas", root);
 		ArenaEntry[] list = GameData.Load<ArenaEntry[]>("Arenas");
 		for (int i = 0; i < list.Length; i++)
-			if (list[i].levelIndex != 2)	// the tutorial's arena is the story's own
+			if (list[i].levelIndex != 2 && list[i].levelIndex != 7)	// the tutorials' arenas are the story's own
 				Ui.AnimatedButton(arenas, list[i].Name, root, "OnStageSelect", i);
 		Ui.Button(root, "Go", root, "OnStageGo");
 		Ui.Button(root, "Back", screen, backFunction);

@@ -38,6 +38,14 @@ public class StoryTests
 		game.Run("wait 2.5", "tap Skip", "wait 2.5");
 	}
 
+	// A node battle won: both enemies are left one hit from the end (the fight itself is BattleTests'),
+	// then the reels are stopped until it is down.
+	static string Win(TestGame game)
+	{
+		Game.Manager.P2Health = Game.Manager.P2SubHealth = 1;
+		return BattleTests.Fight(game);
+	}
+
 	[Fact]
 	public void MissionListShowsEveryMissionAndGoStartsItsDialogue()
 	{
@@ -167,7 +175,7 @@ public class StoryTests
 			StartMission(game, 1);
 			Assert.Contains("Scene BG: Downtown BG", game.Run("show"));
 			game.Run("tap Skip", "wait 2.5");
-			Assert.Equal(7, Application.loadedLevel);
+			Assert.Equal(8, Application.loadedLevel);	// its first node is the step tutorial (TutorialTests)
 			Assert.Equal(TutorialStates.Tutorial0, Game.TutorialState);
 			Assert.Equal(MapStates.Mission1, Game.MapState);
 		}
@@ -206,6 +214,7 @@ public class StoryTests
 	{
 		using (TestGame game = new TestGame())
 		{
+			Campaign.Manager.Missions[1].Nodes[0].Unlocked = true;	// what finishing mission 1 leaves
 			StartMission(game, 2);
 			game.Run("tap Skip", "wait 2.5", "tap Back", "wait 2.5");
 			Assert.Equal(9, Application.loadedLevel);
@@ -272,6 +281,87 @@ public class StoryTests
 			game.Run("tap Menu/" + button, "wait 2.5");
 			Assert.Equal(level, Application.loadedLevel);
 			Assert.Equal(mode, Game.Mode);
+		}
+	}
+
+	[Fact]
+	public void AWonNodeIsFinishedItsActionsLeadOnAndASecondStartShowsIt()
+	{
+		using (TestGame game = new TestGame())
+		{
+			StartMission(game, 3);
+			game.Run("tap Skip", "wait 2.5", "tap Node 1", "wait 1", "tap Character Select/Go", "wait 3");
+			Assert.Contains("Banner/Text: You Win", Win(game));
+			Assert.True(Campaign.Manager.Missions[2].Nodes[0].Finished);
+			string screen = game.Run("tap Exit", "wait 3", "show");
+			Assert.Equal(1, Reports("FINISH_MISSION[Mission 3][Raptor]"));
+			Assert.Equal(MapStates.Mission3, Game.MapState);
+			Assert.Contains("Mission3 Map(Clone)/Node 1/Check: Check", screen);
+			Assert.DoesNotContain("Lock", screen);
+			Assert.Equal(new float[] { 1, 1 }, ArrayPrefs.GetFloatArray("Mission2NodesUnlocked"));
+			Assert.Equal(new float[] { 1, 0 }, ArrayPrefs.GetFloatArray("Mission2NodesFinished"));
+
+			// The mission's last node ends it: the report, the count, the rate-us panel, its end dialogue.
+			game.Run("tap Node 2", "wait 1", "tap Character Select/Go", "wait 3");
+			Win(game);
+			screen = game.Run("tap Exit", "wait 3", "show");
+			Assert.Equal(11, Application.loadedLevel);
+			Assert.Equal(DialogueStates.Mission3End, Game.DialogueState);
+			Assert.Equal(1, Reports("Finish3rdMission"));
+			Assert.Equal(1, Reports("FINISH_MISSION[Mission 3]"));
+			Assert.Equal(1, PlayerPrefs.GetInt("MissionsCompleted"));
+			Assert.Contains("Rate Us/Message: Like this game? Please rate it.", screen);
+			Assert.DoesNotContain("Rate Us", game.Run("tap Close", "show"));
+
+			using (TestGame again = game.Restart())
+			{
+				screen = again.Run("tap Story", "wait 2.5", "show");
+				Assert.Contains("Mission(Clone)/Check: Check\n  sprite Mission List/Grid/Mission(Clone)/Go: btn_green2\n  label  Mission List/Grid/Mission(Clone)/Number: Mission 4:", screen);
+				Assert.Equal(1, Count(screen, "Check: Check"));
+				screen = again.Run("tap Mission(Clone)/Go#3", "wait 2.5", "tap Skip", "wait 2.5", "show");
+				Assert.Contains("Node 1/Check: Check", screen);
+				Assert.Contains("Node 2/Check: Check", screen);
+				Assert.Equal(1, PlayerPrefs.GetInt("MissionsCompleted"));
+			}
+		}
+	}
+
+	[Fact]
+	public void ALostBattleLeavesItsNodeAsItWasAndGoesToTheMainMenu()
+	{
+		using (TestGame game = new TestGame())
+		{
+			StartMission(game, 3);
+			game.Run("tap Skip", "wait 2.5", "tap Node 1", "wait 1", "tap Character Select/Go", "wait 3");
+			Game.Manager.P1Health = 1;
+			Assert.Contains("Banner/Text: You Lose", BattleTests.Fight(game));
+			game.Run("tap Exit", "wait 3");
+			Assert.Equal(1, Application.loadedLevel);
+			Assert.False(Campaign.Manager.Missions[2].Nodes[0].Finished);
+			Assert.False(Campaign.Manager.Missions[2].Nodes[1].Unlocked);
+			Assert.Equal(MapStates.Mission3, Game.MapState);
+			Assert.Equal(0, Reports("FINISH_MISSION[Mission 3][Raptor]"));
+		}
+	}
+
+	[Fact]
+	public void TheRateUsPanelOpensTheStoreAndIsNotShownAgainOnceRated()
+	{
+		using (TestGame game = new TestGame())
+		{
+			// Mission 3's last node won: the results' Exit runs its end actions.
+			Campaign.CurrentMission = Campaign.Manager.Missions[2];
+			Campaign.CurrentMissionIndex = 2;
+			Campaign.CurrentNode = Campaign.Manager.Missions[2].Nodes[1];
+			Campaign.ProcessActions();
+			Assert.Contains("Rate Us/Message", game.Run("wait 3", "show"));
+			Assert.DoesNotContain("Rate Us", game.Run("tap Rate", "show"));
+			Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=PLAY_STORE_PACKAGE_ID", game.Output.ToString());
+			Assert.Equal(1, PlayerPrefs.GetInt("RateUs"));
+
+			Campaign.ProcessActions();
+			Assert.DoesNotContain("Rate Us", game.Run("wait 3", "show"));
+			Assert.Equal(2, PlayerPrefs.GetInt("MissionsCompleted"));
 		}
 	}
 }
