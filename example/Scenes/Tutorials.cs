@@ -15,11 +15,11 @@ public static class Tutorials
 		"Each round the enemy deals its three moves as cards.",
 		"Your three moves come from the reels.",
 		"Attack beats Break, Break beats Defend, Defend beats Attack.",
-		"Tap here and watch the enemy's cards.",
+		"Now watch the enemy's cards.",
 		"The cards turn, hide and shuffle. When they are back, tap the reels.",
-		"Your first reel stops on Attack, against the enemy's Break. Tap here.",
+		"Your first reel stops on Attack, against the enemy's Break.",
 		"The second card is Defend. Tap the reels.",
-		"Break beats its Defend. Tap here.",
+		"Break beats its Defend.",
 		"The last card is Attack. Tap the reels.",
 		"Defend beats its Attack. Watch the round!",
 		"Well done! Now the enemy hides its moves.",
@@ -27,15 +27,15 @@ public static class Tutorials
 		"Blocking fills your special meter.",
 		"Three moves alike in a round make a combo.",
 		"Each reel answers the card in its place.",
-		"Tap here for the next cards.",
+		"Next come new cards.",
 		"Watch the cards, then tap the reels.",
-		"Block its first attack. Tap here.",
+		"Block its first attack.",
 		"The second card is another Attack. Tap the reels.",
-		"Block it too. Tap here.",
+		"Block it too.",
 		"The last card is Defend. Tap the reels.",
 		"Break it. Watch the round!",
-		"From now on the enemy picks for itself. Tap here.",
-		"Your meter is full: tap Special!"
+		"Now the enemy picks for itself, and your meter is full: tap Special!",
+		"A special strikes with all three moves."
 	};
 
 	static readonly string[] Steps =
@@ -63,12 +63,12 @@ public static class Tutorials
 		"Attacks: Normal, Fast and Charge. Tap the screen.",
 		"Fast attacks strike first; charge attacks fill your meter.",
 		"Open the Attack menu.",
-		"Fight!",
+		"Fight: pick your moves from the menus.",
 		"Defence: Block, Taunt and Counter. Tap the screen.",
 		"Open the Defend menu.",
-		"Fight!",
+		"Fight: pick your moves from the menus.",
 		"Throws: Break, Damage Break and Health Break. Open the Throw menu.",
-		"Fight!"
+		"Fight: pick your moves from the menus."
 	};
 
 	[Level(2)]
