@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 // The story's tutorial battles, each a whole battle scene (BattleScene.Build) with its tutorial.
@@ -5,8 +6,9 @@ using UnityEngine;
 // Manager when the slot machine wakes and subscribes to OnStateChange. Its dialog panels (one a
 // step; the tutorial of a Missions[1] node starts at the step the battle sets) and its three
 // buttons: a tap on the dialog, a tap on the reels (the slot machine's OnNext, which stops them at
-// the scripted times), and the dialog's OK at step 6, off until the battle turns it on. Level 7: the step tutorial (TutorialController), a panel a TutorialStates step, the
-// screen tap, and the spin and Attack/Defend/Throw buttons, which also tell it a step is done.
+// the scripted times), and the dialog's OK at step 6, off until the battle turns it on.
+// Level 7: the step tutorial (TutorialController), a panel a TutorialStates step, the screen tap,
+// and the spin and Attack/Defend/Throw buttons, which also tell it that a step is done.
 public static class Tutorials
 {
 	static readonly string[] Dialogs =
@@ -121,7 +123,7 @@ public static class Tutorials
 	static BoxCollider Done(GameObject button, GameObject tutorial)
 	{
 		UIButtonEvent e = button.GetComponent<UIButtonEvent>();
-		e.targets = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Append(e.targets, new TargetObject { target = tutorial, functionName = "OnNextPress" }));
+		e.targets = e.targets.Append(new TargetObject { target = tutorial, functionName = "OnNextPress" }).ToArray();
 		return button.GetComponent<BoxCollider>();
 	}
 
