@@ -41,6 +41,9 @@ public class MissionController : MonoBehaviour
 		Game.Manager.P1Sub = Character.Manager.GetCharacter(3);
 		Game.Manager.P2Sub = Character.Manager.GenerateCharacter(enemyLevel, enemyLevel, new int[] {11, 13, 14});
 		Game.BattleArena = Arena.Manager.GetArena(missionStage);
+		// A random fight is an arcade fight, as the world map's Random button makes it.
+		Game.Mode = GameModes.Arcade;
+		Game.P2Index = System.Array.IndexOf(Character.Manager.Characters, enemySheet);
 		
 		Game.Manager.LoadLevel(Arena.Manager.GetIndex(missionStage));
 	}

@@ -18,6 +18,19 @@ public class ScenePartsTests
 	}
 
 	[Fact]
+	public void NumberButtonsPlayTheirFramesBackThenSendTheirNumber()
+	{
+		using (TestGame game = new TestGame())
+		{
+			game.Run("tap Arcade", "wait 2.5", "tap Golem");
+			Assert.Contains("sprite Arcade/Enemies/Golem: Button 3", game.Run("show"));
+			Assert.NotEqual(10, Game.P2Index);
+			Assert.Contains("sprite Arcade/Enemies/Golem: Button 1", game.Run("wait 0.2", "show"));
+			Assert.Equal(10, Game.P2Index);
+		}
+	}
+
+	[Fact]
 	public void MenuButtonsPlayTheirClickThroughAudio()
 	{
 		using (TestGame game = new TestGame())

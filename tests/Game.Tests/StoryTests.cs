@@ -235,6 +235,7 @@ public class StoryTests
 	{
 		using (TestGame game = new TestGame())
 		{
+			Host.Seed(1);
 			game.Run("tap Story", "wait 2.5");
 			string name = Text("Random Mission/Name");
 			int level = int.Parse(Text("Random Mission/Level").Substring(3));
@@ -246,6 +247,9 @@ public class StoryTests
 			Assert.Equal(arena.levelIndex, Application.loadedLevel);
 			Assert.Equal(name, Game.Manager.P2.Name);
 			Assert.Equal(level, Game.Manager.P2.Level);
+			Assert.Contains("Banner/Text: You Win", Win(game));
+			game.Run("wait 1", "tap Exit", "wait 3");
+			Assert.Equal(4, Application.loadedLevel);
 		}
 	}
 
