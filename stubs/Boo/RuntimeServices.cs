@@ -23,29 +23,6 @@ namespace Boo.Lang.Runtime
 			return string.Concat(Text(lhs), rhs);
 		}
 
-		// String concatenation when either side is a string, numeric addition otherwise.
-		public static object op_Addition(object lhs, object rhs)
-		{
-			if (lhs is string || rhs is string) return string.Concat(Text(lhs), Text(rhs));
-			if (lhs is IConvertible && rhs is IConvertible)
-			{
-				TypeCode a = Type.GetTypeCode(lhs.GetType()), b = Type.GetTypeCode(rhs.GetType());
-				if (IsIntegral(a) && IsIntegral(b))
-				{
-					if (a == TypeCode.Int64 || b == TypeCode.Int64 || a == TypeCode.UInt32 || b == TypeCode.UInt32 || a == TypeCode.UInt64 || b == TypeCode.UInt64)
-						return Convert.ToInt64(lhs, CultureInfo.InvariantCulture) + Convert.ToInt64(rhs, CultureInfo.InvariantCulture);
-					return Convert.ToInt32(lhs, CultureInfo.InvariantCulture) + Convert.ToInt32(rhs, CultureInfo.InvariantCulture);
-				}
-				if (a == TypeCode.Decimal || b == TypeCode.Decimal)
-					return Convert.ToDecimal(lhs, CultureInfo.InvariantCulture) + Convert.ToDecimal(rhs, CultureInfo.InvariantCulture);
-				if (a == TypeCode.Double || b == TypeCode.Double)
-					return Convert.ToDouble(lhs, CultureInfo.InvariantCulture) + Convert.ToDouble(rhs, CultureInfo.InvariantCulture);
-				if (a == TypeCode.Single || b == TypeCode.Single)
-					return Convert.ToSingle(lhs, CultureInfo.InvariantCulture) + Convert.ToSingle(rhs, CultureInfo.InvariantCulture);
-			}
-			throw new InvalidOperationException("Operator '+' cannot be used with " + TypeName(lhs) + " and " + TypeName(rhs) + ".");
-		}
-
 		// Returns value when it already is a toType (or is null); otherwise converts it as
 		// UnityScript's implicit conversions do: numbers, enums, and user-defined conversions.
 		public static object Coerce(object value, Type toType)
@@ -72,11 +49,6 @@ namespace Boo.Lang.Runtime
 						if (p.Length == 1 && p[0].ParameterType.IsAssignableFrom(from)) return m;
 					}
 			return null;
-		}
-
-		static bool IsIntegral(TypeCode c)
-		{
-			return c >= TypeCode.SByte && c <= TypeCode.UInt64;
 		}
 
 		static string Text(object o)

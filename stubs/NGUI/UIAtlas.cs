@@ -14,11 +14,6 @@ public class UIAtlas : MonoBehaviour
 		public Sprite()
 		{
 		}
-
-		public Sprite(string name)
-		{
-			this.name = name;
-		}
 	}
 
 	[SerializeField] private List<Sprite> sprites = new List<Sprite>();

@@ -1,11 +1,11 @@
 // Stand-in for NGUI 2.x's UIGrid (not NGUI's code): lays its active children out in order, one
-// cell apart, in rows (Horizontal) or columns (Vertical) of maxPerLine (0 = one line).
+// cell apart, in rows (Horizontal) of maxPerLine (0 = one line).
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
+	public enum Arrangement { Horizontal }
 
 	public Arrangement arrangement = Arrangement.Horizontal;
 	public int maxPerLine = 0;

@@ -21,9 +21,6 @@ public abstract class UITweener : MonoBehaviour
 	float mFactor = 0f;
 	bool mForward = true;
 
-	// Raw (uneased) position of the tween, 0 = from, 1 = to.
-	public float factor { get { return mFactor; } }
-
 	// Runs from the current factor toward 1 (forward) or 0 (reverse).
 	public void Play(bool forward)
 	{

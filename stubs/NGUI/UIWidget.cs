@@ -5,18 +5,11 @@ using UnityEngine;
 public class UIWidget : MonoBehaviour
 {
 	[SerializeField] private Color mColor = Color.white;
-	[SerializeField] private int mDepth = 0;
 
 	public Color color
 	{
 		get { return mColor; }
 		set { mColor = value; }
-	}
-
-	public int depth
-	{
-		get { return mDepth; }
-		set { mDepth = value; }
 	}
 
 	public virtual void MakePixelPerfect()

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): legacy Animation with named clips, their
 // time, speed, wrap mode, queue and AnimationEvents (sent as messages to the animated object).
 // There are no curves: a clip is a name, a length and its events.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,7 +9,6 @@ namespace UnityEngine
 	{
 		Default = 0,
 		Once = 1,
-		Clamp = 1,
 		Loop = 2,
 		PingPong = 4,
 		ClampForever = 8
@@ -37,8 +35,6 @@ namespace UnityEngine
 		public Object objectReferenceParameter { get; set; }
 
 		public SendMessageOptions messageOptions { get; set; }
-
-		public AnimationState animationState { get; internal set; }
 	}
 
 	public sealed class AnimationClip : Object
@@ -51,16 +47,6 @@ namespace UnityEngine
 		public float length { get; set; }
 
 		public WrapMode wrapMode { get; set; }
-
-		public AnimationEvent[] events
-		{
-			get { return eventList.ToArray(); }
-			set
-			{
-				eventList.Clear();
-				if (value != null) foreach (AnimationEvent e in value) AddEvent(e);
-			}
-		}
 
 		public void AddEvent(AnimationEvent evt)
 		{
@@ -92,12 +78,6 @@ namespace UnityEngine
 
 		public float length { get { return clip == null ? 0f : clip.length; } }
 
-		public float normalizedTime
-		{
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
-		}
-
 		// Playing; false pauses the state where it is.
 		public bool enabled
 		{
@@ -121,7 +101,7 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class Animation : Behaviour, IEnumerable
+	public sealed class Animation : Behaviour
 	{
 		readonly List<AnimationState> states = new List<AnimationState>();
 		readonly List<AnimationState> queue = new List<AnimationState>();
@@ -154,12 +134,6 @@ namespace UnityEngine
 			}
 			s.clip = clip;
 			s.wrapMode = clip == null ? WrapMode.Default : clip.wrapMode;
-		}
-
-		public AnimationClip GetClip(string name)
-		{
-			AnimationState s = this[name];
-			return s == null ? null : s.clip;
 		}
 
 		public bool isPlaying
@@ -223,13 +197,6 @@ namespace UnityEngine
 			foreach (AnimationState s in states.ToArray()) StopState(s);
 		}
 
-		public void Stop(string name)
-		{
-			queue.Clear();
-			foreach (AnimationState s in states.ToArray())
-				if (s.name == name) StopState(s);
-		}
-
 		// Stopping rewinds; a queued copy goes away.
 		void StopState(AnimationState s)
 		{
@@ -241,8 +208,6 @@ namespace UnityEngine
 				queue.Remove(s);
 			}
 		}
-
-		public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
 
 		internal override void EngineEnable()
 		{
@@ -320,7 +285,6 @@ namespace UnityEngine
 			foreach (AnimationEvent e in s.clip.EventList.ToArray())
 			{
 				if (e.time > to || e.time < from || (e.time == from && !inclusive)) continue;
-				e.animationState = s;
 				Engine.SendAnimationEvent(go, e);
 				if (s.generation != generation || destroyed) return false;
 			}
@@ -335,7 +299,6 @@ namespace UnityEngine
 			{
 				AnimationEvent e = list[i];
 				if (e.time < to || e.time > from || (e.time == from && !inclusive)) continue;
-				e.animationState = s;
 				Engine.SendAnimationEvent(go, e);
 				if (s.generation != generation || destroyed) return false;
 			}

@@ -24,14 +24,6 @@ namespace UnityEngine
 			set { if (go == null) base.name = value; else go.name = value; }
 		}
 
-		public string tag
-		{
-			get { return go.tag; }
-			set { go.tag = value; }
-		}
-
-		public bool CompareTag(string tag) { return go.CompareTag(tag); }
-
 		public Animation animation { get { return go.animation; } }
 
 		public Camera camera { get { return go.camera; } }
@@ -40,21 +32,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
 
-		public Component[] GetComponents(Type type) { return go.GetComponents(type); }
-
 		public T[] GetComponents<T>() where T : Component { return go.GetComponents<T>(); }
-
-		public Component GetComponentInChildren(Type type) { return go.GetComponentInChildren(type); }
-
-		public T GetComponentInChildren<T>() where T : Component { return go.GetComponentInChildren<T>(); }
-
-		public Component[] GetComponentsInChildren(Type type) { return go.GetComponentsInChildren(type); }
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return go.GetComponentsInChildren(type, includeInactive); }
-
-		public T[] GetComponentsInChildren<T>() where T : Component { return go.GetComponentsInChildren<T>(); }
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return go.GetComponentsInChildren<T>(includeInactive); }
 
 		public void SendMessage(string methodName) { go.SendMessage(methodName); }
 
@@ -63,14 +41,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
 
 		public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
-
-		public void BroadcastMessage(string methodName) { go.BroadcastMessage(methodName); }
-
-		public void BroadcastMessage(string methodName, object parameter) { go.BroadcastMessage(methodName, parameter); }
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { go.BroadcastMessage(methodName, parameter, options); }
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { go.BroadcastMessage(methodName, options); }
 
 		// Engine-side hooks for the engine's own components.
 		internal virtual void EngineEnable() { }
@@ -108,24 +78,14 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName) { return Engine.StartCoroutine(this, methodName, false, null); }
 
-		public Coroutine StartCoroutine(string methodName, object value) { return Engine.StartCoroutine(this, methodName, true, value); }
-
 		// Stops the coroutines of this behaviour that were started by that name.
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
 
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 
-		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
 
-		public void CancelInvoke() { Engine.CancelInvokes(this, null); }
-
 		public void CancelInvoke(string methodName) { Engine.CancelInvokes(this, methodName); }
-
-		public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 
 		internal override void CopyFrom(Component original, Dictionary<Object, Object> map)
 		{

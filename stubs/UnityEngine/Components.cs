@@ -65,8 +65,6 @@ namespace UnityEngine
 			startedAt = Time.unscaledTime;
 		}
 
-		public void Stop() { playing = false; }
-
 		internal override void EngineDisable() { playing = false; }
 
 		internal override void CopyFrom(Component original, Dictionary<Object, Object> map)
@@ -86,13 +84,10 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 
-		public bool isTrigger { get; set; }
-
 		internal override void CopyFrom(Component original, Dictionary<Object, Object> map)
 		{
 			Collider c = (Collider)original;
 			enabled = c.enabled;
-			isTrigger = c.isTrigger;
 		}
 	}
 
@@ -113,25 +108,9 @@ namespace UnityEngine
 
 	public sealed class ParticleSystem : Component
 	{
-		bool playing;
-
-		public bool isPlaying { get { return playing; } }
-
 		public void Play() { Play(true); }
 
-		public void Play(bool withChildren)
-		{
-			playing = true;
-			if (withChildren) foreach (ParticleSystem p in go.GetComponentsInChildren<ParticleSystem>(true)) p.playing = true;
-		}
-
-		public void Stop() { Stop(true); }
-
-		public void Stop(bool withChildren)
-		{
-			playing = false;
-			if (withChildren) foreach (ParticleSystem p in go.GetComponentsInChildren<ParticleSystem>(true)) p.playing = false;
-		}
+		public void Play(bool withChildren) { }
 	}
 
 	public sealed class Projector : Behaviour
@@ -148,6 +127,5 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		public Material() { }
 	}
 }

@@ -22,20 +22,12 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		internal int level = -1;
 		internal bool done;
 
 		public bool isDone { get { return done; } }
-
-		public float progress { get { return done ? 1f : 0f; } }
-
-		public int priority { get; set; }
 	}
 
 	public sealed class Coroutine : YieldInstruction

@@ -47,8 +47,7 @@ namespace UnityEngine
 				return null;
 			}
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type needed in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (needed != null && go.GetComponent(needed) == null) AddComponent(go, needed);
+				if (rc.m_Type0 != null && go.GetComponent(rc.m_Type0) == null) AddComponent(go, rc.m_Type0);
 			Component c = Create(type);
 			if (c == null) return null;
 			Attach(go, c);

@@ -200,13 +200,6 @@ namespace UnityEngine
 			invokes.RemoveAll(inv => inv.cancelled);
 		}
 
-		internal static bool IsInvoking(MonoBehaviour mb, string name)
-		{
-			foreach (PendingInvoke inv in invokes)
-				if (inv.owner == (object)mb && !inv.cancelled && (name == null || inv.name == name)) return true;
-			return false;
-		}
-
 		// Due invokes in time order, each at most once a frame; a repeating one is rescheduled
 		// before it runs, so an exception does not stop it and CancelInvoke inside it works.
 		static void InvokePhase()

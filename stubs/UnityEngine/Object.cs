@@ -18,10 +18,6 @@ namespace UnityEngine
 			set { objectName = value; }
 		}
 
-		public int GetInstanceID() { return id; }
-
-		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
-
 		// A destroyed object counts as null, as in Unity.
 		internal static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
 
@@ -57,8 +53,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj) { Engine.DestroyLater(obj, 0f); }
 
 		public static void Destroy(Object obj, float t) { Engine.DestroyLater(obj, t); }
-
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target) { Engine.KeepOnLoad(target); }
 

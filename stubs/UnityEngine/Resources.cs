@@ -27,13 +27,7 @@ namespace UnityEngine
 	{
 		readonly byte[] data;
 
-		public TextAsset() : this(new byte[0]) { }
-
-		public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text)) { }
-
 		internal TextAsset(byte[] data) { this.data = data; }
-
-		public byte[] bytes { get { return data; } }
 
 		// UTF-8, without a byte order mark.
 		public string text
@@ -44,8 +38,6 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(data, skip, data.Length - skip);
 			}
 		}
-
-		public override string ToString() { return text; }
 	}
 
 	// One key space of int, float and string values. The file, read at first use and written by
@@ -94,10 +86,6 @@ namespace UnityEngine
 		}
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-		public static void DeleteKey(string key) { Values.Remove(key); }
-
-		public static void DeleteAll() { Values.Clear(); }
 
 		public static void Save()
 		{
