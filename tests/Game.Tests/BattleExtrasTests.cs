@@ -22,7 +22,7 @@ public class BattleExtrasTests
 
 	// Once the enemy's cards have turned into its actions, they are made these; then the player's
 	// three picks through the menus (menu, action, ...).
-	public static void Round(TestGame game, ActionTypes[] enemy, params string[] picks)
+	internal static void Round(TestGame game, ActionTypes[] enemy, params string[] picks)
 	{
 		Until(game, () => BattleController.P2Action[2] != ActionTypes.None);
 		enemy.CopyTo(BattleController.P2Action, 0);
