@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 // Marks the panel that takes every touch while it is open (the notification dialog): a tap
@@ -60,6 +58,16 @@ public static class Ui
 		e.targets = new TargetObject[] { new TargetObject { target = target, functionName = function, param = param } };
 		button.AddComponent<UIButtonManagedSound>().audioClip = ClickClip;
 		Label(button, "Label", name);
+		return button;
+	}
+
+	// A second handler the button's UIButtonEvent also sends, as a scene's button could name several.
+	public static GameObject AlsoSend(GameObject button, GameObject target, string function, int param = 0)
+	{
+		UIButtonEvent e = button.GetComponent<UIButtonEvent>();
+		List<TargetObject> targets = new List<TargetObject>(e.targets);
+		targets.Add(new TargetObject { target = target, functionName = function, param = param });
+		e.targets = targets.ToArray();
 		return button;
 	}
 
@@ -128,34 +136,5 @@ public static class Ui
 			clip.AddEvent(new AnimationEvent { time = Convert.ToSingle(events[i]), functionName = (string)events[i + 1] });
 		anim.AddClip(clip, name);
 		return clip;
-	}
-
-	// Every inspector field the builder left empty that only shows something gets a blank
-	// placeholder (a child named after the field); empty arrays and lists stay empty, not null.
-	public static T Fill<T>(T component) where T : Component
-	{
-		for (Type type = component.GetType(); type != null && type.Assembly != typeof(GameObject).Assembly && type.Assembly != typeof(UILabel).Assembly; type = type.BaseType)
-		{
-			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
-			{
-				if (field.IsDefined(typeof(System.NonSerializedAttribute)) || field.GetValue(component) != null) continue;
-				Type t = field.FieldType;
-				object blank = null;
-				if (t == typeof(GameObject)) blank = Obj(field.Name, component.gameObject);
-				else if (t == typeof(Transform)) blank = Obj(field.Name, component.gameObject).transform;
-				else if (t == typeof(AudioClip)) blank = ClickClip;
-				else if (t == typeof(UITweener)) blank = Tween<TweenScale>(Obj(field.Name, component.gameObject), 0.2f);
-				else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t.Assembly != typeof(Session).Assembly && !typeof(MonoBehaviour).IsAssignableFrom(t) || t == typeof(UILabel) || t == typeof(UISprite) || t == typeof(UITexture) || t == typeof(UISlider) || t.IsSubclassOf(typeof(UITweener)) || t == typeof(UIGrid) || t == typeof(UIPanel))
-				{
-					Component c = Obj(field.Name, component.gameObject).AddComponent(t);
-					if (c is UITweener) ((UITweener)c).enabled = false;
-					blank = c;
-				}
-				else if (t.IsArray) blank = Array.CreateInstance(t.GetElementType(), 0);
-				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) blank = Activator.CreateInstance(t);
-				if (blank != null) field.SetValue(component, blank);
-			}
-		}
-		return component;
 	}
 }

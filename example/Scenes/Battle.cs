@@ -108,12 +108,7 @@ public static class BattleScene
 	// A menu button that toggles its menu (and closes the others), and the menu's action buttons.
 	private static TweenScale Menu(GameObject parent, string name, GameObject ui, string toggle, string scale, params string[] actions)
 	{
-		GameObject button = Ui.Button(parent, name, ui, toggle);
-		button.GetComponent<UIButtonEvent>().targets = new[]
-		{
-			new TargetObject { target = ui, functionName = toggle },
-			new TargetObject { target = ui, functionName = scale }
-		};
+		Ui.AlsoSend(Ui.Button(parent, name, ui, toggle), ui, scale);
 		GameObject menu = Ui.Obj(name + " Actions", parent);
 		for (int i = 0; i < actions.Length; i += 2)
 			Ui.Button(menu, actions[i], ui, actions[i + 1]);
@@ -217,8 +212,7 @@ public static class BattleScene
 		panel.P1DefenseProgress = Ui.Slider(experience, "Defense Progress", null, null, 0);
 		panel.P1BreakProgress = Ui.Slider(experience, "Break Progress", null, null, 0);
 		Ui.Button(experience, "Upgrade", root, "OnUpgrade");
-		GameObject exit = Ui.Button(details, "Exit", root, "OnExit");
-		exit.GetComponent<UIButtonEvent>().targets = new[] { exit.GetComponent<UIButtonEvent>().targets[0], new TargetObject { target = parent, functionName = "RateUs" } };
+		Ui.AlsoSend(Ui.Button(details, "Exit", root, "OnExit"), parent, "RateUs");
 		foreach (GameModes mode in System.Enum.GetValues(typeof(GameModes)))
 			Ui.Label(root, mode + " Caption", mode + " Result").gameObject.AddComponent<ToggleOnStartup>().mode = mode;
 		panel.UpgradesUI = Ui.Obj("Upgrades", root);

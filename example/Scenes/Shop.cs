@@ -26,8 +26,7 @@ public static class Shop
 		alien.character3dHolder = Ui.Obj("Model", aliens);
 		Ui.AnimatedButton(aliens, "Fighter Pass", aliens, "OnItemSelect", 15);
 		// The bundle selects its offer and character 0, whose purchase unlocks every fighter.
-		GameObject bundle = Ui.Button(aliens, "Fighter Bundle", aliens, "OnItemSelect", 30);
-		bundle.GetComponent<UIButtonEvent>().targets = new[] { bundle.GetComponent<UIButtonEvent>().targets[0], new TargetObject { target = aliens, functionName = "OnCharacterSelect" } };
+		Ui.AlsoSend(Ui.Button(aliens, "Fighter Bundle", aliens, "OnItemSelect", 30), aliens, "OnCharacterSelect");
 		GameObject fighters = Ui.Obj("Fighters", aliens);
 		CharacterSheet[] roster = GameData.Load<CharacterSheet[]>("Characters");
 		for (int i = 1; i < roster.Length; i++) Ui.AnimatedButton(fighters, roster[i].Name, aliens, "OnCharacterSelect", i);
@@ -107,8 +106,7 @@ public static class Shop
 			Expand expand = row.AddComponent<Expand>();
 			Ui.AnimatedButton(row, Packs[i], list, "Select", i);
 			expand.Info = Ui.Label(row, "Info", Packs[i] + " for your account.");
-			GameObject buy = Ui.Button(row, "Buy " + Packs[i], row, "ProcessPurchase");
-			buy.GetComponent<UIButtonEvent>().targets = new[] { buy.GetComponent<UIButtonEvent>().targets[0], new TargetObject { target = coins, functionName = "GetCoins", param = i } };
+			GameObject buy = Ui.AlsoSend(Ui.Button(row, "Buy " + Packs[i], row, "ProcessPurchase"), coins, "GetCoins", i);
 			expand.ButtonImage = buy.AddComponent<UISprite>();
 			expand.BuyLabel = buy.transform.Find("Label").GetComponent<UILabel>();
 			expand.ProcessWindow = window;

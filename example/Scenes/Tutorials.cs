@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 
 // The story's tutorial battles, each a whole battle scene (BattleScene.Build) with its tutorial.
@@ -122,9 +121,7 @@ public static class Tutorials
 	// A battle button that also tells the tutorial its step is done (OnNextPress).
 	static BoxCollider Done(GameObject button, GameObject tutorial)
 	{
-		UIButtonEvent e = button.GetComponent<UIButtonEvent>();
-		e.targets = e.targets.Append(new TargetObject { target = tutorial, functionName = "OnNextPress" }).ToArray();
-		return button.GetComponent<BoxCollider>();
+		return Ui.AlsoSend(button, tutorial, "OnNextPress").GetComponent<BoxCollider>();
 	}
 
 	static GameObject Help(GameObject parent, string name, string text)
