@@ -57,7 +57,8 @@ public class Session
 		foreach (Type type in typeof(Game).Assembly.GetTypes())
 		{
 			if (type.IsGenericTypeDefinition) continue;
-			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			FieldInfo[] fields = type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			foreach (FieldInfo field in fields)
 			{
 				if (field.IsLiteral || field.IsInitOnly) continue;
 				object value = field.GetValue(null);
@@ -68,7 +69,7 @@ public class Session
 			}
 			// A random generator made once per process from a fixed seed (BattleController's
 			// battleRandom) is made again by the type's initializer, as a new process makes it.
-			if (!first && type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Any(f => f.FieldType == typeof(System.Random)))
+			if (!first && fields.Any(f => f.FieldType == typeof(System.Random)))
 				type.TypeInitializer.Invoke(null, null);
 		}
 	}
