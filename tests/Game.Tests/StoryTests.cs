@@ -1,15 +1,9 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 public class StoryTests
 {
-	static int Count(string screen, string text)
-	{
-		return Regex.Matches(screen, Regex.Escape(text)).Count;
-	}
-
 	static string Text(string path)
 	{
 		return Session.Find(path).GetComponent<UILabel>().text;
@@ -53,11 +47,11 @@ public class StoryTests
 		{
 			string screen = game.Run("tap Story", "wait 2.5", "show");
 			Assert.Contains("Mission List/Header/Title: Story", screen);
-			Assert.Equal(15, Count(screen, "/Number: Mission "));
+			Assert.Equal(15, TestGame.Count(screen, "/Number: Mission "));
 			Assert.Contains("Mission(Clone)/Number: Mission 2:\n  label  Mission List/Grid/Mission(Clone)/Name: Training Day\n  label  Mission List/Grid/Mission(Clone)/Setting: The Academy\n  sprite Mission List/Grid/Mission(Clone)/Boss: Training Ground Portrait\n  sprite Mission List/Grid/Mission(Clone)/Go: btn_green2", screen);
-			Assert.Equal(3, Count(screen, "Go: btn_green2"));
-			Assert.Equal(12, Count(screen, "Go: btn_grayllocked"));
-			Assert.Equal(3, Count(screen, "Mission(Clone)/Go/Label: Go"));
+			Assert.Equal(3, TestGame.Count(screen, "Go: btn_green2"));
+			Assert.Equal(12, TestGame.Count(screen, "Go: btn_grayllocked"));
+			Assert.Equal(3, TestGame.Count(screen, "Mission(Clone)/Go/Label: Go"));
 			Assert.DoesNotContain("Check", screen);
 
 			game.Run("tap Exit", "wait 2.5");
@@ -109,7 +103,7 @@ public class StoryTests
 			{
 				string screen = again.Run("tap Story", "wait 2.5", "show");
 				Assert.Contains("Mission(Clone)/Check: Check\n  sprite Mission List/Grid/Mission(Clone)/Go: btn_green2\n  label  Mission List/Grid/Mission(Clone)/Number: Mission 2:", screen);
-				Assert.Equal(4, Count(screen, "Go: btn_green2"));
+				Assert.Equal(4, TestGame.Count(screen, "Go: btn_green2"));
 				screen = again.Run("tap Mission(Clone)/Go#3", "wait 2.5", "tap Skip", "wait 2.5", "show");
 				Assert.Contains("Node 1/Check: Check", screen);
 				Assert.DoesNotContain("Lock", screen);
@@ -321,7 +315,7 @@ public class StoryTests
 			{
 				screen = again.Run("tap Story", "wait 2.5", "show");
 				Assert.Contains("Mission(Clone)/Check: Check\n  sprite Mission List/Grid/Mission(Clone)/Go: btn_green2\n  label  Mission List/Grid/Mission(Clone)/Number: Mission 4:", screen);
-				Assert.Equal(1, Count(screen, "Check: Check"));
+				Assert.Equal(1, TestGame.Count(screen, "Check: Check"));
 				screen = again.Run("tap Mission(Clone)/Go#3", "wait 2.5", "tap Skip", "wait 2.5", "show");
 				Assert.Contains("Node 1/Check: Check", screen);
 				Assert.Contains("Node 2/Check: Check", screen);

@@ -30,6 +30,12 @@ public class TestGame : IDisposable
 		return Session.Screen();
 	}
 
+	// How many times the screen holds the text.
+	public static int Count(string screen, string text)
+	{
+		return System.Text.RegularExpressions.Regex.Matches(screen, System.Text.RegularExpressions.Regex.Escape(text)).Count;
+	}
+
 	// The same save file opened again, as a second start of the program.
 	public TestGame Restart()
 	{

@@ -1,14 +1,8 @@
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 public class TutorialTests
 {
-	static int Count(string screen, string text)
-	{
-		return Regex.Matches(screen, Regex.Escape(text)).Count;
-	}
-
 	// A button tapped n times, past the half-second lock of the step tutorial.
 	static string Taps(TestGame game, string button, int n)
 	{
@@ -53,13 +47,13 @@ public class TutorialTests
 			Assert.Equal(7, Application.loadedLevel);
 			Assert.Same(Campaign.Manager.Missions[0].Nodes[0], Campaign.CurrentNode);
 			Assert.Contains("Tutorial/Step 0/Text: Welcome to the training hall.", screen);
-			Assert.Equal(1, Count(screen, "Tutorial/Step "));
+			Assert.Equal(1, TestGame.Count(screen, "Tutorial/Step "));
 
 			// The screen taps tell of the cards while they are dealt, shown and shuffled.
 			screen = Taps(game, "Screen Tap", 4);
 			Assert.Equal(TutorialStates.Tutorial4, Game.TutorialState);
 			Assert.Contains("Tutorial/Step 4/Text: ", screen);
-			Assert.Equal(1, Count(screen, "Tutorial/Step "));
+			Assert.Equal(1, TestGame.Count(screen, "Tutorial/Step "));
 			game.Run("wait 8", "tap Screen Tap", "wait 0.6");
 			Assert.Equal(ActionTypes.Break, BattleController.P2Action[0]);
 			Assert.Contains("not tappable: Screen Tap", OutputAfter(game, "tap Screen Tap"));
@@ -122,7 +116,7 @@ public class TutorialTests
 			// Step 5 deals the scripted cards: the enemy's Break, Defend and Attack.
 			screen = Taps(game, "Next", 5);
 			Assert.Equal(5, tutorial.Index);
-			Assert.Equal(1, Count(screen, "Dialog/Step "));
+			Assert.Equal(1, TestGame.Count(screen, "Dialog/Step "));
 			screen = game.Run("wait 2", "show");
 			Assert.Contains("Card 1/Icon: IconBlock", screen);
 			Assert.Contains("Card 2/Icon: IconBreak", screen);
@@ -180,7 +174,7 @@ public class TutorialTests
 			Assert.Equal(tutorialIndex, TutorialHandler.Manager.tutorialIndex);
 			Assert.Equal(step, TutorialHandler.Manager.Index);
 			Assert.Contains("Dialog/Step " + step + "/Text: ", screen);
-			Assert.Equal(1, Count(screen, "Dialog/Step "));
+			Assert.Equal(1, TestGame.Count(screen, "Dialog/Step "));
 			// The reels turn from the start, except in the card and slot tutorial.
 			Assert.Equal(tutorialIndex > 0, BattleController.Manager.slotMachineBTN.enabled);
 		}
