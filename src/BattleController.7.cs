@@ -120,8 +120,6 @@ public partial class BattleController : MonoBehaviour {
 			{
 				if(P1Animator.isAnimating == false)
 				{
-					// Both revive branches write to the P1 damage labels; only the animation clip
-					// ("LeftDamageInOut" here, "RightDamageInOut" for P2) tells the sides apart.
 					// "[00FF00]" is an NGUI colour tag that shows the gain in green.
 					BattleController.Manager.P1DamageType.text = HealthText;
 					BattleController.Manager.P1Damage.text = "[00FF00]+" + Game.Manager.P1.ReviveHealth + "[-]";
@@ -148,9 +146,9 @@ public partial class BattleController : MonoBehaviour {
 			{
 				if(P2Animator.isAnimating == false)
 				{
-					BattleController.Manager.P1DamageType.text = HealthText;
-					BattleController.Manager.P1Damage.text = "[00FF00]+" + Game.Manager.P2.ReviveHealth + "[-]";
-					BattleController.Manager.P1DamageIndicator.animation.Play("RightDamageInOut");
+					BattleController.Manager.P2DamageType.text = HealthText;
+					BattleController.Manager.P2Damage.text = "[00FF00]+" + Game.Manager.P2.ReviveHealth + "[-]";
+					BattleController.Manager.P2DamageIndicator.animation.Play("RightDamageInOut");
 					Game.Manager.P2Health = Game.Manager.P2.ReviveHealth;
 					Game.Manager.P2.ReviveHealth = 0;
 					P2Animator.PlayGroup(AnimGroup.Charge);

@@ -130,11 +130,9 @@ public partial class BattleController : MonoBehaviour
 			{
 				if(!P2Animator.isAnimating)
 				{
-					// Player 2's revive text reuses player 1's damage labels, with the
-					// RightDamageInOut clip used to tell the two apart.
-					Manager.P1DamageType.text = HealthText;
-					Manager.P1Damage.text = "[00FF00]+" + Game.Manager.P2.ReviveHealth + "[-]";
-					Manager.P1DamageIndicator.animation.Play("RightDamageInOut");
+					Manager.P2DamageType.text = HealthText;
+					Manager.P2Damage.text = "[00FF00]+" + Game.Manager.P2.ReviveHealth + "[-]";
+					Manager.P2DamageIndicator.animation.Play("RightDamageInOut");
 					Game.Manager.P2Health = Game.Manager.P2.ReviveHealth;
 					Game.Manager.P2.ReviveHealth = 0;
 					P2Animator.PlayGroup(AnimGroup.Charge);

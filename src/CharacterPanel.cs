@@ -145,9 +145,12 @@ public class CharacterPanel : MonoBehaviour {
 			}
 			Game.Manager.LoadLevel(18);
 		}
+		else if(gameMode == GameModes.Multiplayer) {
+			Game.Manager.LoadLevel(5);
+		}
 		
 		// Coins are added after the level load is requested, so the gain or loss applies whichever
-		// mode branch ran, or none.
+		// mode branch ran.
 		Game.Manager.AddCoins(AddedCoins); // coin gain or loss
 	}
 	

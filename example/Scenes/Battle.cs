@@ -84,9 +84,7 @@ public static class BattleScene
 			Set(battle, side.ToLower() + "ComboInOut", combo.GetComponent<Animation>());
 			Set(battle, side.ToLower() + "ComboLabel", Ui.Label(combo, "Label"));
 		}
-		// P1's indicator tells OnDamageEnd at the end of its left-hand clip, and shows P2's revive
-		// with the right-hand one (BattleControllerCS).
-		Ui.Clip(battle.P1DamageIndicator, "RightDamageInOut", 1f);
+		// P1's indicator tells OnDamageEnd at the end of its clip.
 		battle.P1DamageIndicator.AddComponent<EventRelay>().target = ui;
 
 		battle.BeamDown = Ui.Add<ParticleSystem>("Beam Down", bars);

@@ -215,8 +215,11 @@ public class BattleExtrasTests
 			Until(game, () => BattleController.Manager.BattleState == BattleStates.Revive);
 			Assert.Equal(AnimGroup.Dazed, Animator("P2").CurrentAnim);
 			Assert.NotEqual(AnimGroup.Dazed, Animator("P1").CurrentAnim);
-			Until(game, () => Game.Manager.P2Health == 10);
+			string screen = Until(game, () => Game.Manager.P2Health == 10);
 			Assert.Equal(BattleStates.Action, BattleController.Manager.BattleState);
+			// Its gain shows on the enemy's side.
+			Assert.Contains("P2 Damage/Amount: [00FF00]+10[-]", screen);
+			Assert.DoesNotContain("P1 Damage/Amount: [00FF00]+10[-]", screen);
 		}
 	}
 

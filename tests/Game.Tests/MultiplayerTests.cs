@@ -68,7 +68,7 @@ public class MultiplayerTests
 			Assert.Equal(PlayerSides.P2, Game.PlayerSide);
 			// The peer is ready first: Go turns to Go, and the player's Go goes on at once.
 			string screen = game.Run("wait 1");
-			Assert.Contains("Character Select/Go/Label: Go", screen);
+			Assert.Contains("Character Select/P2/Name: Volt", screen);
 			screen = game.Run("tap Go", "wait 0.7");
 			Assert.Contains("Stage Select/Go/Label: Wait", screen);
 			Assert.DoesNotContain("Stage Select/Name", screen);
@@ -163,6 +163,13 @@ public class MultiplayerTests
 			screen = BattleTests.Fight(game);
 			Assert.Matches("Banner/Text: You (Win|Lose)", screen);
 			Assert.Contains("Results/Details/Name: Blaze", screen);
+
+			// Exit pays the battle's coins once and leaves for the lobby, still linked to the peer.
+			int coins = Game.Coins;
+			screen = game.Run("tap Exit", "wait 3", "tap Exit");
+			Assert.StartsWith("level 5", screen);
+			Assert.Equal(coins + (int)(Game.CoinsGained * (BattleController.HasWon ? 1 : 0.5f)), Game.Coins);
+			Assert.Contains("Character Select/P2/Name: Volt", screen);
 		}
 	}
 
