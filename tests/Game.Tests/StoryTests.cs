@@ -48,7 +48,7 @@ public class StoryTests
 			string screen = game.Run("tap Story", "wait 2.5", "show");
 			Assert.Contains("Mission List/Header/Title: Story", screen);
 			Assert.Equal(15, TestGame.Count(screen, "/Number: Mission "));
-			Assert.Contains("Mission(Clone)/Number: Mission 2:\n  label  Mission List/Grid/Mission(Clone)/Name: Training Day\n  label  Mission List/Grid/Mission(Clone)/Setting: The Academy\n  sprite Mission List/Grid/Mission(Clone)/Boss: Training Ground Portrait\n  sprite Mission List/Grid/Mission(Clone)/Go: btn_green2", screen);
+			Assert.Contains("Mission(Clone)/Number: Mission 2:\n  label  Mission List/Grid/Mission(Clone)/Name: Training Day\n  label  Mission List/Grid/Mission(Clone)/Setting: The Academy\n  sprite Mission List/Grid/Mission(Clone)/Boss: Harbor Docks Portrait\n  sprite Mission List/Grid/Mission(Clone)/Go: btn_green2", screen);
 			Assert.Equal(3, TestGame.Count(screen, "Go: btn_green2"));
 			Assert.Equal(12, TestGame.Count(screen, "Go: btn_grayllocked"));
 			Assert.Equal(3, TestGame.Count(screen, "Mission(Clone)/Go/Label: Go"));
@@ -229,16 +229,18 @@ public class StoryTests
 	{
 		using (TestGame game = new TestGame())
 		{
-			Host.Seed(1);
+			Host.Seed(3);
 			game.Run("tap Story", "wait 2.5");
 			string name = Text("Random Mission/Name");
 			int level = int.Parse(Text("Random Mission/Level").Substring(3));
-			ArenaEntry arena = Arena.Arenas[Text("Random Mission/Arena")];
+			string arena = Text("Random Mission/Arena");
 			Assert.Contains(name, new[] { "Brute", "Golem" });
 			Assert.InRange(level, 1, 4);
 			Assert.Matches("^Lv:[0-9]+$", Text("Random Mission/Random Level"));
 			game.Run("tap Random Mission/Go", "wait 2.5");
-			Assert.Equal(arena.levelIndex, Application.loadedLevel);
+			// One of the stage select's two arenas, never a training one of the story's tutorials.
+			Assert.Equal(arena == "Bellwood City" ? 3 : 6, Application.loadedLevel);
+			Assert.Equal(arena, Game.BattleArena.Name);
 			Assert.Equal(name, Game.Manager.P2.Name);
 			Assert.Equal(level, Game.Manager.P2.Level);
 			Assert.Contains("Banner/Text: You Win", Win(game));
