@@ -129,7 +129,7 @@ public class StoryTests
 
 			game.Run("tap Next", "wait 0.3", "tap Next", "wait 6");
 			string screen = game.Run("show");
-			Assert.Contains("Character Left: Kai", screen);
+			Assert.Contains("Character Left: Pell", screen);
 			Assert.Contains("Character Right: Mira", screen);
 			Assert.Contains("Name Left: Mira", screen);
 			Assert.Contains("Dialogue RightText: Today you learn the cards and the reels.", screen);
@@ -137,7 +137,7 @@ public class StoryTests
 			Assert.Equal(466, Session.Find("Sprite Right(DialogueHeaderBG)").transform.localScale.x);
 
 			game.Run("wait 0.3", "tap Next", "wait 0.5");
-			Assert.Contains("Name Left: Kai", game.Run("show"));
+			Assert.Contains("Name Left: Pell", game.Run("show"));
 			Assert.Equal(-466, Session.Find("Sprite Right(DialogueHeaderBG)").transform.localScale.x);
 			game.Run("wait 0.3", "tap Next", "wait 2.5");
 			Assert.Equal(8, Application.loadedLevel);
@@ -152,10 +152,10 @@ public class StoryTests
 		{
 			StartMission(game, 3);
 			game.Run("tap Next");
-			Assert.Equal("Rook's crew is back on the streets.", Text("Dialogue Text"));
+			Assert.Equal("Sevrik's crew is back on the streets.", Text("Dialogue Text"));
 			game.Run("wait 0.3", "tap Next");
 			Assert.Equal("T", Text("Dialogue RightText"));
-			Assert.Contains("Name Left: Kai", game.Run("wait 0.2", "show"));
+			Assert.Contains("Name Left: Pell", game.Run("wait 0.2", "show"));
 			Assert.Equal(11, Application.loadedLevel);
 		}
 	}
