@@ -29,7 +29,7 @@ public class MainMenuTests
 		using (TestGame game = new TestGame())
 		{
 			game.Run("tap Support", "wait 0.3", "tap More Apps", "wait 0.3", "tap Privacy");
-			Assert.Equal(new[] { "customersupport", "moreapps" }, Game.Manager.GetComponent<MunerisPlugin>().reports);
+			Assert.EndsWith("[plug-in] Report: customersupport\n[plug-in] Report: moreapps\n", game.Output.ToString());
 			Assert.Contains("Privacy Policy/Text: Privacy Policy", game.Run("show"));
 			game.Run("key escape");
 			Assert.False(Game.Manager.PrivacyPolicy.activeSelf);

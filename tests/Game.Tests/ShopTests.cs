@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -161,11 +160,10 @@ public class ShopTests
 		using (TestGame game = Shop("Coins"))
 		{
 			int coins = Game.Coins;
-			MunerisPlugin plugin = Game.Manager.GetComponent<MunerisPlugin>();
 			game.Run("tap Free Coins", "wait 0.3");
-			Assert.Equal("offers", plugin.reports.Last());
+			Assert.EndsWith("[plug-in] Report: offers\n", game.Output.ToString());
 			game.Run("wait 0.3");
-			Assert.Equal(new[] { "offers", "offerwall" }, plugin.reports.Skip(plugin.reports.Count - 2));
+			Assert.EndsWith("[plug-in] Report: offers\n[plug-in] Report: offerwall\n", game.Output.ToString());
 			Assert.Equal(coins, Game.Coins);
 		}
 	}

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -9,9 +8,9 @@ public class StoryTests
 		return Session.Find(path).GetComponent<UILabel>().text;
 	}
 
-	static int Reports(string line)
+	static int Reports(TestGame game, string line)
 	{
-		return Game.Manager.GetComponent<MunerisPlugin>().reports.Count(r => r == line);
+		return TestGame.Count(game.Output.ToString(), "[plug-in] Report: " + line + "\n");
 	}
 
 	// The story from the main menu to mission n's starting dialogue.
@@ -95,9 +94,9 @@ public class StoryTests
 			Campaign.Manager.Missions[2].Nodes[1].Unlocked = true;
 			Campaign.DisplayAd = true;
 			game.Run("tap Story", "wait 2.5");
-			Assert.Equal(2, Reports("story"));
+			Assert.Equal(2, Reports(game, "story"));
 			game.Run("tap Exit", "wait 2.5", "tap Story", "wait 2.5");
-			Assert.Equal(3, Reports("story"));
+			Assert.Equal(3, Reports(game, "story"));
 
 			using (TestGame again = game.Restart())
 			{
@@ -294,7 +293,7 @@ public class StoryTests
 			Assert.Contains("Banner/Text: You Win", Win(game));
 			Assert.True(Campaign.Manager.Missions[2].Nodes[0].Finished);
 			string screen = game.Run("tap Exit", "wait 3", "show");
-			Assert.Equal(1, Reports("FINISH_MISSION[Mission 3][Raptor]"));
+			Assert.Equal(1, Reports(game, "FINISH_MISSION[Mission 3][Raptor]"));
 			Assert.Equal(MapStates.Mission3, Game.MapState);
 			Assert.Contains("Mission3 Map(Clone)/Node 1/Check: Check", screen);
 			Assert.DoesNotContain("Lock", screen);
@@ -307,8 +306,8 @@ public class StoryTests
 			screen = game.Run("tap Exit", "wait 3", "show");
 			Assert.Equal(11, Application.loadedLevel);
 			Assert.Equal(DialogueStates.Mission3End, Game.DialogueState);
-			Assert.Equal(1, Reports("Finish3rdMission"));
-			Assert.Equal(1, Reports("FINISH_MISSION[Mission 3]"));
+			Assert.Equal(1, Reports(game, "Finish3rdMission"));
+			Assert.Equal(1, Reports(game, "FINISH_MISSION[Mission 3]"));
 			Assert.Equal(1, PlayerPrefs.GetInt("MissionsCompleted"));
 			Assert.Contains("Rate Us/Message: Like this game? Please rate it.", screen);
 			Assert.DoesNotContain("Rate Us", game.Run("tap Close", "show"));
@@ -340,7 +339,7 @@ public class StoryTests
 			Assert.False(Campaign.Manager.Missions[2].Nodes[0].Finished);
 			Assert.False(Campaign.Manager.Missions[2].Nodes[1].Unlocked);
 			Assert.Equal(MapStates.Mission3, Game.MapState);
-			Assert.Equal(0, Reports("FINISH_MISSION[Mission 3][Raptor]"));
+			Assert.Equal(0, Reports(game, "FINISH_MISSION[Mission 3][Raptor]"));
 		}
 	}
 
