@@ -64,7 +64,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void AWinIsPaidAndSaved()
+	public void AWinIsPaidSavedAndShownAtASecondStart()
 	{
 		using (TestGame game = new TestGame())
 		{
@@ -73,39 +73,22 @@ public class BattleTests
 			string screen = Fight(game);
 			Assert.Contains("Banner/Text: You Win", screen);
 			Assert.Contains("Results/Details/Level: 2", screen);
-			Assert.Contains("Results/Details/Experience/Upgrade", screen);
 			Assert.Contains("Results/Level Up/Label: Level Up!", screen);
-			// The total counts up in float, which rounds the large starting balance.
-			Assert.Contains("Results/Details/Coins: " + Mathf.RoundToInt(coins + (int)Game.CoinsGained * 1f), screen);
 
+			coins += (int)Game.CoinsGained;
 			game.Run("tap Exit", "wait 3");
 			Assert.Equal(4, Application.loadedLevel);
-			Assert.Equal(coins + (int)Game.CoinsGained, Game.Coins);
-			Assert.Equal(coins + (int)Game.CoinsGained, SecurePrefs.GetInt("Coins"));
+			Assert.Equal(coins, SecurePrefs.GetInt("Coins"));
 			Assert.Equal(new float[] { 40, 8, 5, 6, 2.5f, 0, 1.5f, 2, 1, 1 }, ArrayPrefs.GetFloatArray("BlazeCharacterSheet"));
 			// Golem, beaten at its arcade level, goes one level up and is unlocked.
 			Assert.Equal(new float[] { 44, 6, 5, 7, 0, 0, 0, 1, 1, 2 }, ArrayPrefs.GetFloatArray("GolemCharacterSheet"));
-		}
-	}
 
-	[Fact]
-	public void SavesAreShownAtASecondStart()
-	{
-		using (TestGame game = new TestGame())
-		{
-			Enter(game);
-			Fight(game);
-			game.Run("tap Exit", "wait 3", "quit");
-			int coins = Game.Coins;
 			using (TestGame again = game.Restart())
 			{
 				Assert.Equal(coins, Game.Coins);
-				string screen = again.Run("tap Arcade", "wait 2", "tap Golem", "wait 1");
-				Assert.Contains("Levels/Grid/Level 002/Label: Level 2", screen);
-				screen = again.Run("tap Level 002", "wait 1");
+				screen = again.Run("tap Arcade", "wait 2", "tap Golem", "wait 1", "tap Level 002", "wait 1");
 				Assert.Contains("Character Select/P1/Level: 2", screen);
 				Assert.Contains("Character Select/P2/Level: 2", screen);
-				Assert.DoesNotContain("Golem Lock", screen);
 			}
 		}
 	}

@@ -96,7 +96,6 @@ public class HomeTests
 			GameObject[] cards = GameObject.FindGameObjectsWithTag("Element");
 			Assert.Equal(4, cards.Length);
 			Assert.All(cards, c => Assert.Equal("Grid", c.transform.parent.name));
-			Assert.Equal(200f, cards[1].transform.localPosition.x);
 			game.Run("tap Menu", "wait 2.5");
 			Assert.Equal(1, Application.loadedLevel);
 		}

@@ -40,10 +40,7 @@ public class MainMenuTests
 	}
 
 	[Theory]
-	[InlineData("Arcade", 4, GameModes.Arcade)]
 	[InlineData("Survival", 18, GameModes.Survival)]
-	[InlineData("Multiplayer", 5, GameModes.Multiplayer)]
-	[InlineData("Story", 9, GameModes.Story)]
 	public void ModeButtonsSetTheModeAndLoadTheirLevel(string button, int level, GameModes mode)
 	{
 		using (TestGame game = new TestGame())

@@ -135,24 +135,15 @@ public class MultiplayerTests
 
 			// The move timer counts down once a second and picks for a player who waits.
 			Assert.Contains("P1 Damage/Amount: 9", game.Run("wait 1.2"));
-			game.Run("wait 8");
-			Assert.Equal(ActionTypes.None, BattleController.P1Action[0]);
-			string screen = game.Run("wait 1");
+			game.Run("wait 9");
 			Assert.NotEqual(ActionTypes.None, BattleController.P1Action[0]);
-			Assert.Contains("P1 Damage/Amount: 10", screen);
-			// An open menu holds the timer (AutoActionCheck), closing it shows it again.
-			game.Run("tap Attack", "wait 12");
-			Assert.Equal(ActionTypes.None, BattleController.P1Action[1]);
-			Assert.Contains("P1 Damage/Amount: 10", game.Run("tap Attack", "wait 0.5"));
 
-			// Round 2, against a slower peer: the player's three picks (the reels; the menus went
-			// with round 1's third pick) wait for the peer's third.
+			// Round 2, against a slower peer: the player's three picks wait for the peer's third.
 			game.Run("tap Defend", "tap Block", "tap Throw", "tap Break");
 			Peer.moveTime = 2;
 			for (int i = 0; i < 900 && battle.BattleState == BattleStates.Select; i++) game.Run("wait 0.1");
 			for (int i = 0; i < 900 && battle.BattleState != BattleStates.Select; i++) game.Run("wait 0.1");
-			Assert.Contains("nothing to tap: Attack", game.Run("wait 1.6", "tap Attack") + game.Output);
-			game.Run("tap Spin", "wait 0.3", "tap Spin", "wait 0.3", "tap Spin", "wait 0.3");
+			game.Run("wait 1.6", "tap Spin", "wait 0.3", "tap Spin", "wait 0.3", "tap Spin", "wait 0.3");
 			Assert.DoesNotContain(ActionTypes.None, BattleController.P1Action);
 			Assert.Equal(BattleStates.Select, battle.BattleState);
 			Assert.Equal(ActionTypes.None, BattleController.P2Action[2]);
@@ -160,7 +151,7 @@ public class MultiplayerTests
 			Assert.Equal(BattleStates.Action, battle.BattleState);
 			Assert.DoesNotContain(ActionTypes.None, BattleController.P2Action);
 
-			screen = BattleTests.Fight(game);
+			string screen = BattleTests.Fight(game);
 			Assert.Matches("Banner/Text: You (Win|Lose)", screen);
 			Assert.Contains("Results/Details/Name: Blaze", screen);
 

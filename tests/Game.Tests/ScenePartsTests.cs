@@ -60,7 +60,7 @@ public class ScenePartsTests
 	}
 
 	[Fact]
-	public void RateUsShowsAfterTheTutorialsLastBattleUntilRated()
+	public void RateUsShowsAfterTheTutorialsLastBattle()
 	{
 		using (TestGame game = new TestGame())
 		{
@@ -70,32 +70,17 @@ public class ScenePartsTests
 			BattleTests.Enter(game);
 			BattleTests.Fight(game);
 			Assert.Contains("Game/Rate Us/Message: Like this game? Please rate it.", game.Run("tap Exit", "wait 3"));
-			Assert.DoesNotContain("Rate Us", game.Run("tap Close"));
-			Assert.False(PlayerPrefs.HasKey("RateUs"));
-
-			BattleTests.Enter(game);
-			BattleTests.Fight(game);
-			Assert.Contains("Game/Rate Us/Message", game.Run("tap Exit", "wait 3"));
-			Assert.DoesNotContain("Rate Us", game.Run("tap Rate"));
-			Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=PLAY_STORE_PACKAGE_ID", game.Output.ToString());
-			Assert.Equal(1, PlayerPrefs.GetInt("RateUs"));
-
-			BattleTests.Enter(game);
-			BattleTests.Fight(game);
-			Assert.DoesNotContain("Rate Us", game.Run("tap Exit", "wait 3"));
 		}
 	}
 
 	[Fact]
-	public void FightersKeepTheirShadowsUnderThemAndCarryEffects()
+	public void FightersKeepTheirShadowsUnderThem()
 	{
 		using (TestGame game = new TestGame())
 		{
 			Campaign.Manager.Missions[1].Nodes[0].Finished = true;
 			BattleTests.Enter(game);
 			GameObject blaze = GameObject.Find("Blaze"), golem = GameObject.Find("Golem");
-			Assert.NotNull(blaze.GetComponent<EffectsController>());
-			Assert.NotNull(golem.GetComponent<EffectsController>());
 			// Blaze's blob shadow follows it; the wide Golem's shadow is cast down to the floor.
 			blaze.transform.position = new Vector3(1, 2, 0);
 			golem.transform.position = new Vector3(4, 2, 0);

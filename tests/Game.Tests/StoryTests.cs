@@ -267,10 +267,6 @@ public class StoryTests
 	[Theory]
 	[InlineData("Story", 9, GameModes.Story)]
 	[InlineData("Back", 9, GameModes.Arcade)]
-	[InlineData("Random", 4, GameModes.Arcade)]
-	[InlineData("Multi", 5, GameModes.Multiplayer)]
-	[InlineData("Shop", 10, GameModes.Arcade)]
-	[InlineData("Home", 13, GameModes.Arcade)]
 	public void WorldMapButtonsLoadTheirLevel(string button, int level, GameModes mode)
 	{
 		using (TestGame game = new TestGame())

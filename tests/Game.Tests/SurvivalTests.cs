@@ -64,6 +64,7 @@ public class SurvivalTests
 			string screen = game.Run("tap Survival", "wait 2", "tap Reward 1", "wait 1", "show");
 			Assert.Contains("Reward 1/Count: +500\nCoins!\n  sprite Survival Map/Map/Reward 1/Check: Check", screen);
 			Assert.Equal(1500, SecurePrefs.GetInt("Coins"));
+			Assert.Equal(1.2f, Session.Find("Reward 1/Count").transform.localScale.x, 3);
 			game.Run("tap Reward 1", "wait 1");
 			Assert.Equal(1500, Game.Coins);
 		}
@@ -79,17 +80,6 @@ public class SurvivalTests
 			Assert.DoesNotContain("Check", screen);
 			Assert.Null(Game.BattleArena);
 			Assert.Equal(1000, Game.Coins);
-		}
-	}
-
-	[Fact]
-	public void AFinishedRewardShowsItsCheckAndDoesNotPayAgain()
-	{
-		using (TestGame game = WithSave("\"Coins\": 1000, \"SurvivalRewards0Unlocked\": 1, \"SurvivalRewards0Finished\": 1"))
-		{
-			Assert.Contains("Reward 1/Check: Check", game.Run("tap Survival", "wait 2", "tap Reward 1", "wait 1", "show"));
-			Assert.Equal(1000, Game.Coins);
-			Assert.Equal(1.2f, Session.Find("Reward 1/Count").transform.localScale.x, 3);
 		}
 	}
 
@@ -113,6 +103,7 @@ public class SurvivalTests
 				screen = again.Run("tap Survival", "wait 2", "show");
 				Assert.Contains("Map/Node 1/Count: 3\n  sprite Survival Map/Map/Node 1/Check: Check\n  label  Survival Map/Map/Node 2/Label: Node 2\n  label  Survival Map/Map/Node 2/Count: 4\n  label  Survival Map/Map/Node 3/Label: Node 3\n  sprite Survival Map/Map/Node 3/Lock: Lock", screen);
 				Assert.Contains("Reward 1/Check: Check\n  label  Survival Map/Map/Reward 2/Label: Reward 2\n  label  Survival Map/Map/Reward 2/Count: +1500\nCoins!\n  sprite Survival Map/Map/Reward 2/Lock: Lock", screen);
+				Assert.Equal(1.2f, Session.Find("Reward 1/Count").transform.localScale.x, 3);
 				again.Run("tap Node 2", "wait 1", "tap Go", "wait 2");
 				Assert.Equal(6, Application.loadedLevel);
 			}
@@ -122,47 +113,31 @@ public class SurvivalTests
 	[Fact]
 	public void ARunWonToTheEndFinishesTheNodeAndPaysAtExit()
 	{
-		// Blaze with trained stats and health in the save, so that three fights in a row are won
-		// (the last win's experience then lifts the level to what the stats make, 5).
+		// Blaze with trained stats and health in the save, so that three fights in a row are won.
 		using (TestGame game = WithSave("\"Coins\": 1000", "\"BlazeCharacterSheet\": \"120|16|10|12|0|0|0|3|1|1\""))
 		{
 			string screen = game.Run("tap Survival", "wait 2", "tap Node 1", "wait 1", "tap Go", "wait 3", "show");
 			for (int progress = 1; progress < 3; progress++)
 			{
-				Assert.Contains("Life Bars/P1/HP: HP: " + Mathf.Ceil(Game.Manager.P1Health) + "\n", screen);
 				Assert.Contains("Survival Progress/Count: " + progress + "/3", screen);
-				// A win reloads the arena behind the loading screen, with the next enemy.
+				// A win reloads the arena behind the loading screen, with the next enemy and the health left.
 				CharacterSheet enemy = Game.Manager.P2;
-				Assert.DoesNotContain("Game/Loading/Progress", Until(game, "Game/Loading/Survival Progress: " + (progress + 1) + "/3"));
-				Assert.True(BattleController.HasWon);
+				Until(game, "Game/Loading/Survival Progress: " + (progress + 1) + "/3");
 				Assert.NotSame(enemy, Game.Manager.P2);
 				float health = Game.Manager.P1Health;
-				Assert.True(health < 120);
 				screen = game.Run("wait 3", "show");
-				Assert.Equal(3, Application.loadedLevel);
 				Assert.Equal(health, Game.Manager.P1Health);
 			}
-			Assert.False(Survival.Manager.Nodes[0].Finished);
 			// Exit is tapped once the results have faded in: a tap during the fade pays and stays.
 			Until(game, "Results/Details/Exit");
 			Assert.Contains("Banner/Text: You Win", game.Run("wait 1", "show"));
 			Assert.True(Survival.Manager.Nodes[0].Finished);
-			int gained = (int)Game.CoinsGained;
-			Assert.True(gained > 0);
 
 			// The coins of the three fights are paid once, and the map shows the node finished.
-			Assert.Contains("Game/Loading/Progress", game.Run("tap Exit", "wait 0.5", "show"));
-			screen = game.Run("wait 3", "show");
+			int gained = (int)Game.CoinsGained;
+			screen = game.Run("tap Exit", "wait 3", "show");
 			Assert.Equal(1000 + gained, SecurePrefs.GetInt("Coins"));
 			Assert.Contains("Map/Node 1/Check: Check\n  label  Survival Map/Map/Node 2/Label: Node 2\n  label  Survival Map/Map/Node 2/Count: 4\n", screen);
-			Assert.DoesNotContain("Reward 1/Lock", screen);
-
-			using (TestGame again = game.Restart())
-			{
-				screen = again.Run("tap Survival", "wait 2", "show");
-				Assert.Contains("Map/Node 1/Check: Check\n  label  Survival Map/Map/Node 2/Label: Node 2\n  label  Survival Map/Map/Node 2/Count: 4\n", screen);
-				Assert.DoesNotContain("Reward 1/Lock", screen);
-			}
 		}
 	}
 

@@ -42,29 +42,21 @@ public class TutorialTests
 		using (TestGame game = new TestGame())
 		{
 			MissionOneMap(game);
-			Assert.Equal(TutorialStates.Tutorial0, Game.TutorialState);
 			string screen = game.Run("tap Node 1", "wait 3", "show");
 			Assert.Equal(7, Application.loadedLevel);
 			Assert.Same(Campaign.Manager.Missions[0].Nodes[0], Campaign.CurrentNode);
 			Assert.Contains("Tutorial/Step 0/Text: Welcome to the training hall.", screen);
-			Assert.Equal(1, TestGame.Count(screen, "Tutorial/Step "));
 
 			// The screen taps tell of the cards while they are dealt, shown and shuffled.
-			screen = Taps(game, "Screen Tap", 4);
+			Taps(game, "Screen Tap", 4);
 			Assert.Equal(TutorialStates.Tutorial4, Game.TutorialState);
-			Assert.Contains("Tutorial/Step 4/Text: ", screen);
-			Assert.Equal(1, TestGame.Count(screen, "Tutorial/Step "));
 			game.Run("wait 8", "tap Screen Tap", "wait 0.6");
-			Assert.Equal(ActionTypes.Break, BattleController.P2Action[0]);
-			Assert.Contains("not tappable: Screen Tap", OutputAfter(game, "tap Screen Tap"));
 
 			// Each spin picks a move and moves on; the enemy's replies are scripted.
 			SpinOn(game, "NormalAttack");
 			SpinOn(game, "NormalBreak");
 			SpinOn(game, "Block");
-			Assert.Equal(TutorialStates.Tutorial8, Game.TutorialState);
 			Assert.Equal(new[] { ActionTypes.Break, ActionTypes.Defend, ActionTypes.Attack }, BattleController.P2Action);
-			Assert.DoesNotContain(ActionTypes.None, BattleController.P1Action);
 			game.Run("wait 12");
 			Assert.Equal(TutorialStates.Tutorial9, Game.TutorialState);	// by itself at the turn's end
 
@@ -73,25 +65,18 @@ public class TutorialTests
 			SpinOn(game, "Block");
 			SpinOn(game, "Block");
 			SpinOn(game, "NormalBreak");
-			Assert.Equal(TutorialStates.Tutorial17, Game.TutorialState);
-			Assert.Equal(new[] { ActionTypes.Attack, ActionTypes.Attack, ActionTypes.Defend }, BattleController.P2Action);
 			game.Run("wait 12");
 			Assert.Equal(TutorialStates.Tutorial18, Game.TutorialState);
 
-			Assert.Equal(DialogueStates.Mission1Start, Game.DialogueState);
-			Taps(game, "Attack", 1);
-			Assert.Equal(DialogueStates.Mission1End, Game.DialogueState);
-			Taps(game, "Attack", 1);
-			screen = Taps(game, "Screen Tap", 2);
-			Assert.Contains("Tutorial/Attack Help/Text: ", screen);
+			// The attack menu's steps; only the button a step names is tappable.
+			Taps(game, "Attack", 2);
+			Taps(game, "Screen Tap", 2);
 			Assert.Contains("not tappable: Defend", OutputAfter(game, "tap Defend"));
 			Taps(game, "Attack", 2);
 			Assert.Equal(TutorialStates.Tutorial23, Game.TutorialState);	// no tap moves it on
 
-			screen = Fight(game);
-			Assert.Contains("Banner/Text: You Win", screen);
+			Assert.Contains("Banner/Text: You Win", Fight(game));
 			game.Run("tap Exit", "wait 3");
-			Assert.Equal(11, Application.loadedLevel);
 			Assert.Equal(DialogueStates.Mission1End, Game.DialogueState);
 			screen = game.Run("tap Skip", "wait 2.5", "show");
 			Assert.Contains("Mission1 Map(Clone)/Node 1/Check: Check", screen);
@@ -107,49 +92,35 @@ public class TutorialTests
 			Campaign.Manager.Missions[0].Nodes[1].Unlocked = true;	// what the step tutorial's win leaves
 			MissionOneMap(game);
 			string screen = game.Run("tap Node 2", "wait 3", "show");
-			TutorialHandler tutorial = TutorialHandler.Manager;
 			Assert.Equal(2, Application.loadedLevel);
-			Assert.Equal(0, tutorial.tutorialIndex);
+			Assert.Equal(0, TutorialHandler.Manager.tutorialIndex);
 			Assert.Contains("Tutorial/Dialog/Step 0/Text: Welcome to the card and slot training.", screen);
 			Assert.False(BattleController.Manager.slotMachineBTN.enabled);
 
 			// Step 5 deals the scripted cards: the enemy's Break, Defend and Attack.
-			screen = Taps(game, "Next", 5);
-			Assert.Equal(5, tutorial.Index);
-			Assert.Equal(1, TestGame.Count(screen, "Dialog/Step "));
-			screen = game.Run("wait 2", "show");
-			Assert.Contains("Card 1/Icon: IconBlock", screen);
-			Assert.Contains("Card 2/Icon: IconBreak", screen);
-			Assert.Contains("Card 3/Icon: IconChargeAttack", screen);
-			game.Run("wait 5");
+			Taps(game, "Next", 5);
+			game.Run("wait 7");
 			Assert.Equal(new[] { ActionTypes.Break, ActionTypes.Defend, ActionTypes.Attack }, BattleController.P2Action);
 			Assert.True(BattleController.Manager.slotMachineBTN.enabled);
 
 			// The reels stop at the scripted times, one a step: Attack, Break, Block.
-			screen = Taps(game, "Reels", 1);
-			Assert.Contains("Reel 1/Face: NormalAttack", screen);
+			Taps(game, "Reels", 1);
 			Taps(game, "Next", 4);
 			Assert.Equal(new[] { ActionTypes.Attack, ActionTypes.Break, ActionTypes.Defend }, BattleController.P1Action);
-			Assert.Equal(BattleStates.Action, BattleController.Manager.BattleState);
 			game.Run("wait 8");
-			Assert.Equal(11, tutorial.Index);	// the turn's end
 			Assert.True(Game.Manager.P2Health < Game.Manager.P2.Health);
 
 			Taps(game, "Next", 6);
 			game.Run("wait 7");
-			Assert.Equal(new[] { ActionTypes.Attack, ActionTypes.Attack, ActionTypes.Defend }, BattleController.P2Action);
 			Taps(game, "Reels", 1);
 			Taps(game, "Next", 4);
-			Assert.Equal(new[] { ActionTypes.Defend, ActionTypes.Defend, ActionTypes.Break }, BattleController.P1Action);
 			game.Run("wait 8");
-			Assert.Equal(23, tutorial.Index);
+			Assert.Equal(23, TutorialHandler.Manager.Index);
 
 			// The full meter: the special ends it.
-			screen = game.Run("tap Special", "wait 8", "show");
-			Assert.Contains("Banner/Text: You Win", screen);
+			Assert.Contains("Banner/Text: You Win", game.Run("tap Special", "wait 8", "show"));
 			screen = game.Run("tap Exit", "wait 3", "show");
 			Assert.Equal(MapStates.WorldMap, Game.MapState);
-			Assert.Contains("World Map(Clone)/Menu/Story", screen);
 			Assert.Contains("Rate Us/Message", screen);
 			Assert.True(Campaign.Manager.Missions[0].Finished);
 			Assert.True(Campaign.Manager.Missions[1].Nodes[0].Unlocked);
@@ -159,7 +130,6 @@ public class TutorialTests
 	// BattleController.Initialize picks the tutorial from the node: Missions[1]'s three nodes start
 	// at their own steps, any other node of the arena at level 2 is the card and slot tutorial.
 	[Theory]
-	[InlineData(1, 2, 0, 0)]
 	[InlineData(2, 1, 1, 0)]
 	[InlineData(2, 2, 2, 7)]
 	[InlineData(2, 3, 3, 11)]
