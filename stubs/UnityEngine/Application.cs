@@ -27,9 +27,10 @@ namespace UnityEngine
 
 		public static bool isPlaying { get { return true; } }
 
-		public static int targetFrameRate { get; set; } = -1;
+		// Nothing is drawn here, so the rate is not kept.
+		public static int targetFrameRate { set { } }
 
-		public static SystemLanguage systemLanguage { get { return Host.Language; } }
+		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
 		public static NetworkReachability internetReachability { get { return Host.Reachability; } }
 

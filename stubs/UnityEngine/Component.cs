@@ -26,7 +26,7 @@ namespace UnityEngine
 
 		public Animation animation { get { return go.animation; } }
 
-		public Camera camera { get { return go.camera; } }
+		public Camera camera { get { return go.GetComponent<Camera>(); } }
 
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 

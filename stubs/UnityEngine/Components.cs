@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): Camera, AudioClip, AudioSource, Collider,
 // BoxCollider, ParticleSystem, Projector and Material. Nothing is rendered or heard: they keep
-// their state (an AudioSource plays for its clip's length).
+// the state that is read back (an AudioSource plays for its clip's length).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,20 +12,9 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (Camera c in allCameras)
-					if (c.go.CompareTag("MainCamera")) return c;
-				return null;
-			}
-		}
-
-		public static Camera[] allCameras
-		{
-			get
-			{
-				List<Camera> list = new List<Camera>();
 				foreach (Object o in Engine.FindObjects(typeof(Camera)))
-					if (((Camera)o).isEnabled) list.Add((Camera)o);
-				return list.ToArray();
+					if (((Camera)o).isEnabled && ((Camera)o).go.tag == "MainCamera") return (Camera)o;
+				return null;
 			}
 		}
 	}
@@ -47,11 +36,12 @@ namespace UnityEngine
 
 		public bool loop { get; set; }
 
-		public bool mute { get; set; }
+		// Nothing is heard here, so mute and minDistance are not kept.
+		public bool mute { set { } }
 
 		public float volume { get; set; } = 1f;
 
-		public float minDistance { get; set; } = 1f;
+		public float minDistance { set { } }
 
 		// Playing for the clip's length after Play (unscaled time), or until Stop when looping.
 		public bool isPlaying
@@ -73,9 +63,7 @@ namespace UnityEngine
 			AudioSource a = (AudioSource)original;
 			clip = a.clip;
 			loop = a.loop;
-			mute = a.mute;
 			volume = a.volume;
-			minDistance = a.minDistance;
 		}
 	}
 
@@ -115,14 +103,8 @@ namespace UnityEngine
 
 	public sealed class Projector : Behaviour
 	{
-		public float orthographicSize { get; set; } = 10f;
-
-		internal override void CopyFrom(Component original, Dictionary<Object, Object> map)
-		{
-			base.CopyFrom(original, map);
-			Projector p = (Projector)original;
-			orthographicSize = p.orthographicSize;
-		}
+		// Nothing is drawn here, so the size is not kept.
+		public float orthographicSize { set { } }
 	}
 
 	public class Material : Object

@@ -154,6 +154,7 @@ namespace UnityEngine
 
 		// ---- Resources ----
 
+		static readonly string resourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 		internal static readonly Dictionary<string, Func<Object>> resourceBuilders = new Dictionary<string, Func<Object>>();
 		static readonly Dictionary<string, Object> resourceCache = new Dictionary<string, Object>();
 		static readonly Dictionary<string, TextAsset> textCache = new Dictionary<string, TextAsset>();
@@ -165,8 +166,8 @@ namespace UnityEngine
 			textCache.Clear();
 		}
 
-		// A TextAsset from ResourcesPath/<path>.txt, else the resource the host registered; type
-		// null for any. A prefab answers for its components and a component for its object.
+		// A TextAsset from Resources/<path>.txt beside the program, else the resource the host
+		// registered; type null for any. A prefab answers for its components and a component for its object.
 		internal static Object LoadResource(string path, Type type)
 		{
 			if (type == null || type.IsAssignableFrom(typeof(TextAsset)))
@@ -174,7 +175,7 @@ namespace UnityEngine
 				TextAsset text;
 				if (!textCache.TryGetValue(path, out text))
 				{
-					string file = Path.Combine(Host.ResourcesPath ?? "", path + ".txt");
+					string file = Path.Combine(resourcesPath, path + ".txt");
 					if (File.Exists(file))
 					{
 						text = new TextAsset(File.ReadAllBytes(file));

@@ -35,8 +35,6 @@ namespace UnityEngine
 			set { tagName = value; }
 		}
 
-		public bool CompareTag(string tag) { return tagName == tag; }
-
 		public bool activeSelf { get { return selfActive; } }
 
 		public bool activeInHierarchy
@@ -83,55 +81,35 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 
-		public Component[] GetComponents(Type type)
+		public T[] GetComponents<T>() where T : Component
 		{
-			List<Component> list = new List<Component>();
+			List<T> list = new List<T>();
 			foreach (Component c in components)
-				if (!c.destroyed && type.IsInstanceOfType(c)) list.Add(c);
+				if (!c.destroyed && c is T) list.Add((T)c);
 			return list.ToArray();
 		}
 
-		public T[] GetComponents<T>() where T : Component { return Cast<T>(GetComponents(typeof(T))); }
-
 		// Unity 4: only components on active objects, depth first, this object first.
-		public Component GetComponentInChildren(Type type)
+		public T GetComponentInChildren<T>() where T : Component
 		{
 			foreach (GameObject g in Engine.Subtree(this))
 			{
 				if (!g.activeInHierarchy) continue;
-				Component c = g.GetComponent(type);
+				T c = g.GetComponent<T>();
 				if (c != null) return c;
 			}
 			return null;
 		}
 
-		public T GetComponentInChildren<T>() where T : Component { return (T)GetComponentInChildren(typeof(T)); }
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+		public T[] GetComponentsInChildren<T>() where T : Component
 		{
-			List<Component> list = new List<Component>();
+			List<T> list = new List<T>();
 			foreach (GameObject g in Engine.Subtree(this))
-				if (includeInactive || g.activeInHierarchy) list.AddRange(g.GetComponents(type));
+				if (g.activeInHierarchy) list.AddRange(g.GetComponents<T>());
 			return list.ToArray();
 		}
 
-		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
-		{
-			return Cast<T>(GetComponentsInChildren(typeof(T), includeInactive));
-		}
-
-		static T[] Cast<T>(Component[] found) where T : Component
-		{
-			T[] result = new T[found.Length];
-			for (int i = 0; i < found.Length; i++) result[i] = (T)found[i];
-			return result;
-		}
-
 		public Animation animation { get { return GetComponent<Animation>(); } }
-
-		public Camera camera { get { return GetComponent<Camera>(); } }
 
 		public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, false, null, SendMessageOptions.RequireReceiver); }
 

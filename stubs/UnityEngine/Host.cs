@@ -22,7 +22,7 @@
 //   Quit()                          OnApplicationQuit to every behaviour of active objects, then
 //                                   OnDisable/OnDestroy as everything is destroyed, then PlayerPrefs.Save().
 //   Reset()                         forgets every object, level builder, resource, time, key, log and the
-//                                   prefs in memory (no script runs); ResourcesPath and PrefsPath are kept.
+//                                   prefs in memory (no script runs); PrefsPath is kept.
 //   SceneObjects()                  live objects of the loaded level and DontDestroyOnLoad ones, creation order.
 //
 // An exception thrown by a script called by the engine is logged (Logs and Errors) and the
@@ -36,16 +36,14 @@ namespace UnityEngine
 	public static class Host
 	{
 		// Settings
-		public static string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 		public static string PrefsPath = DefaultPrefsPath();
-		public static SystemLanguage Language = SystemLanguage.English;
 		public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		// Output
 		public static TextWriter Out = Console.Out;
 		public static List<string> Logs = new List<string>();
 		public static List<string> Errors = new List<string>();
-		public static bool Verbose = Environment.GetEnvironmentVariable("GAME_LOG") == "1";
+		static bool verbose = Environment.GetEnvironmentVariable("GAME_LOG") == "1";
 
 		static string DefaultPrefsPath()
 		{
@@ -78,11 +76,9 @@ namespace UnityEngine
 			Input.Reset();
 			Random.Reset();
 			PlayerPrefs.Forget();
-			Application.targetFrameRate = -1;
-			Language = SystemLanguage.English;
 			Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			Out = Console.Out;
-			Verbose = Environment.GetEnvironmentVariable("GAME_LOG") == "1";
+			verbose = Environment.GetEnvironmentVariable("GAME_LOG") == "1";
 			Logs.Clear();
 			Errors.Clear();
 		}
@@ -95,7 +91,7 @@ namespace UnityEngine
 		{
 			Logs.Add(line);
 			if (error) Errors.Add(line);
-			if (Verbose) Console.Error.WriteLine(line);
+			if (verbose) Console.Error.WriteLine(line);
 		}
 	}
 }
