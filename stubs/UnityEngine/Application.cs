@@ -27,8 +27,7 @@ namespace UnityEngine
 
 		public static bool isPlaying { get { return true; } }
 
-		// Nothing is drawn here, so the rate is not kept.
-		public static int targetFrameRate { set { } }
+		public static int targetFrameRate { get; set; }
 
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 

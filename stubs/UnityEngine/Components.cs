@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): Camera, AudioClip, AudioSource, Collider,
 // BoxCollider, ParticleSystem, Projector and Material. Nothing is rendered or heard: they keep
-// the state that is read back (an AudioSource plays for its clip's length).
+// their state (an AudioSource plays for its clip's length).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -36,12 +36,11 @@ namespace UnityEngine
 
 		public bool loop { get; set; }
 
-		// Nothing is heard here, so mute and minDistance are not kept.
-		public bool mute { set { } }
+		public bool mute { get; set; }
 
 		public float volume { get; set; } = 1f;
 
-		public float minDistance { set { } }
+		public float minDistance { get; set; }
 
 		// Playing for the clip's length after Play (unscaled time), or until Stop when looping.
 		public bool isPlaying
@@ -103,8 +102,7 @@ namespace UnityEngine
 
 	public sealed class Projector : Behaviour
 	{
-		// Nothing is drawn here, so the size is not kept.
-		public float orthographicSize { set { } }
+		public float orthographicSize { get; set; }
 	}
 
 	public class Material : Object
