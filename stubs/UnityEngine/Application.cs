@@ -27,9 +27,9 @@ namespace UnityEngine
 
 		public static bool isPlaying { get { return true; } }
 
-		public static int targetFrameRate { get; set; } = -1;
+		public static int targetFrameRate { get; set; }
 
-		public static SystemLanguage systemLanguage { get { return Host.Language; } }
+		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
 		public static NetworkReachability internetReachability { get { return Host.Reachability; } }
 

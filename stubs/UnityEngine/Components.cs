@@ -12,20 +12,9 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (Camera c in allCameras)
-					if (c.go.CompareTag("MainCamera")) return c;
-				return null;
-			}
-		}
-
-		public static Camera[] allCameras
-		{
-			get
-			{
-				List<Camera> list = new List<Camera>();
 				foreach (Object o in Engine.FindObjects(typeof(Camera)))
-					if (((Camera)o).isEnabled) list.Add((Camera)o);
-				return list.ToArray();
+					if (((Camera)o).isEnabled && ((Camera)o).go.tag == "MainCamera") return (Camera)o;
+				return null;
 			}
 		}
 	}
@@ -51,7 +40,7 @@ namespace UnityEngine
 
 		public float volume { get; set; } = 1f;
 
-		public float minDistance { get; set; } = 1f;
+		public float minDistance { get; set; }
 
 		// Playing for the clip's length after Play (unscaled time), or until Stop when looping.
 		public bool isPlaying
@@ -73,9 +62,7 @@ namespace UnityEngine
 			AudioSource a = (AudioSource)original;
 			clip = a.clip;
 			loop = a.loop;
-			mute = a.mute;
 			volume = a.volume;
-			minDistance = a.minDistance;
 		}
 	}
 
@@ -115,14 +102,7 @@ namespace UnityEngine
 
 	public sealed class Projector : Behaviour
 	{
-		public float orthographicSize { get; set; } = 10f;
-
-		internal override void CopyFrom(Component original, Dictionary<Object, Object> map)
-		{
-			base.CopyFrom(original, map);
-			Projector p = (Projector)original;
-			orthographicSize = p.orthographicSize;
-		}
+		public float orthographicSize { get; set; }
 	}
 
 	public class Material : Object
