@@ -1,27 +1,18 @@
 // Stand-in for the Unity engine (not Unity's code): legacy Animation with named clips, their
-// time, speed, wrap mode, queue and AnimationEvents (sent as messages to the animated object).
-// There are no curves: a clip is a name, a length and its events.
+// time, speed, wrap mode (once or loop), queue and AnimationEvents (sent as messages to the
+// animated object). There are no curves: a clip is a name, a length and its events.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public enum WrapMode
 	{
-		Default = 0,
 		Once = 1,
-		Loop = 2,
-		PingPong = 4,
-		ClampForever = 8
+		Loop = 2
 	}
 
 	public sealed class AnimationEvent
 	{
-		public AnimationEvent()
-		{
-			stringParameter = "";
-			functionName = "";
-		}
-
 		public float time { get; set; }
 
 		public string functionName { get; set; }
@@ -39,9 +30,7 @@ namespace UnityEngine
 
 	public sealed class AnimationClip : Object
 	{
-		readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
-
-		public AnimationClip() { }
+		internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
 
 		// Settable here (Unity computes it from the curves): the host gives each clip its length.
 		public float length { get; set; }
@@ -50,23 +39,19 @@ namespace UnityEngine
 
 		public void AddEvent(AnimationEvent evt)
 		{
-			int i = eventList.Count;
-			while (i > 0 && eventList[i - 1].time > evt.time) i--;
-			eventList.Insert(i, evt);
+			int i = events.Count;
+			while (i > 0 && events[i - 1].time > evt.time) i--;
+			events.Insert(i, evt);
 		}
-
-		internal List<AnimationEvent> EventList { get { return eventList; } }
 	}
 
 	public sealed class AnimationState
 	{
-		internal Animation owner;
+		internal string name;
 		internal bool playing;
 		internal bool fresh;       // started, not yet stepped: events at its start time fire
 		internal bool queuedClone;
-		internal int generation;  // changes on every Play/Stop, so a step interrupted by an event stops
-
-		public string name { get; set; }
+		internal int generation;  // changes on every start and stop, so a step interrupted by an event stops
 
 		public AnimationClip clip { get; internal set; }
 
@@ -74,30 +59,11 @@ namespace UnityEngine
 
 		public float speed { get; set; } = 1f;
 
-		public WrapMode wrapMode { get; set; }
-
-		public float length { get { return clip == null ? 0f : clip.length; } }
-
-		// Playing; false pauses the state where it is.
-		public bool enabled
+		internal void Run(bool on)
 		{
-			get { return playing; }
-			set
-			{
-				if (value && !playing) fresh = true;
-				playing = value;
-				generation++;
-			}
-		}
-
-		internal WrapMode EffectiveWrap
-		{
-			get
-			{
-				if (wrapMode != WrapMode.Default) return wrapMode;
-				if (owner != null && owner.wrapMode != WrapMode.Default) return owner.wrapMode;
-				return WrapMode.Once;
-			}
+			playing = on;
+			fresh = on;
+			generation++;
 		}
 	}
 
@@ -105,12 +71,6 @@ namespace UnityEngine
 	{
 		readonly List<AnimationState> states = new List<AnimationState>();
 		readonly List<AnimationState> queue = new List<AnimationState>();
-
-		public AnimationClip clip { get; set; }
-
-		public bool playAutomatically { get; set; } = true;
-
-		public WrapMode wrapMode { get; set; }
 
 		public AnimationState this[string name]
 		{
@@ -124,16 +84,10 @@ namespace UnityEngine
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
-			AnimationState s = this[newName];
-			if (s == null)
-			{
-				s = new AnimationState();
-				s.owner = this;
-				s.name = newName;
-				states.Add(s);
-			}
+			AnimationState s = new AnimationState();
+			s.name = newName;
 			s.clip = clip;
-			s.wrapMode = clip == null ? WrapMode.Default : clip.wrapMode;
+			states.Add(s);
 		}
 
 		public bool isPlaying
@@ -153,42 +107,28 @@ namespace UnityEngine
 			return false;
 		}
 
-		public bool Play()
-		{
-			if (clip == null) return false;
-			if (this[clip.name] == null) AddClip(clip, clip.name);
-			return Play(clip.name);
-		}
-
 		// Stops the other clips and drops the queue; a clip that is already playing goes on, a
 		// stopped one starts from its time (0 unless set).
-		public bool Play(string animation)
+		public void Play(string animation)
 		{
 			AnimationState s = this[animation];
-			if (s == null) return false;
 			queue.Clear();
 			foreach (AnimationState other in states.ToArray())
 				if (other != s) StopState(other);
-			if (!s.playing) s.enabled = true;
-			return true;
+			if (!s.playing) s.Run(true);
 		}
 
 		// Plays a copy of the clip when every other clip has ended (at once if none plays).
-		public AnimationState PlayQueued(string animation)
+		public void PlayQueued(string animation)
 		{
 			AnimationState original = this[animation];
-			if (original == null) return null;
 			AnimationState copy = new AnimationState();
-			copy.owner = this;
 			copy.name = original.name;
 			copy.clip = original.clip;
-			copy.speed = original.speed;
-			copy.wrapMode = original.wrapMode;
 			copy.queuedClone = true;
 			states.Add(copy);
-			if (!isPlaying) copy.enabled = true;
+			if (!isPlaying) copy.Run(true);
 			else queue.Add(copy);
-			return copy;
 		}
 
 		public void Stop()
@@ -200,18 +140,13 @@ namespace UnityEngine
 		// Stopping rewinds; a queued copy goes away.
 		void StopState(AnimationState s)
 		{
-			s.enabled = false;
+			s.Run(false);
 			s.time = 0f;
 			if (s.queuedClone)
 			{
 				states.Remove(s);
 				queue.Remove(s);
 			}
-		}
-
-		internal override void EngineEnable()
-		{
-			if (playAutomatically && clip != null) Play();
 		}
 
 		// One frame: each playing state moves by dt*speed, firing the events it passes; a clip
@@ -224,7 +159,7 @@ namespace UnityEngine
 			{
 				AnimationState next = queue[0];
 				queue.RemoveAt(0);
-				next.enabled = true;
+				next.Run(true);
 			}
 		}
 
@@ -233,72 +168,39 @@ namespace UnityEngine
 			int generation = s.generation;
 			bool fresh = s.fresh;
 			s.fresh = false;
-			float length = s.length;
+			float length = s.clip.length;
 			float from = s.time;
 			float to = from + dt * s.speed;
-			WrapMode wrap = s.EffectiveWrap;
-			bool looping = (wrap == WrapMode.Loop || wrap == WrapMode.PingPong) && length > 0f;
-			if (s.speed >= 0f)
+			if (s.clip.wrapMode == WrapMode.Loop)
 			{
-				if (looping)
+				while (to >= length)
 				{
-					while (to >= length)
-					{
-						if (!Fire(s, from, length, fresh, generation)) return;
-						from = 0f;
-						fresh = true;
-						to -= length;
-					}
-					s.time = to;
-					Fire(s, from, to, fresh, generation);
-					return;
+					if (!Fire(s, from, length, fresh, generation)) return;
+					from = 0f;
+					fresh = true;
+					to -= length;
 				}
-				if (to < length || wrap == WrapMode.ClampForever && from >= length)
-				{
-					s.time = to < length ? to : length;
-					Fire(s, from, s.time, fresh, generation);
-					return;
-				}
-				s.time = length;
-				if (!Fire(s, from, length, fresh, generation)) return;
-				if (wrap != WrapMode.ClampForever) StopState(s);
+				s.time = to;
+				Fire(s, from, to, fresh, generation);
+				return;
 			}
-			else
+			if (to < length)
 			{
-				if (to > 0f || wrap == WrapMode.ClampForever)
-				{
-					s.time = to > 0f ? to : 0f;
-					FireBackwards(s, s.time, from, fresh, generation);
-					return;
-				}
-				if (!FireBackwards(s, 0f, from, fresh, generation)) return;
-				if (looping) s.time = length;
-				else StopState(s);
+				s.time = to;
+				Fire(s, from, to, fresh, generation);
+				return;
 			}
+			s.time = length;
+			if (Fire(s, from, length, fresh, generation)) StopState(s);
 		}
 
 		// Events with from < time <= to (from <= time on the state's first step); false when an
 		// event played or stopped this state.
 		bool Fire(AnimationState s, float from, float to, bool inclusive, int generation)
 		{
-			if (s.clip == null) return true;
-			foreach (AnimationEvent e in s.clip.EventList.ToArray())
+			foreach (AnimationEvent e in s.clip.events.ToArray())
 			{
 				if (e.time > to || e.time < from || (e.time == from && !inclusive)) continue;
-				Engine.SendAnimationEvent(go, e);
-				if (s.generation != generation || destroyed) return false;
-			}
-			return true;
-		}
-
-		bool FireBackwards(AnimationState s, float to, float from, bool inclusive, int generation)
-		{
-			if (s.clip == null) return true;
-			List<AnimationEvent> list = s.clip.EventList;
-			for (int i = list.Count - 1; i >= 0; i--)
-			{
-				AnimationEvent e = list[i];
-				if (e.time < to || e.time > from || (e.time == from && !inclusive)) continue;
 				Engine.SendAnimationEvent(go, e);
 				if (s.generation != generation || destroyed) return false;
 			}
@@ -308,19 +210,7 @@ namespace UnityEngine
 		internal override void CopyFrom(Component original, Dictionary<Object, Object> map)
 		{
 			base.CopyFrom(original, map);
-			Animation a = (Animation)original;
-			clip = a.clip;
-			playAutomatically = a.playAutomatically;
-			wrapMode = a.wrapMode;
-			foreach (AnimationState s in a.states)
-			{
-				if (s.queuedClone) continue;
-				AddClip(s.clip, s.name);
-				AnimationState copy = this[s.name];
-				copy.speed = s.speed;
-				copy.wrapMode = s.wrapMode;
-				copy.time = s.time;
-			}
+			foreach (AnimationState s in ((Animation)original).states) AddClip(s.clip, s.name);
 		}
 	}
 }
