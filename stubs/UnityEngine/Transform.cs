@@ -5,12 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space
-	{
-		World = 0,
-		Self = 1
-	}
-
 	public class Transform : Component, IEnumerable
 	{
 		internal Transform parentTransform;
@@ -33,8 +27,8 @@ namespace UnityEngine
 
 		public Vector3 position
 		{
-			get { return parentTransform == null ? localPos : parentTransform.TransformPoint(localPos); }
-			set { localPos = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
+			get { return parentTransform == null ? localPos : parentTransform.ToWorld(localPos); }
+			set { localPos = parentTransform == null ? value : parentTransform.ToLocal(value); }
 		}
 
 		public Quaternion rotation
@@ -56,39 +50,25 @@ namespace UnityEngine
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
-		public Vector3 TransformPoint(Vector3 position)
+		// A point in this transform's space to world space, and back.
+		Vector3 ToWorld(Vector3 point)
 		{
-			Vector3 p = localPos + localRot * Vector3.Scale(localScl, position);
-			return parentTransform == null ? p : parentTransform.TransformPoint(p);
+			Vector3 p = localPos + localRot * Vector3.Scale(localScl, point);
+			return parentTransform == null ? p : parentTransform.ToWorld(p);
 		}
 
-		public Vector3 InverseTransformPoint(Vector3 position)
+		Vector3 ToLocal(Vector3 point)
 		{
-			Vector3 p = parentTransform == null ? position : parentTransform.InverseTransformPoint(position);
+			Vector3 p = parentTransform == null ? point : parentTransform.ToLocal(point);
 			return Divide(Quaternion.Inverse(localRot) * (p - localPos), localScl);
 		}
 
-		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
+		static Vector3 Divide(Vector3 v, Vector3 s) { return new Vector3(v.x / s.x, v.y / s.y, v.z / s.z); }
 
-		static Vector3 Divide(Vector3 v, Vector3 s)
-		{
-			return new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
-		}
+		// Along this transform's own axes.
+		public void Translate(Vector3 translation) { position += rotation * translation; }
 
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.World ? translation : TransformDirection(translation);
-		}
-
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-		{
-			Vector3 dir = worldPosition - position;
-			if (dir.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(dir, worldUp);
-		}
+		public void LookAt(Transform target) { rotation = Quaternion.LookRotation(target.position - position); }
 
 		// Setting the parent keeps the world position, rotation and (as far as it can) scale.
 		public Transform parent
@@ -96,7 +76,6 @@ namespace UnityEngine
 			get { return parentTransform; }
 			set
 			{
-				if (value == parentTransform) return;
 				Vector3 worldPos = position;
 				Quaternion worldRot = rotation;
 				Vector3 worldScale = lossyScale;
