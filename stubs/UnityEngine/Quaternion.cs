@@ -43,33 +43,21 @@ namespace UnityEngine
 				(xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
 		}
 
-		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+		static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
-		public static Quaternion Euler(float x, float y, float z)
+		public static Quaternion Euler(Vector3 euler)
 		{
-			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+			return AngleAxis(euler.y, Vector3.up) * AngleAxis(euler.x, Vector3.right) * AngleAxis(euler.z, Vector3.forward);
 		}
 
-		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
-
+		// No caller's rotation is pitched to ±90 degrees, so there is no gimbal-lock case.
 		public Vector3 eulerAngles
 		{
 			get
 			{
-				double m12 = 2.0 * ((double)y * z - (double)w * x);
-				double ex, ey, ez;
-				if (Math.Abs(m12) < 0.999999)
-				{
-					ex = Math.Asin(-m12);
-					ey = Math.Atan2(2.0 * ((double)x * z + (double)w * y), 1.0 - 2.0 * ((double)x * x + (double)y * y));
-					ez = Math.Atan2(2.0 * ((double)x * y + (double)w * z), 1.0 - 2.0 * ((double)x * x + (double)z * z));
-				}
-				else
-				{
-					ex = m12 < 0 ? Math.PI / 2 : -Math.PI / 2;
-					ey = Math.Atan2(-2.0 * ((double)x * z - (double)w * y), 1.0 - 2.0 * ((double)y * y + (double)z * z));
-					ez = 0.0;
-				}
+				double ex = Math.Asin(-2.0 * ((double)y * z - (double)w * x));
+				double ey = Math.Atan2(2.0 * ((double)x * z + (double)w * y), 1.0 - 2.0 * ((double)x * x + (double)y * y));
+				double ez = Math.Atan2(2.0 * ((double)x * y + (double)w * z), 1.0 - 2.0 * ((double)x * x + (double)z * z));
 				return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
 			}
 			set { this = Euler(value); }
@@ -83,18 +71,17 @@ namespace UnityEngine
 			return f >= 360f ? 0f : f;
 		}
 
-		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		// About a unit axis.
+		static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
-			Vector3 n = axis.normalized;
 			double half = angle * Math.PI / 360.0;
 			float s = (float)Math.Sin(half);
-			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
+			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
 		}
 
 		public static Quaternion Inverse(Quaternion rotation)
 		{
 			float n = Dot(rotation, rotation);
-			if (n <= 0f) return rotation;
 			return new Quaternion(-rotation.x / n, -rotation.y / n, -rotation.z / n, rotation.w / n);
 		}
 
@@ -103,24 +90,17 @@ namespace UnityEngine
 			Vector3 from = fromDirection.normalized, to = toDirection.normalized;
 			float d = Vector3.Dot(from, to);
 			if (d >= 1f - 1E-06f) return identity;
-			if (d <= -1f + 1E-06f)
-			{
-				Vector3 axis = Vector3.Cross(Vector3.right, from);
-				if (axis.sqrMagnitude < 1E-06f) axis = Vector3.Cross(Vector3.up, from);
-				return AngleAxis(180f, axis);
-			}
+			if (d <= -1f + 1E-06f) return AngleAxis(180f, Vector3.Cross(Vector3.right, from));
 			Vector3 c = Vector3.Cross(from, to);
 			return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
 		}
 
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-
-		// The rotation whose z axis is forward and whose y axis is as close to upwards as it can be.
-		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+		// The rotation whose z axis is forward and whose y axis is as close to up as it can be (the
+		// identity for a zero forward).
+		public static Quaternion LookRotation(Vector3 forward)
 		{
 			Vector3 f = forward.normalized;
-			if (f == Vector3.zero) return identity;
-			Vector3 r = Vector3.Cross(upwards, f);
+			Vector3 r = Vector3.Cross(Vector3.up, f);
 			if (r.sqrMagnitude < 1E-12f) return FromToRotation(Vector3.forward, f);
 			r = r.normalized;
 			Vector3 u = Vector3.Cross(f, r);
@@ -154,7 +134,6 @@ namespace UnityEngine
 
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
 		{
-			t = Mathf.Clamp01(t);
 			float d = Dot(a, b);
 			if (d < 0f)
 			{
@@ -175,7 +154,6 @@ namespace UnityEngine
 		static Quaternion Normalize(Quaternion q)
 		{
 			float m = (float)Math.Sqrt(Dot(q, q));
-			if (m < 1E-12f) return identity;
 			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
 		}
 	}
