@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): Vector3 with Unity's operators
 // (== is approximate, as in Unity) and helpers.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -26,14 +25,13 @@ namespace UnityEngine
 
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 
-		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
-
-		public Vector3 normalized { get { return Normalize(this); } }
-
-		public static Vector3 Normalize(Vector3 value)
+		public Vector3 normalized
 		{
-			float m = value.magnitude;
-			return m > 1E-05f ? value / m : zero;
+			get
+			{
+				float m = (float)Math.Sqrt(x * x + y * y + z * z);
+				return m > 1E-05f ? new Vector3(x / m, y / m, z / m) : zero;
+			}
 		}
 
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
@@ -49,7 +47,6 @@ namespace UnityEngine
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 		public static bool operator ==(Vector3 lhs, Vector3 rhs) { return (lhs - rhs).sqrMagnitude < 9.99999944E-11f; }
 		public static bool operator !=(Vector3 lhs, Vector3 rhs) { return !(lhs == rhs); }
 
@@ -61,10 +58,5 @@ namespace UnityEngine
 		}
 
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
-		}
 	}
 }
