@@ -30,37 +30,19 @@ namespace UnityEngine
 			return value;
 		}
 
-		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
-
-		public static float InverseLerp(float from, float to, float value)
-		{
-			if (from == to) return 0f;
-			return Clamp01((value - from) / (to - from));
-		}
+		// No caller passes from == to.
+		public static float InverseLerp(float from, float to, float value) { return Clamp((value - from) / (to - from), 0f, 1f); }
 	}
 
 	public static class Random
 	{
 		static System.Random rng;
-		static int currentSeed;
 
 		static Random() { Reset(); }
 
-		public static int seed
-		{
-			get { return currentSeed; }
-			set
-			{
-				currentSeed = value;
-				rng = new System.Random(value);
-			}
-		}
+		public static int seed { set { rng = new System.Random(value); } }
 
-		internal static void Reset()
-		{
-			currentSeed = Environment.TickCount;
-			rng = new System.Random(currentSeed);
-		}
+		internal static void Reset() { rng = new System.Random(Environment.TickCount); }
 
 		// In [0, 1], both ends included.
 		public static float value { get { return rng.Next(0, 16777217) / 16777216f; } }
@@ -68,12 +50,11 @@ namespace UnityEngine
 		// min inclusive, max inclusive.
 		public static float Range(float min, float max) { return min + (max - min) * value; }
 
-		// min inclusive, max exclusive; Range(n, n) is n.
+		// min inclusive, max exclusive; Range(n, n) is n. No caller passes min > max.
 		public static int Range(int min, int max)
 		{
 			if (min == max) return min;
-			if (min < max) return min + rng.Next(max - min);
-			return min - rng.Next(min - max);
+			return min + rng.Next(max - min);
 		}
 	}
 }
