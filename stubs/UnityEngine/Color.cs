@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (not Unity's code): Color.
-using System.Globalization;
-
 namespace UnityEngine
 {
 	public struct Color
@@ -32,10 +30,5 @@ namespace UnityEngine
 		}
 
 		public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-		}
 	}
 }
