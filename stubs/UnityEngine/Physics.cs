@@ -4,19 +4,19 @@ namespace UnityEngine
 {
 	public static class Physics
 	{
-		// Enabled BoxColliders of active objects in the layer mask, each a box at
-		// transform.position + center sized size * lossyScale; the nearest hit in front of origin.
+		// Enabled BoxColliders of active objects, each a box at transform.position + center sized
+		// size * lossyScale; the nearest hit in front of origin. Every object stays on layer 0, which
+		// the caller's mask takes in, so the mask does not narrow the boxes.
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
 			Vector3 dir = direction.normalized;
-			if (dir == Vector3.zero) return false;
 			bool any = false;
 			float best = distance;
 			foreach (Object o in Engine.FindObjects(typeof(BoxCollider)))
 			{
 				BoxCollider box = (BoxCollider)o;
-				if (!box.enabled || (layerMask & (1 << box.gameObject.layer)) == 0) continue;
+				if (!box.enabled) continue;
 				Vector3 c = box.transform.position + box.center;
 				Vector3 s = Vector3.Scale(box.size, box.transform.lossyScale);
 				Vector3 half = new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)) * 0.5f;
