@@ -1,14 +1,9 @@
-// Stand-in for NGUI 2.x's TweenRotation (not NGUI's code): tweens localRotation between two sets
-// of Euler angles.
-using UnityEngine;
-
+// Stand-in for NGUI 2.x's TweenRotation (not NGUI's code): the cards' turn. Nothing sets its
+// angles (the scene's were not kept), so it runs its time, as CardMonte waits for it, but turns
+// nothing.
 public class TweenRotation : UITweener
 {
-	public Vector3 from;
-	public Vector3 to;
-
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		transform.localRotation = Quaternion.Euler(from * (1f - factor) + to * factor);
 	}
 }
