@@ -1,16 +1,15 @@
 // Stand-in for NGUI 2.x's SpringPosition (not NGUI's code): while enabled, pulls localPosition
-// toward target (faster for a larger strength) and disables itself once there.
+// toward target (the gap shrinks e-fold each tenth of a second) and disables itself once there.
 using System;
 using UnityEngine;
 
 public class SpringPosition : MonoBehaviour
 {
-	public Vector3 target = Vector3.zero;
-	public float strength = 10f;
+	public Vector3 target;
 
 	void Update()
 	{
-		float k = 1f - (float)Math.Exp(-strength * Time.deltaTime);
+		float k = 1f - (float)Math.Exp(-10f * Time.deltaTime);
 		Vector3 pos = transform.localPosition;
 		pos = new Vector3(pos.x + (target.x - pos.x) * k, pos.y + (target.y - pos.y) * k, pos.z + (target.z - pos.z) * k);
 		float dx = target.x - pos.x, dy = target.y - pos.y, dz = target.z - pos.z;
