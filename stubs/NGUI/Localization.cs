@@ -1,67 +1,41 @@
-// Stand-in for NGUI 2.x's Localization (not NGUI's code): one language table at a time, loaded
-// from Resources "Other/<Language>" ("Key = Value" lines); Get falls back to the key itself.
+// Stand-in for NGUI 2.x's Localization (not NGUI's code): the component the host puts in level 0,
+// kept across levels. Setting currentLanguage loads Resources "Other/<Language>" ("Key = Value"
+// lines); Get falls back to the key itself.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class Localization : MonoBehaviour
 {
-	static Localization mInstance;
+	static Localization found;
 
-	string mLanguage;
-	Dictionary<string, string> mDictionary = new Dictionary<string, string>();
+	Dictionary<string, string> table = new Dictionary<string, string>();
 
-	// The one Localization: the existing component, else a new persistent "Localization" object.
 	public static Localization instance
 	{
 		get
 		{
-			if (mInstance == null)
-			{
-				mInstance = Object.FindObjectOfType(typeof(Localization)) as Localization;
-				if (mInstance == null)
-				{
-					GameObject go = new GameObject("Localization");
-					mInstance = go.AddComponent(typeof(Localization)) as Localization;
-					Object.DontDestroyOnLoad(go);
-				}
-			}
-			return mInstance;
+			if (found == null) found = Object.FindObjectOfType(typeof(Localization)) as Localization;
+			return found;
 		}
 	}
 
 	void Awake()
 	{
-		if (mInstance == null || mInstance == this)
-		{
-			mInstance = this;
-			DontDestroyOnLoad(gameObject);
-		}
-		else
-		{
-			Destroy(this);
-		}
+		DontDestroyOnLoad(gameObject);
 	}
 
-	void OnDestroy()
-	{
-		if (mInstance == this) mInstance = null;
-	}
-
-	// Setting it loads the table and tells every active object through OnLocalize(Localization).
-	// A language without a file keeps the current table.
+	// Loads the table and tells every active object through OnLocalize(Localization).
 	public string currentLanguage
 	{
-		get { return mLanguage; }
 		set
 		{
-			TextAsset asset = string.IsNullOrEmpty(value) ? null : Resources.Load("Other/" + value, typeof(TextAsset)) as TextAsset;
-			if (asset == null)
+			TextAsset asset = (TextAsset)Resources.Load("Other/" + value, typeof(TextAsset));
+			table = new Dictionary<string, string>();
+			foreach (string line in asset.text.Split('\n'))
 			{
-				Debug.Log("Localization: no language file Other/" + value + "; keeping " + mLanguage);
-				return;
+				int eq = line.IndexOf('=');
+				if (eq >= 0) table[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
 			}
-			mDictionary = Parse(asset.text);
-			mLanguage = value;
 			NGUITools.Broadcast("OnLocalize", this);
 		}
 	}
@@ -69,23 +43,6 @@ public class Localization : MonoBehaviour
 	public string Get(string key)
 	{
 		string value;
-		if (key != null && mDictionary.TryGetValue(key, out value)) return value;
-		return key;
-	}
-
-	// "Key = Value" a line; lines without '=' are skipped; "\n" in a value is a line break.
-	static Dictionary<string, string> Parse(string text)
-	{
-		Dictionary<string, string> table = new Dictionary<string, string>();
-		if (text == null) return table;
-		foreach (string raw in text.Split('\n'))
-		{
-			int eq = raw.IndexOf('=');
-			if (eq < 0) continue;
-			string key = raw.Substring(0, eq).Trim();
-			if (key.Length == 0) continue;
-			table[key] = raw.Substring(eq + 1).Trim().Replace("\\n", "\n");
-		}
-		return table;
+		return table.TryGetValue(key, out value) ? value : key;
 	}
 }

@@ -6,18 +6,13 @@ public static class NGUITools
 {
 	public static void Broadcast(string funcName)
 	{
-		foreach (GameObject go in ActiveObjects())
-			if (go != null && go.activeInHierarchy) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
+		foreach (GameObject go in Object.FindObjectsOfType(typeof(GameObject)))
+			go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
 	}
 
 	public static void Broadcast(string funcName, object param)
 	{
-		foreach (GameObject go in ActiveObjects())
-			if (go != null && go.activeInHierarchy) go.SendMessage(funcName, param, SendMessageOptions.DontRequireReceiver);
-	}
-
-	static Object[] ActiveObjects()
-	{
-		return Object.FindObjectsOfType(typeof(GameObject));
+		foreach (GameObject go in Object.FindObjectsOfType(typeof(GameObject)))
+			go.SendMessage(funcName, param, SendMessageOptions.DontRequireReceiver);
 	}
 }
