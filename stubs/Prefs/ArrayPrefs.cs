@@ -1,19 +1,16 @@
 // Stand-in for the Unify-wiki ArrayPrefs script (not its code): bools, int arrays and float arrays
 // kept in PlayerPrefs under the raw key; an array is one string of invariant-culture numbers
-// joined by '|' (floats written round-trip exact). Missing arrays read as empty, missing bools as
-// false (or the default).
+// joined by '|' (a float's shortest text reads back exact). Missing arrays read as empty, missing
+// bools as false (or the default).
 using System;
 using System.Globalization;
 using UnityEngine;
 
 public static class ArrayPrefs
 {
-	const char Separator = '|';
-
-	public static bool SetBool(string name, bool value)
+	public static void SetBool(string name, bool value)
 	{
 		PlayerPrefs.SetInt(name, value ? 1 : 0);
-		return true;
 	}
 
 	public static bool GetBool(string name)
@@ -23,46 +20,37 @@ public static class ArrayPrefs
 
 	public static bool GetBool(string name, bool defaultValue)
 	{
-		return PlayerPrefs.HasKey(name) ? PlayerPrefs.GetInt(name) == 1 : defaultValue;
+		return PlayerPrefs.GetInt(name, defaultValue ? 1 : 0) == 1;
 	}
 
-	public static bool SetIntArray(string key, int[] intArray)
+	public static void SetIntArray(string key, int[] intArray)
 	{
-		string[] parts = new string[intArray == null ? 0 : intArray.Length];
-		for (int i = 0; i < parts.Length; ++i) parts[i] = intArray[i].ToString(CultureInfo.InvariantCulture);
-		PlayerPrefs.SetString(key, string.Join(Separator.ToString(), parts));
-		return true;
+		SetArray(key, intArray);
 	}
 
 	public static int[] GetIntArray(string key)
 	{
-		string[] parts = Parts(key);
-		int[] result = new int[parts.Length];
-		for (int i = 0; i < parts.Length; ++i)
-			int.TryParse(parts[i], NumberStyles.Integer, CultureInfo.InvariantCulture, out result[i]);
-		return result;
+		return Array.ConvertAll(GetArray(key), s => int.Parse(s, CultureInfo.InvariantCulture));
 	}
 
-	public static bool SetFloatArray(string key, float[] floatArray)
+	public static void SetFloatArray(string key, float[] floatArray)
 	{
-		string[] parts = new string[floatArray == null ? 0 : floatArray.Length];
-		for (int i = 0; i < parts.Length; ++i) parts[i] = floatArray[i].ToString("R", CultureInfo.InvariantCulture);
-		PlayerPrefs.SetString(key, string.Join(Separator.ToString(), parts));
-		return true;
+		SetArray(key, floatArray);
 	}
 
 	public static float[] GetFloatArray(string key)
 	{
-		string[] parts = Parts(key);
-		float[] result = new float[parts.Length];
-		for (int i = 0; i < parts.Length; ++i)
-			float.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out result[i]);
-		return result;
+		return Array.ConvertAll(GetArray(key), s => float.Parse(s, CultureInfo.InvariantCulture));
 	}
 
-	static string[] Parts(string key)
+	static void SetArray<T>(string key, T[] values) where T : IFormattable
 	{
-		string text = PlayerPrefs.HasKey(key) ? PlayerPrefs.GetString(key) : null;
-		return string.IsNullOrEmpty(text) ? new string[0] : text.Split(Separator);
+		PlayerPrefs.SetString(key, string.Join("|", Array.ConvertAll(values, v => v.ToString(null, CultureInfo.InvariantCulture))));
+	}
+
+	static string[] GetArray(string key)
+	{
+		string text = PlayerPrefs.GetString(key);
+		return text.Length == 0 ? new string[0] : text.Split('|');
 	}
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 public static class SecurePrefs
 {
 	// The real wrapper's encryption keys; set by the game, not needed to store plainly.
-	public static string[] keys = new string[0];
+	public static string[] keys;
 
 	public static bool HasKey(string key)
 	{
@@ -14,12 +14,12 @@ public static class SecurePrefs
 
 	public static int GetInt(string key)
 	{
-		return GetInt(key, 0);
+		return PlayerPrefs.GetInt(key, 0);
 	}
 
 	public static int GetInt(string key, int defaultValue)
 	{
-		return PlayerPrefs.HasKey(key) ? PlayerPrefs.GetInt(key) : defaultValue;
+		return PlayerPrefs.GetInt(key, defaultValue);
 	}
 
 	public static void SetInt(string key, int value)
@@ -29,7 +29,7 @@ public static class SecurePrefs
 
 	public static float GetFloat(string key, float defaultValue)
 	{
-		return PlayerPrefs.HasKey(key) ? PlayerPrefs.GetFloat(key) : defaultValue;
+		return PlayerPrefs.GetFloat(key, defaultValue);
 	}
 
 	public static void SetFloat(string key, float value)
