@@ -10,8 +10,9 @@
 // state: the open lobby panel, the player's Go (CharacterSelectController.isReady), the battle's
 // state. Built apart from the scripts it serves, it names their classes and fields as strings.
 // Settings: the ids (environment PEER_LOCAL_ID and PEER_REMOTE_ID, or these fields before the
-// scan; the smaller id is P1, who picks the stage), the other player's fighter and arena, and the
-// seconds each of its moves takes. Back() and Drop() are the other player stepping back and leaving.
+// scan; the smaller id is P1, who picks the stage) and the seconds each of its moves takes. The
+// other player always plays a new player's Volt and, as P1, picks arena 1. Back() and Drop() are
+// the other player stepping back and leaving.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -20,12 +21,13 @@ public class PeerPlugin : MonoBehaviour
 {
 	public string localId = Environment.GetEnvironmentVariable("PEER_LOCAL_ID") ?? "1";
 	public string remoteId = Environment.GetEnvironmentVariable("PEER_REMOTE_ID") ?? "2";
-	public string fighter = "1,42,6,5,7,1";	// a new player's Volt
-	public int arena = 1;
 	public float moveTime = 1f;
-	public bool connected;
+
+	const string Fighter = "1,42,6,5,7,1";	// level, health, attack, defense, throw, index
+	const string Arena = "1";
 
 	static readonly string[] Moves = { "OnEnemyNormalAttack", "OnEnemyFastAttack", "OnEnemyChargeAttack", "OnEnemyBlock", "OnEnemyTaunt", "OnEnemyCounter", "OnEnemyNormalBreak", "OnEnemyDamageBreak", "OnEnemyHealthBreak" };
+	private bool connected;
 	private GameObject panel;
 	private int step;
 	private float clock;
@@ -77,12 +79,12 @@ public class PeerPlugin : MonoBehaviour
 		if (panel == chars && step == 0)
 		{
 			chars.SendMessage("PingPong");
-			chars.SendMessage("OnEnemySelect", fighter);
+			chars.SendMessage("OnEnemySelect", Fighter);
 		}
 		else if (panel == chars && step == 1)
 			lobby.SendMessage((bool)Get(chars.GetComponent(Class("CharacterSelectController")), "isReady") ? "RemoteCharacterGo" : "RemoteReady");
 		else if (panel == stages && step < 2 && Static("PlayerSide").ToString() == "P2")
-			stages.SendMessage(step == 0 ? "RemoteSelect" : "RemoteGo", arena.ToString());
+			stages.SendMessage(step == 0 ? "RemoteSelect" : "RemoteGo", Arena);
 		step++;
 	}
 
