@@ -29,7 +29,7 @@ public static class SecurePrefs
 
 	public static float GetFloat(string key, float defaultValue)
 	{
-		return PlayerPrefs.GetFloat(key, defaultValue);
+		return PlayerPrefs.HasKey(key) ? PlayerPrefs.GetFloat(key) : defaultValue;
 	}
 
 	public static void SetFloat(string key, float value)
