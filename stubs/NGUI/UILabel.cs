@@ -2,6 +2,6 @@
 // enabled come from UIWidget/Behaviour. Colour markup such as "[00FF00]" stays in the text.
 public class UILabel : UIWidget
 {
-	public string text = "";
+	public string text;
 	public UIFont font;
 }

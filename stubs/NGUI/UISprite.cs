@@ -3,5 +3,5 @@
 public class UISprite : UIWidget
 {
 	public UIAtlas atlas;
-	public string spriteName = "";
+	public string spriteName;
 }
