@@ -19,13 +19,7 @@ namespace UnityEngine
 
 		public string stringParameter { get; set; }
 
-		public float floatParameter { get; set; }
-
 		public int intParameter { get; set; }
-
-		public Object objectReferenceParameter { get; set; }
-
-		public SendMessageOptions messageOptions { get; set; }
 	}
 
 	public sealed class AnimationClip : Object

@@ -43,7 +43,6 @@ namespace UnityEngine
 		{
 			GameObject go = new GameObject(source.name);
 			go.tag = source.tag;
-			go.layer = source.layer;
 			go.selfActive = source.selfActive;
 			map[source] = go;
 			map[source.tr] = go.tr;

@@ -147,9 +147,7 @@ namespace UnityEngine
 					object arg;
 					if (p == typeof(AnimationEvent)) arg = ev;
 					else if (p == typeof(string)) arg = ev.stringParameter;
-					else if (p == typeof(float)) arg = ev.floatParameter;
 					else if (p == typeof(int)) arg = ev.intParameter;
-					else if (typeof(Object).IsAssignableFrom(p) && Accepts(p, ev.objectReferenceParameter)) arg = ev.objectReferenceParameter;
 					else continue;
 					pick = m;
 					args = new object[] { arg };
@@ -163,7 +161,7 @@ namespace UnityEngine
 				}
 				Run(mb, pick, args);
 			}
-			if (!found && ev.messageOptions == SendMessageOptions.RequireReceiver)
+			if (!found)
 				Host.Log("AnimationEvent '" + ev.functionName + "' has no receiver! Are you missing a component?", false);
 		}
 

@@ -15,8 +15,6 @@ namespace UnityEngine
 		internal bool dying;
 		string tagName = "Untagged";
 
-		public int layer;
-
 		public GameObject(string name)
 		{
 			this.name = name;

@@ -100,10 +100,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int childCount { get { return children.Count; } }
-
-		public Transform GetChild(int index) { return children[index]; }
-
 		// Path lookup under this transform ("a/b/c"); inactive children are found too.
 		public Transform Find(string name)
 		{

@@ -114,7 +114,7 @@ public class HomeTests
 			foreach (string line in new[] { "Name: Cannonbolt", "Level: 1", "Health: 44", "Attack: 8", "Defense: 5", "Break: 6", "Type: PowerType" })
 				Assert.Contains("Ultimatrix/Details/" + line, screen);
 			Assert.Contains("Ultimatrix/Locked/Message", screen);
-			Assert.Equal("Cannonbolt Portrait(Clone)", Session.Find("Model").transform.GetChild(0).name);
+			Assert.NotNull(Session.Find("Model/Cannonbolt Portrait(Clone)"));
 			Assert.Contains(Game.Manager.GetComponents<AudioSource>(), a => a.clip != null && a.clip.name == "Cannonbolt");
 			Assert.DoesNotContain("Locked", game.Run("tap Swift", "wait 0.3", "show"));
 			game.Run("tap Return", "wait 2.5");

@@ -40,7 +40,7 @@ public class ShopTests
 			Assert.Contains("Alien Shop/Price: 3000", screen);
 			Assert.Contains("Alien Shop/Desc: Unlocks the fighter you choose.", screen);
 			Assert.Contains("Alien Shop/Buy/Label", screen);
-			Assert.Equal("Tremor Portrait(Clone)", Session.Find("Model").transform.GetChild(0).name);
+			Assert.NotNull(Session.Find("Model/Tremor Portrait(Clone)"));
 			Assert.Contains(Game.Manager.GetComponents<AudioSource>(), a => a.clip != null && a.clip.name == "Tremor");
 			int coins = Game.Coins;
 			Assert.DoesNotContain("Alien Shop/Buy/Label", game.Run("tap Buy", "wait 0.3", "show"));
