@@ -62,16 +62,28 @@ public class Session
 			{
 				if (field.IsLiteral || field.IsInitOnly) continue;
 				object value = field.GetValue(null);
-				if (first) { initialStatics[field] = value; continue; }
+				// A random generator made once per process from a fixed seed (BattleController's
+				// battleRandom) is kept unused, and each session draws from a copy of it.
+				if (first) { initialStatics[field] = value is System.Random ? Copy(value) : value; continue; }
 				object initial = initialStatics[field];
 				if (initial is System.Collections.ICollection) initial = Activator.CreateInstance(initial.GetType());
+				if (initial is System.Random) initial = Copy(initial);
 				field.SetValue(null, initial);
 			}
-			// A random generator made once per process from a fixed seed (BattleController's
-			// battleRandom) is made again by the type's initializer, as a new process makes it.
-			if (!first && fields.Any(f => f.FieldType == typeof(System.Random)))
-				type.TypeInitializer.Invoke(null, null);
 		}
+	}
+
+	// A copy of the object graph under a value: arrays of values cloned, structs and objects field by field.
+	private static object Copy(object value)
+	{
+		if (value == null || value is string || value.GetType().IsPrimitive) return value;
+		Array array = value as Array;
+		if (array != null) return array.Clone();
+		object copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(value.GetType());
+		for (Type t = value.GetType(); t != null; t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				f.SetValue(copy, Copy(f.GetValue(value)));
+		return copy;
 	}
 
 	public void Run(string line)
