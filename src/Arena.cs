@@ -50,10 +50,9 @@ public class Arena : MonoBehaviour {
 		
 		// get the prefs and populate the status
 		arenasFlag = new int[arenas.Length];
-		// The saved array must hold at least arenas.Length items; adding arenas after a save makes
-		// the lookup go past its end.
+		// An arena added after the save keeps its editor flag until OnDisable saves it.
 		arenasFlag = ArrayPrefs.GetIntArray("Arenas");
-		for (var i = 0; i < arenas.Length; ++i){
+		for (var i = 0; i < arenas.Length && i < arenasFlag.Length; ++i){
 			// Only a stored value of exactly 1 counts as unlocked.
 			arenas[i].Unlocked = ((arenasFlag[i] != 1) ? false : true);
 		}

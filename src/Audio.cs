@@ -78,7 +78,8 @@ public class Audio : MonoBehaviour {
 		Source.minDistance = 10;  
 		Source.clip = clip;
 		Source.volume = soundVolume;
-		Source.Play();
+		if (soundEnabled == true)
+			Source.Play();
 		
 		// Do you want to loop it?
 		if(loop) {

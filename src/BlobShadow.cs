@@ -43,6 +43,12 @@ public class BlobShadow : MonoBehaviour {
 		}
 	}
 
+	public virtual void OnDestroy () {
+		if (shadowClone) {
+			Destroy(shadowClone);
+		}
+	}
+
 	// Update is called once per frame
 	public virtual void Update () {
 		// Only position follows the owner each frame; rotation stays fixed.

@@ -25,6 +25,7 @@ public class Cam : MonoBehaviour {
 	private Camera P2SpecialCam;
 
 	private bool Initialized = false;
+	private Camera MainCamera;
 
 
 	//Activate the default camera.
@@ -32,6 +33,7 @@ public class Cam : MonoBehaviour {
 		// The starting active camera; OnCamera disables whichever camera is active before enabling
 		// the new one.
 		ActiveCamera = Camera.main;
+		MainCamera = ActiveCamera;
 	}
 
 	/// <summary>
@@ -143,9 +145,9 @@ public class Cam : MonoBehaviour {
 			return;
 
 		ActiveCamera.enabled = false;
-		Camera.main.enabled = true;
+		MainCamera.enabled = true;
 
-		ActiveCamera = Camera.main;
+		ActiveCamera = MainCamera;
 	}
 
 	/// <summary>

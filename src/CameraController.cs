@@ -154,7 +154,6 @@ public class CameraController : MonoBehaviour {
 		//If the cameras aren't ready yet, run this method again in the next frame
 		if ( !Game.isCameraReady ) {
 			// Waits a frame and restarts itself until Game.isCameraReady becomes true.
-			StopCoroutine("SetupCamera");
 			yield return null;
 			StartCoroutine("SetupCamera");
 		}
@@ -411,7 +410,6 @@ public class CameraController : MonoBehaviour {
 		yield return new WaitForSeconds(3);
 		// Restarts by name after a frame so the loop runs again; StopAllCoroutines in
 		// CloseIntermission ends it.
-		StopCoroutine("OpenIntermission");
 		yield return new WaitForEndOfFrame();
 		StartCoroutine("OpenIntermission");
 	}

@@ -158,9 +158,9 @@ public class Campaign : MonoBehaviour
 			else 
 			{
 				Unlocked = ArrayPrefs.GetFloatArray("Mission" + i + "NodesUnlocked");
-				// Node flags are stored as 1 or 0 floats; any other value reads as false. Adding
-				// nodes after a save makes the stored array shorter than Nodes.
-				for(int j = 0; j < Missions[i].Nodes.Length; j++) Missions[i].Nodes[j].Unlocked = (Unlocked[j] == 1 ? true : false);
+				// Node flags are stored as 1 or 0 floats; any other value reads as false. A node added
+				// after the save keeps its editor flag.
+				for(int j = 0; j < Missions[i].Nodes.Length && j < Unlocked.Length; j++) Missions[i].Nodes[j].Unlocked = (Unlocked[j] == 1 ? true : false);
 			}
 			
 			if(!SecurePrefs.HasKey("Mission" + i + "NodesFinished"))
@@ -171,7 +171,7 @@ public class Campaign : MonoBehaviour
 			else 
 			{
 				Unlocked = ArrayPrefs.GetFloatArray("Mission" + i + "NodesFinished");
-				for(int j = 0; j < Missions[i].Nodes.Length; j++) Missions[i].Nodes[j].Finished = (Unlocked[j] == 1 ? true : false);
+				for(int j = 0; j < Missions[i].Nodes.Length && j < Unlocked.Length; j++) Missions[i].Nodes[j].Finished = (Unlocked[j] == 1 ? true : false);
 			}
 		}
 	}

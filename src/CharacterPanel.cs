@@ -140,7 +140,7 @@ public class CharacterPanel : MonoBehaviour {
 		else if(gameMode == GameModes.Survival) {
 
 			try {
-				Game.Manager.gameObject.SendMessage("Report", "arcade", SendMessageOptions.DontRequireReceiver);
+				Game.Manager.gameObject.SendMessage("Report", "survival", SendMessageOptions.DontRequireReceiver);
 			} catch(System.Exception) {
 			}
 			Game.Manager.LoadLevel(18);

@@ -211,7 +211,7 @@ public class CharacterSelectController : MonoBehaviour {
 		if(Talk) Audio.PlaySound(Talk, false);			
 		
 		//analytics
-		Game.Manager.gameObject.SendMessage("Report", "Character Select_selected_" + Game.Manager.P1.Name, SendMessageOptions.DontRequireReceiver);	
+		Game.Manager.gameObject.SendMessage("Report", "Character Select_selected_" + (isSub ? Game.Manager.P1Sub.Name : Game.Manager.P1.Name), SendMessageOptions.DontRequireReceiver);	
 	}
 	
 	public virtual void OnEnemySelect(string sVal) {

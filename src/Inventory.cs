@@ -44,7 +44,7 @@ public class Item : MonoBehaviour {
         Inventory = new int[Items.Length];
         Inventory = ArrayPrefs.GetIntArray("Inventory");
  
-        for (int i = 0;i<Items.Length; i++)
+        for (int i = 0;i<Items.Length && i<Inventory.Length; i++)
 		{
             Items[i].Quantity = Inventory[i];
 		}

@@ -69,8 +69,7 @@ public class ItemController : MonoBehaviour
 		//Localizing Font
 		string localFont = loc.Get("DlgFont");
 		
-		// Without a name label only the description and quantity fonts are swapped; itemQuantity
-		// is assumed present in both branches.
+		// Without a name label only the description and quantity fonts are swapped.
 		if (itemName == null)
 		{
 			// Get returns the key itself when no font is mapped, so "DlgFont" coming back means
@@ -82,7 +81,8 @@ public class ItemController : MonoBehaviour
 				if (itemDesc)
 					itemDesc.font = font.GetComponent(typeof(UIFont)) as UIFont;
 				
-				itemQuantity.font = font.GetComponent(typeof(UIFont)) as UIFont;
+				if (itemQuantity)
+					itemQuantity.font = font.GetComponent(typeof(UIFont)) as UIFont;
 			}	
 		}
 		else
@@ -97,7 +97,8 @@ public class ItemController : MonoBehaviour
 				if (itemDesc)
 					itemDesc.font = font.GetComponent(typeof(UIFont)) as UIFont;
 				
-				itemQuantity.font = font.GetComponent(typeof(UIFont)) as UIFont;
+				if (itemQuantity)
+					itemQuantity.font = font.GetComponent(typeof(UIFont)) as UIFont;
 			}
 		}
 	}

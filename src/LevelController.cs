@@ -19,9 +19,13 @@ public class LevelController : MonoBehaviour
 		//Add item from array
 		for (int i=0; i < Items.Length; i++)
 		{
-			// Each pick comes from i up to the end, so later prefabs are picked more often and
-			// some may repeat or never appear.
-			AddItem( Random.Range(i,Items.Length));
+			// Each pick comes from i up to the end and trades places with prefab i, so every
+			// prefab appears once, in a random order.
+			int pick = Random.Range(i,Items.Length);
+			GameObject item = Items[pick];
+			Items[pick] = Items[i];
+			Items[i] = item;
+			AddItem(i);
 		}
 		
 	}
@@ -55,8 +59,8 @@ public class LevelController : MonoBehaviour
 		//Move items down	
 		for (int i = 0; i <= uniqueItem.Length -1 ; i++)
 		{
-			int iRef = 0;	
-			// iRef is always 0, so only a negative MyRef moves items; each move shifts x by 125.
+			int iRef = i;	
+			// Items after MyRef move; each move shifts x by 125.
 			if(iRef > MyRef)
 			{
 				Transform itemTransform = uniqueItem[i].transform;

@@ -35,7 +35,6 @@ public class OldCameraController : MonoBehaviour{
         // Retries one frame later until Game.isCameraReady; cameras cannot be collected before
         // then.
         if(!Game.isCameraReady){
-            StopCoroutine("SetupCamera");
             yield return null;
             StartCoroutine("SetupCamera");
         }
@@ -139,7 +138,6 @@ public class OldCameraController : MonoBehaviour{
         P2InterMissionCam[Inter2CamIndex].enabled = true;
         Game.ActiveCamera = P2InterMissionCam[Inter2CamIndex];
         yield return new WaitForSeconds(4f);
-        StopCoroutine("OpenIntermission");
         yield return null;
         StartCoroutine("OpenIntermission");
     }

@@ -36,6 +36,8 @@ public class PauseController : MonoBehaviour{
     }
     public void OnItems(){
         Game.Manager.FadeToObject(OptionsUI,ItemUI);
+        BackFunction = OnResumeGame;
+        Game.Manager.DisplayVersion = false;
     }
     public void OnItemsGetMore(){
         Game.Manager.FadeToObject(ItemUI, BuyUI);
@@ -46,6 +48,7 @@ public class PauseController : MonoBehaviour{
         // Backing out of the buy panel always lands on the item panel, even when entered from
         // options.
         BackFunction = OnItemsExit;
+        Game.Manager.DisplayVersion = false;
     }
     public void OnMusicUpdate(float fVal){
         Audio.musicVolume = fVal;
@@ -60,6 +63,7 @@ public class PauseController : MonoBehaviour{
     public void OnOptionExit(){
         Game.Manager.FadeToObject(OptionsUI, ItemUI);
         BackFunction = OnResumeGame;
+        StopCoroutine("DisplayVersion");
         Game.Manager.DisplayVersion = false;
     }
     public void Update() {

@@ -168,6 +168,11 @@ public class BattleExtrasTests
 			screen = game.Run("tap Back", "wait 1", "tap Resume", "wait 1");
 			Assert.Contains("Life Bars/P1/HP: HP: 20", screen);
 			Assert.DoesNotContain("Pause Menu", screen);
+			Assert.DoesNotContain("Version:", screen);
+			// Back from the options through Items, Escape resumes.
+			screen = game.Run("tap Pause", "wait 1", "tap Options", "wait 1", "tap Items", "wait 1", "key escape", "wait 1");
+			Assert.DoesNotContain("Pause Menu", screen);
+			Assert.DoesNotContain("Version:", screen);
 			game.Run("tap Pause", "wait 1", "tap Quit", "wait 3");
 			Assert.Equal(1, Application.loadedLevel);
 		}
@@ -235,6 +240,12 @@ public class BattleExtrasTests
 			// The sub tagged in during its side's shot shows its own intro camera.
 			Assert.Contains("camera Swift/Intro Cam", game.Run("tap P1/Sub", "wait 0.5"));
 			Assert.Contains("camera Golem/Golem P2 Cameras(Clone)/Intro", game.Run("wait 3"));
+			// The main view comes back after every cycle while the player picks.
+			for (int i = 0; i < 2; i++)
+			{
+				Until(game, () => CameraController.Manager.SelectedCamera.name == "Main Camera");
+				Until(game, () => CameraController.Manager.SelectedCamera.name != "Main Camera");
+			}
 
 			// Swift's attack clip takes the camera over, then gives it back; the throw has its own.
 			Round(game, new[] { ActionTypes.Defend, ActionTypes.Taunt, ActionTypes.Taunt }, "Attack", "Normal Attack", "Throw", "Break", "Throw", "Break");

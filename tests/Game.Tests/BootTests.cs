@@ -13,8 +13,21 @@ public class BootTests
 			Assert.Contains("Main Menu/Main/Arcade", screen);
 			Assert.False(Game.Manager.isFading);
 			Assert.Equal(0, Game.Run);
+			Host.Quit();
+			// A save from before arenas, map nodes and items were added holds shorter arrays.
+			PlayerPrefs.SetString("Arenas", "0");
+			PlayerPrefs.SetString("Mission1NodesFinished", "1");
+			PlayerPrefs.SetString("Inventory", "5");
+			PlayerPrefs.Save();
 			using (TestGame again = game.Restart())
+			{
 				Assert.Equal(1, Game.Run);
+				Assert.False(Arena.Manager.arenas[0].Unlocked);
+				Assert.True(Arena.Manager.arenas[1].Unlocked);
+				Assert.True(Campaign.Manager.Missions[1].Nodes[0].Finished);
+				Assert.False(Campaign.Manager.Missions[1].Nodes[1].Finished);
+				Assert.Equal(5, Item.Manager.Items[0].Quantity);
+			}
 		}
 	}
 
