@@ -113,6 +113,8 @@ public class CharacterPanel : MonoBehaviour {
 	
 	public virtual void OnExit() {
 
+		// Once a fade or load is under way, another Exit or Escape would pay the coins again.
+		if (Game.Manager.isFading || Game.Manager.isLoading) return;
 		// Stopping the tween makes Update show Game.Coins directly, which already includes
 		// AddedCoins after AddCoins below.
 		if(Tweening) Tweening = false;

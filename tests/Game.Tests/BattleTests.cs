@@ -53,11 +53,11 @@ public class BattleTests
 			Assert.Contains("Results/Details/Name: Blaze", screen);
 			Assert.DoesNotContain("Level Up", screen);
 
-			// A loss pays half the coins gained.
+			// A loss pays half the coins gained, once, however often Escape is pressed on the way out.
 			int coins = Game.Coins;
 			float gained = Game.CoinsGained;
 			Assert.True(gained > 0);
-			game.Run("tap Exit", "wait 3");
+			game.Run("tap Exit", "key escape", "wait 0.3", "key escape", "wait 3");
 			Assert.Equal(4, Application.loadedLevel);
 			Assert.Equal(coins + (int)(gained / 2), Game.Coins);
 		}
