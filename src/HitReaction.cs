@@ -117,10 +117,6 @@ public class HitReaction : MonoBehaviour {
 					CameraExtension.ShakeCamera(.02f);
 				}
 				
-				// Medium, strong and low hits call ApplyDamage a second time here, after the block
-				// check, whatever the stance.
-				BattleController.Manager.ApplyDamage();
-				
 				return;
 			}
 	
@@ -148,8 +144,6 @@ public class HitReaction : MonoBehaviour {
 					if(strongHit) Audio.PlaySound(strongHit, false);
 					CameraExtension.ShakeCamera(.03f);
 				}
-				
-				BattleController.Manager.ApplyDamage();
 				
 				return;
 			}
@@ -180,8 +174,6 @@ public class HitReaction : MonoBehaviour {
 					// and .005 when blocked.
 					CameraExtension.ShakeCamera(.04f);
 				}
-				
-				BattleController.Manager.ApplyDamage();
 				
 				return;
 			}

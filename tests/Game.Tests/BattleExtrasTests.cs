@@ -279,6 +279,24 @@ public class BattleExtrasTests
 		}
 	}
 
+	[Fact]
+	public void AHitOfAnyStrengthOnABlockFlinchLandsNoDamage()
+	{
+		using (TestGame game = new TestGame())
+		{
+			BattleTests.Enter(game);
+			GameObject p2 = GameObject.FindWithTag("P2");
+			foreach (string strength in new[] { "Weak", "Medium", "Strong", "Low" })
+			{
+				Animator("P2").PlayGroup(AnimGroup.BlockFlinch);
+				Game.P2DamageTaken = 8;
+				p2.SendMessage("OnCollisionEnter", new Collision(GameObject.Find("Blaze/Hit " + strength), p2.transform.position, Vector3.up));
+				Assert.True(Game.Manager.P2Health == Game.Manager.P2.Health, strength);
+				game.Run("wait 1.2");
+			}
+		}
+	}
+
 	static bool Playing(string clip)
 	{
 		return Array.Exists(Game.Manager.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == clip);
