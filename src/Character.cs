@@ -184,9 +184,8 @@ public class Character : MonoBehaviour
 	
 	public virtual CharacterSheet GenerateCharacter(int iVal,int minLevel, int maxLevel)
 	{
-		// Changes the roster entry itself, not a copy, so its saved-stat fields are overwritten
-		// for the rest of the session.
-		CharacterSheet cs = Characters[iVal];
+		// Works on a copy, so the roster entry keeps its saved level and stats.
+		CharacterSheet cs = Characters[iVal].GenerateCharacter(minLevel, maxLevel);
 		cs.Level = UnityEngine.Random.Range(minLevel, maxLevel);
 		//Rank from 0 to 1 for each attribute
 		cs.Health = cs.baseHealth + (cs.Level * cs.hpModifier - 20);
@@ -212,11 +211,10 @@ public class Character : MonoBehaviour
 		for(int i = 0; i < Characters.Length; i++)
 		{
 			bool notExcepted = false;
+			// Locked characters are never eligible, whatever the exception array holds.
+			if(Characters[i].Unlocked == false) notExcepted = true;
 			for(int j = 0; j < exception.Length; j++)
 			{
-				// The inner loop only runs when exception is non-empty, so with an empty array
-				// locked characters are still eligible.
-				if(Characters[i].Unlocked == false) notExcepted = true;
 				if(exception[j] == i) notExcepted = true;
 			}
 			// A character matching P2's Name or AltName is always added, even when excepted or
