@@ -17,9 +17,9 @@ public class MissileController : MonoBehaviour
 	
 	public virtual void Initialize()
 	{
-		// FindGameObjectWithTag returns null when nothing has the tag, so reading transform here
-		// throws before the null check below.
-		target = GameObject.FindGameObjectWithTag(targetTag).transform;
+		// FindGameObjectWithTag returns null when nothing has the tag; target then stays null.
+		GameObject found = GameObject.FindGameObjectWithTag(targetTag);
+		if (found != null) target = found.transform;
 		
 		if (target != null)
 			transform.LookAt(target); //rotate to look at the target;
