@@ -351,6 +351,9 @@ public class CardMonte : MonoBehaviour
 			c.tweenRot.Reset();
 			
 			int rndCardID = cardsId[UnityEngine.Random.Range(0,cardsId.Count)];
+			
+			// Set before the tutorial steps' fixed ids, so those stand for all three cards.
+			c.id = rndCardID;
 
 			if(TutorialHandler.Manager.Index == 0 ||
 				TutorialHandler.Manager.Index == 1 ||
@@ -419,8 +422,6 @@ public class CardMonte : MonoBehaviour
 
 			c.slotSprite.spriteName = c.spriteName;
 			c.slotSprite.MakePixelPerfect();
-			
-			c.id = rndCardID;
 			
 			cardsId.Remove(rndCardID);
 			cardsId.Sort();
