@@ -616,7 +616,8 @@ public partial class BattleController : MonoBehaviour
 					}
 					else
 					{
-						// If the inner roll fails, the enemy may switch fighters instead.
+						// If the inner roll fails, the enemy may switch fighters, and slot 0 gets
+						// an ordinary move below, as it does when the outer roll fails.
 						// SpecialCheck stays false, so the roll can run again next round.
 						if( Game.Manager.P2 == Game.Manager.P2Temp && Game.Manager.P2Health < Game.Manager.P2SubHealth)
 							StartCoroutine(OnEnemySub());
@@ -681,7 +682,7 @@ public partial class BattleController : MonoBehaviour
 				}
 			}
 		}
-		else if(Game.Manager.P2Special == 3 && P2Action[0] == ActionTypes.Special )
+		if(Game.Manager.P2Special == 3 && P2Action[0] == ActionTypes.Special )
 		{
 			P2Action[ActionIndex] = ActionTypes.Special;
 		}

@@ -117,8 +117,12 @@ public class TutorialTests
 			game.Run("wait 8");
 			Assert.Equal(23, TutorialHandler.Manager.Index);
 
-			// The full meter: the special ends it.
-			Assert.Contains("Banner/Text: You Win", game.Run("tap Special", "wait 8", "show"));
+			// The full meter: the special ends it. The enemy's meter is full too; its special
+			// roll fails, and its first slot still gets a move.
+			Game.Manager.P2Special = 3;
+			game.Run("tap Special");
+			Assert.DoesNotContain(ActionTypes.None, BattleController.P2Action);
+			Assert.Contains("Banner/Text: You Win", game.Run("wait 8", "show"));
 			screen = game.Run("tap Exit", "wait 3", "show");
 			Assert.Equal(MapStates.WorldMap, Game.MapState);
 			Assert.Contains("Rate Us/Message", screen);
