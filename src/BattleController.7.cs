@@ -130,8 +130,7 @@ public partial class BattleController : MonoBehaviour {
 					Game.Manager.P1Health = Game.Manager.P1.ReviveHealth;
 					Game.Manager.P1.ReviveHealth = 0;
 					P1Animator.PlayGroup(AnimGroup.Charge);
-					// After a P1 revive the turn ends. After a P2 revive the state goes back to
-					// Action, which replays the step at the current ActionStateIndex.
+					// After a revive, P1's or P2's, the turn ends, so no step is replayed.
 					BattleState = BattleStates.EndTurn;
 				}
 				else
@@ -152,7 +151,7 @@ public partial class BattleController : MonoBehaviour {
 					Game.Manager.P2Health = Game.Manager.P2.ReviveHealth;
 					Game.Manager.P2.ReviveHealth = 0;
 					P2Animator.PlayGroup(AnimGroup.Charge);
-					BattleState = BattleStates.Action;
+					BattleState = BattleStates.EndTurn;
 				}
 				else
 				{

@@ -116,8 +116,7 @@ public partial class BattleController : MonoBehaviour
 					Game.Manager.P1Health = Game.Manager.P1.ReviveHealth;
 					Game.Manager.P1.ReviveHealth = 0;
 					P1Animator.PlayGroup(AnimGroup.Charge);
-					// After player 1 revives, the turn ends; after player 2 revives, play returns
-					// to Action for the same slot.
+					// After either player revives, the turn ends, so no slot is played again.
 					BattleState = BattleStates.EndTurn;
 				}
 				else
@@ -136,7 +135,7 @@ public partial class BattleController : MonoBehaviour
 					Game.Manager.P2Health = Game.Manager.P2.ReviveHealth;
 					Game.Manager.P2.ReviveHealth = 0;
 					P2Animator.PlayGroup(AnimGroup.Charge);
-					BattleState = BattleStates.Action;
+					BattleState = BattleStates.EndTurn;
 				}
 				else
 				{

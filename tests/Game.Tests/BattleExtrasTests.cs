@@ -216,10 +216,12 @@ public class BattleExtrasTests
 			Assert.Equal(AnimGroup.Dazed, Animator("P2").CurrentAnim);
 			Assert.NotEqual(AnimGroup.Dazed, Animator("P1").CurrentAnim);
 			string screen = Until(game, () => Game.Manager.P2Health == 10);
-			Assert.Equal(BattleStates.Action, BattleController.Manager.BattleState);
 			// Its gain shows on the enemy's side.
 			Assert.Contains("P2 Damage/Amount: [00FF00]+10[-]", screen);
 			Assert.DoesNotContain("P1 Damage/Amount: [00FF00]+10[-]", screen);
+			// The turn ends, as after the player's revive: the knockout's strike is not replayed.
+			Assert.Contains("Banner/Text: Round 2", Until(game, () => BattleController.Manager.BattleState == BattleStates.Select));
+			Assert.Equal(10, Game.Manager.P2Health);
 		}
 	}
 
