@@ -932,11 +932,11 @@ public partial class BattleController : MonoBehaviour
 			{
 				if(P1Animator.isDone && (P2Animator.CurrentAnim == AnimGroup.BlockFlinch || P2Animator.CurrentAnim == AnimGroup.Block))
 					P2Animator.PlayGroup(AnimGroup.BlockToIdle);
-				else if(P1Animator.isDone && P2Animator.CurrentAnim == AnimGroup.FallFlinch)
+				else if(P1Animator.isDone && (P2Animator.CurrentAnim == AnimGroup.FallFlinch || P2Animator.CurrentAnim == AnimGroup.Fall))
 					P2Animator.PlayGroup(AnimGroup.StandUp);
 				else if(P2Animator.isDone && (P1Animator.CurrentAnim == AnimGroup.BlockFlinch || P1Animator.CurrentAnim == AnimGroup.Block))
 					P1Animator.PlayGroup(AnimGroup.BlockToIdle);
-				else if(P2Animator.isDone && P1Animator.CurrentAnim == AnimGroup.FallFlinch)
+				else if(P2Animator.isDone && (P1Animator.CurrentAnim == AnimGroup.FallFlinch || P1Animator.CurrentAnim == AnimGroup.Fall))
 					P1Animator.PlayGroup(AnimGroup.StandUp);
 			}
 		}
