@@ -590,6 +590,14 @@ public partial class BattleController : MonoBehaviour {
             if (Game.Manager.isLoading)
                 return;
 
+            // In multiplayer the remote opponent reports its own ready (OnEnemyReady), and
+            // WaitForEnemy plays the intro once both sides are ready.
+            if (Game.Mode == GameModes.Multiplayer) {
+                PlayerReady = true;
+                CancelInvoke("WaitForPlayer");
+                return;
+            }
+
             BattleText.text = RoundText + " 1";
             SmallText.text = string.Empty;
             BattleTextHolder.animation.Play("BounceInOut");
@@ -611,9 +619,9 @@ public partial class BattleController : MonoBehaviour {
     }
 
     public virtual void WaitForEnemy() {
-        // Both branches wait whenever EnemyReady is false. The round intro runs only once the
-        // enemy is ready, and then this invoke stops.
-        if (!EnemyReady && !PlayerReady)
+        // It waits until both sides are ready. The round intro runs only then, and then this
+        // invoke stops.
+        if (!EnemyReady || !PlayerReady)
             return;
         else if (PlayerReady && !EnemyReady)
             return;

@@ -4,8 +4,9 @@
 // object) Game.LocalID and OnPeerConnected(remoteId); in the lobby PingPong and
 // OnEnemySelect("level,health,attack,defense,throw,index") to the character select, RemoteReady,
 // RemoteCharacterGo, RemoteBack, RemoteStageBack to MultiplayerController, and on the P2 side
-// RemoteSelect("arena") and RemoteGo to StageSelect; in battle three OnEnemy* picks a round and
-// OnRemoteEnd when its side ends; onPeerDisconnect on Drop. The game sends the other device
+// RemoteSelect("arena") and RemoteGo to StageSelect; in battle OnEnemyReady a move after the
+// battle starts, three OnEnemy* picks a round and OnRemoteEnd when its side ends;
+// onPeerDisconnect on Drop. The game sends the other device
 // nothing (that half was never in its scripts), so what it would have sent is read off its
 // state: the open lobby panel, the player's Go (CharacterSelectController.isReady), the battle's
 // state. Built apart from the scripts it serves, it names their classes and fields as strings.
@@ -32,6 +33,8 @@ public class PeerPlugin : MonoBehaviour
 	private int step;
 	private float clock;
 	private bool ended;
+	private bool ready;
+	private float readyClock;
 
 	public IEnumerator OnScan()
 	{
@@ -69,6 +72,8 @@ public class PeerPlugin : MonoBehaviour
 		GameObject chars = (GameObject)Get(lobby, "CharSelectUI"), stages = (GameObject)Get(lobby, "StageSelectUI");
 		GameObject open = stages.activeSelf ? stages : chars.activeSelf ? chars : null;
 		ended = false;
+		ready = false;
+		readyClock = 0;
 		if (open != panel)
 		{
 			panel = open;
@@ -88,11 +93,17 @@ public class PeerPlugin : MonoBehaviour
 		step++;
 	}
 
-	// Three picks a round, one each moveTime of the selection; OnRemoteEnd once its side has ended,
-	// which, the same battle on the other device, is when this one ends.
+	// Ready a moveTime into the battle's start; three picks a round, one each moveTime of the
+	// selection; OnRemoteEnd once its side has ended, which, the same battle on the other device,
+	// is when this one ends.
 	private void Battle(Component battle)
 	{
 		string state = Get(battle, "BattleState").ToString();
+		if (state == "Start" && !ready && (readyClock += Time.deltaTime) >= moveTime)
+		{
+			ready = true;
+			battle.SendMessage("OnEnemyReady");
+		}
 		if (state == "End" && !ended)
 		{
 			ended = true;

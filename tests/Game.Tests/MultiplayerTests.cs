@@ -165,6 +165,31 @@ public class MultiplayerTests
 	}
 
 	[Fact]
+	public void TheBattleWaitsForTheRemoteOpponentsReady()
+	{
+		using (TestGame game = new TestGame())
+		{
+			Connect(game);
+			game.Run("tap Go", "wait 1.5", "tap Harbor Docks", "wait 0.5");
+			Peer.moveTime = 4;	// the peer's battle gets ready after the player's
+			game.Run("tap Go");
+			BattleExtrasTests.Until(game, () => BattleController.Manager != null && BattleController.Manager.BattleState == BattleStates.Start);
+			Animation banner = BattleController.Manager.BattleTextHolder.animation;
+			float start = Time.time;
+			int plays = 0;
+			for (bool was = false; Time.time - start < 10 && BattleController.Manager.BattleState == BattleStates.Start; was = banner.isPlaying)
+			{
+				game.Run("wait 0.1");
+				if (banner.isPlaying && !was) plays++;
+			}
+			// The round begins once the peer is ready too, after one intro.
+			Assert.Equal(BattleStates.Select, BattleController.Manager.BattleState);
+			Assert.True(Time.time - start > 4, "began after " + (Time.time - start) + " s");
+			Assert.Equal(1, plays);
+		}
+	}
+
+	[Fact]
 	public void DisconnectAndPauseReloadTheLobby()
 	{
 		using (TestGame game = new TestGame())
