@@ -613,9 +613,8 @@ public partial class BattleController : MonoBehaviour
 	{
 		// Pausing is refused while the card game is starting up, or once player one has picked an
 		// action.
-		if (CardMonte.Instance != null)
-			if (CardMonte.Instance.initializing && CardMonte.Instance.state != CardStates.None || P1Action[0] != ActionTypes.None)
-				return;
+		if (CardMonte.Instance != null && CardMonte.Instance.initializing && CardMonte.Instance.state != CardStates.None || P1Action[0] != ActionTypes.None)
+			return;
 		
 		if (!pauseMenu.activeSelf)
 			Game.Manager.FadeToObject(lifeBars, pauseMenu);
