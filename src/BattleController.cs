@@ -619,9 +619,9 @@ public partial class BattleController : MonoBehaviour {
     }
 
     public virtual void WaitForEnemy() {
-        // It waits until both sides are ready. The round intro runs only then, and then this
-        // invoke stops.
-        if (!EnemyReady || !PlayerReady)
+        // It waits for the player, then for the enemy. The round intro runs only once both are
+        // ready, and then this invoke stops.
+        if (!PlayerReady)
             return;
         else if (PlayerReady && !EnemyReady)
             return;

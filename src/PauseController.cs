@@ -35,9 +35,8 @@ public class PauseController : MonoBehaviour{
         StartCoroutine("DisplayVersion");
     }
     public void OnItems(){
-        Game.Manager.FadeToObject(OptionsUI,ItemUI);
-        BackFunction = OnResumeGame;
-        Game.Manager.DisplayVersion = false;
+        // The same way back to the items as the options' Back.
+        OnOptionExit();
     }
     public void OnItemsGetMore(){
         Game.Manager.FadeToObject(ItemUI, BuyUI);

@@ -33,7 +33,6 @@ public class PeerPlugin : MonoBehaviour
 	private int step;
 	private float clock;
 	private bool ended;
-	private bool ready;
 	private float readyClock;
 
 	public IEnumerator OnScan()
@@ -72,7 +71,6 @@ public class PeerPlugin : MonoBehaviour
 		GameObject chars = (GameObject)Get(lobby, "CharSelectUI"), stages = (GameObject)Get(lobby, "StageSelectUI");
 		GameObject open = stages.activeSelf ? stages : chars.activeSelf ? chars : null;
 		ended = false;
-		ready = false;
 		readyClock = 0;
 		if (open != panel)
 		{
@@ -99,11 +97,8 @@ public class PeerPlugin : MonoBehaviour
 	private void Battle(Component battle)
 	{
 		string state = Get(battle, "BattleState").ToString();
-		if (state == "Start" && !ready && (readyClock += Time.deltaTime) >= moveTime)
-		{
-			ready = true;
+		if (state == "Start" && readyClock < moveTime && (readyClock += Time.deltaTime) >= moveTime)
 			battle.SendMessage("OnEnemyReady");
-		}
 		if (state == "End" && !ended)
 		{
 			ended = true;
