@@ -346,10 +346,10 @@ public partial class BattleController : MonoBehaviour {
             path = "Cameras/" + Game.Manager.P1.Name + " P1 Cameras";
 
         P1.name = Game.Manager.P1.Name;
-        GameObject c_obj = (GameObject)Resources.Load(path);
-        c_obj = (GameObject)UnityEngine.Object.Instantiate(c_obj, c_obj.transform.position, c_obj.transform.rotation);
-        c_obj.transform.parent = P1.transform;
-        P1Camera = c_obj;
+        GameObject p1CameraSet = (GameObject)Resources.Load(path);
+        p1CameraSet = (GameObject)UnityEngine.Object.Instantiate(p1CameraSet, p1CameraSet.transform.position, p1CameraSet.transform.rotation);
+        p1CameraSet.transform.parent = P1.transform;
+        P1Camera = p1CameraSet;
 
         var P1Toggle = (ToggleObject)P1.GetComponent(typeof(ToggleObject));
         if (P1Toggle)
@@ -427,18 +427,16 @@ public partial class BattleController : MonoBehaviour {
             }
         } else if (P2.transform.localScale.z == 1) {
             P2.transform.localScale = new Vector3(-1, -1, -1);
-            int rot = -180;
             Quaternion t = P2.transform.rotation;
             Vector3 e = t.eulerAngles;
-            e.z = rot;
+            e.z = -180;
             t.eulerAngles = e;
             P2.transform.rotation = t;
         } else {
             P2.transform.localScale = Vector3.one;
-            int rot = 0;
             Quaternion t = P2.transform.rotation;
             Vector3 e = t.eulerAngles;
-            e.z = rot;
+            e.z = 0;
             t.eulerAngles = e;
             P2.transform.rotation = t;
         }
@@ -449,10 +447,10 @@ public partial class BattleController : MonoBehaviour {
         else
             cpath = "Cameras/" + Game.Manager.P2.Name + " P2 Cameras";
 
-        GameObject c_obj2 = (GameObject)Resources.Load(cpath);
-        c_obj2 = (GameObject)UnityEngine.Object.Instantiate(c_obj2, c_obj2.transform.position, c_obj2.transform.rotation);
-        c_obj2.transform.parent = P2.transform;
-        P2Camera = c_obj2;
+        GameObject p2CameraSet = (GameObject)Resources.Load(cpath);
+        p2CameraSet = (GameObject)UnityEngine.Object.Instantiate(p2CameraSet, p2CameraSet.transform.position, p2CameraSet.transform.rotation);
+        p2CameraSet.transform.parent = P2.transform;
+        P2Camera = p2CameraSet;
 
         var P2Toggle = (ToggleObject)P2.GetComponent(typeof(ToggleObject));
         if (P2Toggle) {
@@ -493,18 +491,16 @@ public partial class BattleController : MonoBehaviour {
             }
         } else if (P2Sub.transform.localScale.z == 1) {
             P2Sub.transform.localScale = new Vector3(-1, -1, -1);
-            int rot = -180;
             Quaternion t = P2Sub.transform.rotation;
             Vector3 e = t.eulerAngles;
-            e.z = rot;
+            e.z = -180;
             t.eulerAngles = e;
             P2Sub.transform.rotation = t;
         } else {
             P2Sub.transform.localScale = Vector3.one;
-            int rot = 0;
             Quaternion t = P2Sub.transform.rotation;
             Vector3 e = t.eulerAngles;
-            e.z = rot;
+            e.z = 0;
             t.eulerAngles = e;
             P2Sub.transform.rotation = t;
         }
