@@ -9,7 +9,6 @@ public partial class BattleController : MonoBehaviour
 	/// combination with no matching case leaves both entries unchanged.
 	/// </summary>
 	public virtual ActionStates GenerateActionState(int iVal) {
-		ActionStates g = default(ActionStates);
 		// The third slot (index 2) gets an extra check first. A special is answered by a full
 		// guard only when the defender picked Defend in all three slots. Otherwise the special
 		// falls through to the normal table below.
@@ -20,12 +19,12 @@ public partial class BattleController : MonoBehaviour
 				// The early exits set the slot-0 states, not slot 2, and return the default value
 				// instead of the stored state, so callers that read the return value do not see
 				// this outcome.
-				return g;
+				return default(ActionStates);
 			}
 			else if (P2Action[0] == ActionTypes.Special && P1Action[0] == ActionTypes.Defend && P1Action[1] == ActionTypes.Defend && P1Action[2] == ActionTypes.Defend) {
 				Game.ActionState[0] = ActionStates.P1DefendSpecial;
 				Game.CounterState[0] = ActionStates.None;
-				return g;
+				return default(ActionStates);
 			}
 		}
 		// A SpeedBonus combo doubles only that side's speed for the tie-breaks below, so a 5
