@@ -90,17 +90,16 @@ public partial class BattleController : MonoBehaviour
 			Game.Manager.P1.Health = (int)health;
 		}
 		
-		float[] temp = null;
 		// The order of this array is the saved CharacterSheet layout: health, the three stats,
 		// their three experience values, level, unlocked flag and arcade level. Any reader of the
 		// sheet depends on these positions.
-		temp = new float[] { Game.Manager.P1.Health, Game.Manager.P1.Attack, Game.Manager.P1.Defense, Game.Manager.P1.Throw , Game.Manager.P1.AttackExp, 
+		float[] sheetData = new float[] { Game.Manager.P1.Health, Game.Manager.P1.Attack, Game.Manager.P1.Defense, Game.Manager.P1.Throw , Game.Manager.P1.AttackExp, 
 			Game.Manager.P1.DefenseExp, Game.Manager.P1.ThrowExp , Game.Manager.P1.Level, 0, 0 };
 		
-		temp[8] = !Game.Manager.P1.Unlocked ? 0 : 1;
-		temp[9] = Game.Manager.P1.ArcadeLevel;
+		sheetData[8] = !Game.Manager.P1.Unlocked ? 0 : 1;
+		sheetData[9] = Game.Manager.P1.ArcadeLevel;
 		
-		ArrayPrefs.SetFloatArray(Game.Manager.P1.Name + "CharacterSheet", temp);
+		ArrayPrefs.SetFloatArray(Game.Manager.P1.Name + "CharacterSheet", sheetData);
 	}
 	
 	public virtual void OnScreenTap()
