@@ -121,16 +121,12 @@ public partial class BattleController : MonoBehaviour
 	public virtual void ApplyDamage()
 	{
 		float damage;
-		damage = new float();
 
-		float bonus;
-		bonus = new float();
+		float bonus = 0;
 
 		bool isCrit;
-		isCrit = new bool();
 
         bool advantage;
-		advantage = new bool();
 		
 		// Damage to player one is resolved first. The matchup bonus is taken from the raw damage
 		// before rounding, critical hit, action scaling and combo effects are applied in that
