@@ -669,8 +669,8 @@ public partial class BattleController : MonoBehaviour
 			{
 				CameraController.Manager.SelectedCamera = CameraController.Manager.p1SubIntroCam;
 				
-				(CameraController.Manager.P1IntroCam as Camera).enabled = false;
-				(CameraController.Manager.p1SubIntroCam as Camera).enabled = true;
+				CameraController.Manager.P1IntroCam.enabled = false;
+				CameraController.Manager.p1SubIntroCam.enabled = true;
 				
 				CameraController.Manager.p1SubIntroCam.gameObject.SetActive(true);
 			}
@@ -707,8 +707,8 @@ public partial class BattleController : MonoBehaviour
 			{
 				CameraController.Manager.SelectedCamera = CameraController.Manager.P1IntroCam;
 				
-				(CameraController.Manager.P1IntroCam as Camera).enabled = true;
-				(CameraController.Manager.p1SubIntroCam as Camera).enabled = false;
+				CameraController.Manager.P1IntroCam.enabled = true;
+				CameraController.Manager.p1SubIntroCam.enabled = false;
 				
 				CameraController.Manager.p1SubIntroCam.gameObject.SetActive(false);
 			}
