@@ -193,7 +193,7 @@ public partial class BattleController : MonoBehaviour {
 			p2healthBreak = 0;
 			p2damageBreak = 0;
 			// tutorial handler
-			if((bool)TutorialHandler.Manager && TutorialHandler.Manager.tutorialIndex == 0) TutorialHandler.Manager.OnNext();
+			if(TutorialHandler.Manager && TutorialHandler.Manager.tutorialIndex == 0) TutorialHandler.Manager.OnNext();
 			// The tutorial steps follow the round. tutorialIndex 1 moves on only while Index is
 			// below 6, and tutorialIndex 2 only while Index is below 10; tutorialIndex 3 moves on
 			// every round. From tutorialIndex 2 on, the sub-portrait's collider is switched back
