@@ -11,7 +11,6 @@ public partial class BattleController : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator CheckStates()
 	{
-		int rndSeed = new int();
 		if(BattleState == BattleStates.Select)
 		{
 			if(P2Action[ActionIndex] == ActionTypes.None && CardMonte.Instance == null && AutoGenerate && Game.Mode != GameModes.Multiplayer)
@@ -205,29 +204,22 @@ public partial class BattleController : MonoBehaviour
 			{
 				if(Game.BonusState == ActionStates.P1Attack)
 				{
-					// The bonus value picks both the camera shot and the animation group, so the
-					// attack animation is AnimGroup value rndSeed + 1; for example, a fast attack
-					// uses 2 and plays group 3. Changing the AnimGroup enum order would change
-					// which clip plays.
-					rndSeed = 1;
-					CameraController.Manager.OnCamera(rndSeed, 1);
-					P1Animator.PlayGroup((AnimGroup)(rndSeed + 1));
+					CameraController.Manager.OnCamera(1, 1);
+					P1Animator.PlayGroup(AnimGroup.Attack1);
 					// Every attack kind deals the attacker's Attack stat; only the animation and
 					// camera shot differ between them.
 					Game.P2DamageTaken = Game.Manager.P1.Attack;
 				}
 				else if(Game.BonusState == ActionStates.P1FastAttack)
 				{
-					rndSeed = 2;
-					CameraController.Manager.OnCamera(rndSeed, 1);
-					P1Animator.PlayGroup((AnimGroup)(rndSeed + 1));
+					CameraController.Manager.OnCamera(2, 1);
+					P1Animator.PlayGroup(AnimGroup.Attack2);
 					Game.P2DamageTaken = Game.Manager.P1.Attack;
 				}
 				else if(Game.BonusState == ActionStates.P1ChargeAttack)
 				{
-					rndSeed = 3;
-					CameraController.Manager.OnCamera(rndSeed, 1);
-					P1Animator.PlayGroup((AnimGroup)(rndSeed + 1));
+					CameraController.Manager.OnCamera(3, 1);
+					P1Animator.PlayGroup(AnimGroup.Attack3);
 					Game.P2DamageTaken = Game.Manager.P1.Attack;
 				}
 				else if(Game.BonusState == ActionStates.P2Attack)
@@ -274,21 +266,18 @@ public partial class BattleController : MonoBehaviour
 					P2Animator.PlayGroup(AnimGroup.Idle);
 				else if(Game.BonusState == ActionStates.P2Attack)
 				{
-					rndSeed = 1;
-					CameraController.Manager.OnCamera(rndSeed, 2);
-					P2Animator.PlayGroup((AnimGroup)(rndSeed + 1));
+					CameraController.Manager.OnCamera(1, 2);
+					P2Animator.PlayGroup(AnimGroup.Attack1);
 				}
 				else if(Game.BonusState == ActionStates.P2FastAttack)
 				{
-					rndSeed = 2;
-					CameraController.Manager.OnCamera(rndSeed, 2);
-					P2Animator.PlayGroup((AnimGroup)(rndSeed + 1));
+					CameraController.Manager.OnCamera(2, 2);
+					P2Animator.PlayGroup(AnimGroup.Attack2);
 				}
 				else if(Game.BonusState == ActionStates.P2ChargeAttack)
 				{
-					rndSeed = 3;
-					CameraController.Manager.OnCamera(rndSeed, 2);
-					P2Animator.PlayGroup((AnimGroup)(rndSeed + 1));
+					CameraController.Manager.OnCamera(3, 2);
+					P2Animator.PlayGroup(AnimGroup.Attack3);
 				}
 				else if(Game.BonusState == ActionStates.P1Defend)
 					P2Animator.PlayGroup(AnimGroup.Attack1);
@@ -467,25 +456,22 @@ public partial class BattleController : MonoBehaviour
 				
 				if(Game.ActionState[ActionStateIndex] == ActionStates.P1Attack)
 				{
-					rndSeed = 1;
-					CameraController.Manager.OnCamera(rndSeed, 1);
-					P1Animator.PlayGroup((AnimGroup)(rndSeed + 1));
+					CameraController.Manager.OnCamera(1, 1);
+					P1Animator.PlayGroup(AnimGroup.Attack1);
 					Game.P2DamageTaken = Game.Manager.P1.Attack;
 					Game.AttackExpGain = Game.AttackExpGain + ExpGain;
 				}
 				else if(Game.ActionState[ActionStateIndex] == ActionStates.P1FastAttack)
 				{
-					rndSeed = 2;
-					CameraController.Manager.OnCamera(rndSeed, 1);
-					P1Animator.PlayGroup((AnimGroup)(rndSeed + 1));
+					CameraController.Manager.OnCamera(2, 1);
+					P1Animator.PlayGroup(AnimGroup.Attack2);
 					Game.P2DamageTaken = Game.Manager.P1.Attack;
 					Game.AttackExpGain = Game.AttackExpGain + ExpGain;
 				}
 				else if(Game.ActionState[ActionStateIndex] == ActionStates.P1ChargeAttack)
 				{
-					rndSeed = 3;
-					CameraController.Manager.OnCamera(rndSeed, 1);
-					P1Animator.PlayGroup((AnimGroup)(rndSeed + 1));
+					CameraController.Manager.OnCamera(3, 1);
+					P1Animator.PlayGroup(AnimGroup.Attack3);
 					Game.P2DamageTaken = Game.Manager.P1.Attack;
 					Game.AttackExpGain = Game.AttackExpGain + ExpGain;
 				}
@@ -611,21 +597,18 @@ public partial class BattleController : MonoBehaviour
 					P2Animator.PlayGroup(AnimGroup.Idle);
 				else if(Game.ActionState[ActionStateIndex] == ActionStates.P2Attack)
 				{
-					rndSeed = 1;
-					CameraController.Manager.OnCamera(rndSeed, 2);
-					P2Animator.PlayGroup((AnimGroup)(rndSeed + 1));
+					CameraController.Manager.OnCamera(1, 2);
+					P2Animator.PlayGroup(AnimGroup.Attack1);
 				}
 				else if(Game.ActionState[ActionStateIndex] == ActionStates.P2FastAttack)
 				{
-					rndSeed = 2;
-					CameraController.Manager.OnCamera(rndSeed, 2);
-					P2Animator.PlayGroup((AnimGroup)(rndSeed + 1));
+					CameraController.Manager.OnCamera(2, 2);
+					P2Animator.PlayGroup(AnimGroup.Attack2);
 				}
 				else if(Game.ActionState[ActionStateIndex] == ActionStates.P2ChargeAttack)
 				{
-					rndSeed = 3;
-					CameraController.Manager.OnCamera(rndSeed, 2);
-					P2Animator.PlayGroup((AnimGroup)(rndSeed + 1));
+					CameraController.Manager.OnCamera(3, 2);
+					P2Animator.PlayGroup(AnimGroup.Attack3);
 				}
 				else if(Game.ActionState[ActionStateIndex] == ActionStates.P2Defend)
 					P2Animator.PlayGroup(AnimGroup.Block);
@@ -731,25 +714,22 @@ public partial class BattleController : MonoBehaviour
 				}
 				if(Game.CounterState[ActionStateIndex] == ActionStates.P1Attack)
 				{
-					rndSeed = 1;
-					CameraController.Manager.OnCamera(rndSeed, 1);
-					P1Animator.PlayGroup((AnimGroup)(rndSeed + 1));
+					CameraController.Manager.OnCamera(1, 1);
+					P1Animator.PlayGroup(AnimGroup.Attack1);
 					Game.P2DamageTaken = Game.Manager.P1.Attack;
 					Game.AttackExpGain = Game.AttackExpGain + ExpGain;
 				}
 				else if(Game.CounterState[ActionStateIndex] == ActionStates.P1FastAttack)
 				{
-					rndSeed = 2;
-					CameraController.Manager.OnCamera(rndSeed, 1);
-					P1Animator.PlayGroup((AnimGroup)(rndSeed + 1));
+					CameraController.Manager.OnCamera(2, 1);
+					P1Animator.PlayGroup(AnimGroup.Attack2);
 					Game.P2DamageTaken = Game.Manager.P1.Attack;
 					Game.AttackExpGain = Game.AttackExpGain + ExpGain;
 				}
 				else if(Game.CounterState[ActionStateIndex] == ActionStates.P1ChargeAttack)
 				{
-					rndSeed = 3;
-					CameraController.Manager.OnCamera(rndSeed, 1);
-					P1Animator.PlayGroup((AnimGroup)(rndSeed + 1));
+					CameraController.Manager.OnCamera(3, 1);
+					P1Animator.PlayGroup(AnimGroup.Attack3);
 					Game.P2DamageTaken = Game.Manager.P1.Attack;
 					Game.AttackExpGain = Game.AttackExpGain + ExpGain;
 				}
@@ -858,21 +838,18 @@ public partial class BattleController : MonoBehaviour
 					P2Animator.PlayGroup(AnimGroup.Idle);
 				else if(Game.CounterState[ActionStateIndex] == ActionStates.P2Attack)
 				{
-					rndSeed = 1;
-					CameraController.Manager.OnCamera(rndSeed, 2);
-					P2Animator.PlayGroup((AnimGroup)(rndSeed + 1));
+					CameraController.Manager.OnCamera(1, 2);
+					P2Animator.PlayGroup(AnimGroup.Attack1);
 				}
 				else if(Game.CounterState[ActionStateIndex] == ActionStates.P2FastAttack)
 				{
-					rndSeed = 2;
-					CameraController.Manager.OnCamera(rndSeed, 2);
-					P2Animator.PlayGroup((AnimGroup)(rndSeed + 1));
+					CameraController.Manager.OnCamera(2, 2);
+					P2Animator.PlayGroup(AnimGroup.Attack2);
 				}
 				else if(Game.CounterState[ActionStateIndex] == ActionStates.P2ChargeAttack)
 				{
-					rndSeed = 3;
-					CameraController.Manager.OnCamera(rndSeed, 2);
-					P2Animator.PlayGroup((AnimGroup)(rndSeed + 1));
+					CameraController.Manager.OnCamera(3, 2);
+					P2Animator.PlayGroup(AnimGroup.Attack3);
 				}
 				else if(Game.CounterState[ActionStateIndex] == ActionStates.P2Defend)
 					P2Animator.PlayGroup(AnimGroup.Block);
