@@ -693,7 +693,7 @@ public partial class BattleController : MonoBehaviour
 			{
 				// This local counter hides the counter field, so the field is left untouched. Each
 				// loop ends with it at 3 and produces no other effect.
-				int counter = new int();
+				int counter;
 				if(Game.CounterState[ActionStateIndex] == ActionStates.P1Special)
 				{
 					counter = 0;
