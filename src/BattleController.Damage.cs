@@ -90,17 +90,16 @@ public partial class BattleController : MonoBehaviour
 			Game.Manager.P1.Health = (int)health;
 		}
 		
-		float[] temp = null;
 		// The order of this array is the saved CharacterSheet layout: health, the three stats,
 		// their three experience values, level, unlocked flag and arcade level. Any reader of the
 		// sheet depends on these positions.
-		temp = new float[] { Game.Manager.P1.Health, Game.Manager.P1.Attack, Game.Manager.P1.Defense, Game.Manager.P1.Throw , Game.Manager.P1.AttackExp, 
+		float[] sheetData = new float[] { Game.Manager.P1.Health, Game.Manager.P1.Attack, Game.Manager.P1.Defense, Game.Manager.P1.Throw , Game.Manager.P1.AttackExp, 
 			Game.Manager.P1.DefenseExp, Game.Manager.P1.ThrowExp , Game.Manager.P1.Level, 0, 0 };
 		
-		temp[8] = !Game.Manager.P1.Unlocked ? 0 : 1;
-		temp[9] = Game.Manager.P1.ArcadeLevel;
+		sheetData[8] = !Game.Manager.P1.Unlocked ? 0 : 1;
+		sheetData[9] = Game.Manager.P1.ArcadeLevel;
 		
-		ArrayPrefs.SetFloatArray(Game.Manager.P1.Name + "CharacterSheet", temp);
+		ArrayPrefs.SetFloatArray(Game.Manager.P1.Name + "CharacterSheet", sheetData);
 	}
 	
 	public virtual void OnScreenTap()
@@ -122,16 +121,12 @@ public partial class BattleController : MonoBehaviour
 	public virtual void ApplyDamage()
 	{
 		float damage;
-		damage = new float();
 
-		float bonus;
-		bonus = new float();
+		float bonus = 0;
 
 		bool isCrit;
-		isCrit = new bool();
 
         bool advantage;
-		advantage = new bool();
 		
 		// Damage to player one is resolved first. The matchup bonus is taken from the raw damage
 		// before rounding, critical hit, action scaling and combo effects are applied in that
@@ -674,8 +669,8 @@ public partial class BattleController : MonoBehaviour
 			{
 				CameraController.Manager.SelectedCamera = CameraController.Manager.p1SubIntroCam;
 				
-				(CameraController.Manager.P1IntroCam as Camera).enabled = false;
-				(CameraController.Manager.p1SubIntroCam as Camera).enabled = true;
+				CameraController.Manager.P1IntroCam.enabled = false;
+				CameraController.Manager.p1SubIntroCam.enabled = true;
 				
 				CameraController.Manager.p1SubIntroCam.gameObject.SetActive(true);
 			}
@@ -712,8 +707,8 @@ public partial class BattleController : MonoBehaviour
 			{
 				CameraController.Manager.SelectedCamera = CameraController.Manager.P1IntroCam;
 				
-				(CameraController.Manager.P1IntroCam as Camera).enabled = true;
-				(CameraController.Manager.p1SubIntroCam as Camera).enabled = false;
+				CameraController.Manager.P1IntroCam.enabled = true;
+				CameraController.Manager.p1SubIntroCam.enabled = false;
 				
 				CameraController.Manager.p1SubIntroCam.gameObject.SetActive(false);
 			}
