@@ -24,12 +24,11 @@ public class AnimationController : MonoBehaviour
 
     public virtual void Start()
     {
-        foreach (AnimSet animSet1 in animationGroups)
+        foreach (AnimSet animSet in animationGroups)
         {
-            animSet1.Initialize();
-            AnimSet animSet2 = animSet1;
+            animSet.Initialize();
             // A later entry with the same Key replaces an earlier one.
-            Anims[animSet2.Key] = animSet2;
+            Anims[animSet.Key] = animSet;
         }
         if (Anims.ContainsKey(PlayOnStart))
         {
@@ -37,8 +36,8 @@ public class AnimationController : MonoBehaviour
             // here.
             animation.Play(Anims[PlayOnStart].Clips[0]);
             Anims[PlayOnStart].PlaySound();
-            for (int index2 = 1; index2 < ((Array)Anims[PlayOnStart].Clips).Length; ++index2)
-                animation.PlayQueued(Anims[PlayOnStart].Clips[index2]);
+            for (int index = 1; index < Anims[PlayOnStart].Clips.Length; ++index)
+                animation.PlayQueued(Anims[PlayOnStart].Clips[index]);
         }
     }
 
@@ -63,11 +62,11 @@ public class AnimationController : MonoBehaviour
             animation.Play(Anims[Key].Clips[0]);
             CurrentAnim = Key;
             Anims[Key].PlaySound();
-            for (int index = 1; index < ((System.Array)Anims[Key].Clips).Length; ++index)
+            for (int index = 1; index < Anims[Key].Clips.Length; ++index)
                 animation.PlayQueued(Anims[Key].Clips[index]);
         }
         else
-            Debug.LogWarning(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Trying to play unassigned animation group ", (object)Key), ". Please assign the group clips in the inspector."));
+            Debug.LogWarning(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Trying to play unassigned animation group ", Key), ". Please assign the group clips in the inspector."));
     }
 
     public virtual void Update()
