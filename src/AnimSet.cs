@@ -18,13 +18,13 @@ public class AnimSet
     public virtual void Initialize()
     {
         // Empty audioKey loads nothing, so PlaySound stays silent.
-        if (!string.IsNullOrEmpty(audioKey)) audioClip = (AudioClip) RuntimeServices.Coerce(UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Audio/", audioKey)), typeof(AudioClip));
+        if (!string.IsNullOrEmpty(audioKey)) audioClip = (AudioClip) UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Audio/", audioKey));
         return;
     }
 
     public virtual void PlaySound()
     {
-        if ((bool)(UnityEngine.Object)audioClip) Audio.PlaySound(audioClip, loopAudio);
+        if (audioClip) Audio.PlaySound(audioClip, loopAudio);
         return;
     }
 }
