@@ -607,8 +607,7 @@ public class Game : MonoBehaviour
 	public virtual void OnPeerConnected (string peerID)
 	{
 		if (isConnected) {
-			string[] array = null;
-			array = new string[] { peerID };
+			string[] array = new string[] { peerID };
 		} else {
 			Debug.Log ("Connected to Peer " + peerID);
 			RemoteID = peerID;
