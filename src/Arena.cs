@@ -49,7 +49,6 @@ public class Arena : MonoBehaviour {
 		
 		
 		// get the prefs and populate the status
-		arenasFlag = new int[arenas.Length];
 		// An arena added after the save keeps its editor flag until OnDisable saves it.
 		arenasFlag = ArrayPrefs.GetIntArray("Arenas");
 		for (var i = 0; i < arenas.Length && i < arenasFlag.Length; ++i){
