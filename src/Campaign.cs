@@ -124,15 +124,14 @@ public class Campaign : MonoBehaviour
 			ArrayPrefs.SetBool("Mission" + i + "Unlocked", Missions[i].Unlocked);
 			ArrayPrefs.SetBool("Mission" + i + "Finished", Missions[i].Finished);
 			
-			float[] Unlocked = null;
-			Unlocked = new float[Missions[i].Nodes.Length];
-			for(int j = 0; j < Missions[i].Nodes.Length; j++) Unlocked[j] = (Missions[i].Nodes[j].Unlocked ? 1 : 0);
-			ArrayPrefs.SetFloatArray("Mission" + i + "NodesUnlocked", Unlocked);
+			float[] nodeFlags = new float[Missions[i].Nodes.Length];
+			for(int j = 0; j < Missions[i].Nodes.Length; j++) nodeFlags[j] = (Missions[i].Nodes[j].Unlocked ? 1 : 0);
+			ArrayPrefs.SetFloatArray("Mission" + i + "NodesUnlocked", nodeFlags);
 			
 			// Reuses the same buffer for the finished flags, which is safe because the unlocked
 			// array was already stored.
-			for(int j = 0; j < Missions[i].Nodes.Length; j++) Unlocked[j] = (Missions[i].Nodes[j].Finished ? 1 : 0);
-			ArrayPrefs.SetFloatArray("Mission" + i + "NodesFinished", Unlocked);
+			for(int j = 0; j < Missions[i].Nodes.Length; j++) nodeFlags[j] = (Missions[i].Nodes[j].Finished ? 1 : 0);
+			ArrayPrefs.SetFloatArray("Mission" + i + "NodesFinished", nodeFlags);
 		}
 	}
 	
@@ -148,30 +147,29 @@ public class Campaign : MonoBehaviour
 			if(!SecurePrefs.HasKey("Mission" + i + "Finished")) ArrayPrefs.SetBool("Mission" + i + "Finished", Missions[i].Finished);
 			else Missions[i].Finished = ArrayPrefs.GetBool("Mission" + i + "Finished");
 			
-			float[] Unlocked = null;
-			Unlocked = new float[Missions[i].Nodes.Length];
+			float[] nodeFlags = new float[Missions[i].Nodes.Length];
 			if(!SecurePrefs.HasKey("Mission" + i + "NodesUnlocked"))
 			{
-				for(int j = 0; j < Missions[i].Nodes.Length; j++) Unlocked[j] = (Missions[i].Nodes[j].Unlocked ? 1 : 0);
-				ArrayPrefs.SetFloatArray("Mission" + i + "NodesUnlocked", Unlocked);
+				for(int j = 0; j < Missions[i].Nodes.Length; j++) nodeFlags[j] = (Missions[i].Nodes[j].Unlocked ? 1 : 0);
+				ArrayPrefs.SetFloatArray("Mission" + i + "NodesUnlocked", nodeFlags);
 			}
 			else 
 			{
-				Unlocked = ArrayPrefs.GetFloatArray("Mission" + i + "NodesUnlocked");
+				nodeFlags = ArrayPrefs.GetFloatArray("Mission" + i + "NodesUnlocked");
 				// Node flags are stored as 1 or 0 floats; any other value reads as false. A node added
 				// after the save keeps its editor flag.
-				for(int j = 0; j < Missions[i].Nodes.Length && j < Unlocked.Length; j++) Missions[i].Nodes[j].Unlocked = (Unlocked[j] == 1 ? true : false);
+				for(int j = 0; j < Missions[i].Nodes.Length && j < nodeFlags.Length; j++) Missions[i].Nodes[j].Unlocked = (nodeFlags[j] == 1 ? true : false);
 			}
 			
 			if(!SecurePrefs.HasKey("Mission" + i + "NodesFinished"))
 			{
-				for(int j = 0; j < Missions[i].Nodes.Length; j++) Unlocked[j] = (Missions[i].Nodes[j].Finished ? 1 : 0);
-				ArrayPrefs.SetFloatArray("Mission" + i + "NodesFinished", Unlocked);
+				for(int j = 0; j < Missions[i].Nodes.Length; j++) nodeFlags[j] = (Missions[i].Nodes[j].Finished ? 1 : 0);
+				ArrayPrefs.SetFloatArray("Mission" + i + "NodesFinished", nodeFlags);
 			}
 			else 
 			{
-				Unlocked = ArrayPrefs.GetFloatArray("Mission" + i + "NodesFinished");
-				for(int j = 0; j < Missions[i].Nodes.Length && j < Unlocked.Length; j++) Missions[i].Nodes[j].Finished = (Unlocked[j] == 1 ? true : false);
+				nodeFlags = ArrayPrefs.GetFloatArray("Mission" + i + "NodesFinished");
+				for(int j = 0; j < Missions[i].Nodes.Length && j < nodeFlags.Length; j++) Missions[i].Nodes[j].Finished = (nodeFlags[j] == 1 ? true : false);
 			}
 		}
 	}
