@@ -114,7 +114,7 @@ public class Character : MonoBehaviour
 	{
 		DontDestroyOnLoad(this);
 		
-		float[] temp = null;
+		float[] sheet = null;
 		foreach(CharacterSheet current in Characters)
 		{
 			//New Character
@@ -122,34 +122,33 @@ public class Character : MonoBehaviour
 			{
 				// Sheet layout: 0 health, 1–3 attack/defense/throw, 4–6 their experience, 7 level,
 				// 8 unlocked flag, 9 arcade level.
-				temp = new float[10];
-				temp[7] = 1;
-				temp[0] = current.baseHealth; //base Health;
-			    temp[1] = current.baseAttack; //base Attack;
-				temp[2] = current.baseDefense; //base Defense;
-				temp[3] = current.baseThrow; //base Throw;
-				temp[4] = 0;
-				temp[5] = 0;
-				temp[6] = 0;
-				temp[8] = (current.Unlocked ? 1 : 0);
-				temp[9] = 1;
-				ArrayPrefs.SetFloatArray(current.Name + "CharacterSheet", temp);
+				sheet = new float[10];
+				sheet[7] = 1;
+				sheet[0] = current.baseHealth; //base Health;
+			    sheet[1] = current.baseAttack; //base Attack;
+				sheet[2] = current.baseDefense; //base Defense;
+				sheet[3] = current.baseThrow; //base Throw;
+				sheet[4] = 0;
+				sheet[5] = 0;
+				sheet[6] = 0;
+				sheet[8] = (current.Unlocked ? 1 : 0);
+				sheet[9] = 1;
+				ArrayPrefs.SetFloatArray(current.Name + "CharacterSheet", sheet);
 			}
 			
-			temp = new float[10];
-			temp = ArrayPrefs.GetFloatArray(current.Name + "CharacterSheet");
-			current.Level = (int)temp[7];
-			current.Health = (int)temp[0];
-			current.Attack = temp[1];
-			current.Defense = temp[2];
-			current.Throw = temp[3];
-			current.AttackExp = temp[4];
-			current.DefenseExp = temp[5];
-			current.ThrowExp = temp[6];
+			sheet = ArrayPrefs.GetFloatArray(current.Name + "CharacterSheet");
+			current.Level = (int)sheet[7];
+			current.Health = (int)sheet[0];
+			current.Attack = sheet[1];
+			current.Defense = sheet[2];
+			current.Throw = sheet[3];
+			current.AttackExp = sheet[4];
+			current.DefenseExp = sheet[5];
+			current.ThrowExp = sheet[6];
 			// A character unlocked in the inspector stays unlocked whatever the save says; the
 			// save can only add unlocks.
-			if(current.Unlocked == false) current.Unlocked = (temp[8] == 1 ? true : false);
-			current.ArcadeLevel = (int)temp[9];
+			if(current.Unlocked == false) current.Unlocked = (sheet[8] == 1 ? true : false);
+			current.ArcadeLevel = (int)sheet[9];
 			CharList[current.Name] = current;
 		}
 	}
@@ -177,9 +176,7 @@ public class Character : MonoBehaviour
 		
 	public virtual CharacterSheet GetCharacter(int iVal)
 	{
-		CharacterSheet retVal = null;
-		retVal = Characters[iVal];
-		return retVal;
+		return Characters[iVal];
 	}
 	
 	public virtual CharacterSheet GenerateCharacter(int iVal,int minLevel, int maxLevel)
@@ -206,25 +203,25 @@ public class Character : MonoBehaviour
 	
 	public virtual CharacterSheet GenerateCharacter(int minLevel, int maxLevel, int[] exception)
 	{
-		List<CharacterSheet> temp = new List<CharacterSheet>();
+		List<CharacterSheet> candidates = new List<CharacterSheet>();
 		
 		for(int i = 0; i < Characters.Length; i++)
 		{
-			bool notExcepted = false;
+			bool excluded = false;
 			// Locked characters are never eligible, whatever the exception array holds.
-			if(Characters[i].Unlocked == false) notExcepted = true;
+			if(Characters[i].Unlocked == false) excluded = true;
 			for(int j = 0; j < exception.Length; j++)
 			{
-				if(exception[j] == i) notExcepted = true;
+				if(exception[j] == i) excluded = true;
 			}
 			// A character matching P2's Name or AltName is always added, even when excepted or
 			// locked.
-			if(!notExcepted || Characters[i].Name == Game.Manager.P2.Name || Characters[i].AltName == Game.Manager.P2.AltName) temp.Add(Characters[i]);
+			if(!excluded || Characters[i].Name == Game.Manager.P2.Name || Characters[i].AltName == Game.Manager.P2.AltName) candidates.Add(Characters[i]);
 		}
 		
-		// If nothing qualifies, temp is empty and indexing it throws.
-		int ranNumber = UnityEngine.Random.Range(0, temp.Count);
-		return temp[ranNumber].GenerateCharacter(minLevel, maxLevel);
+		// If nothing qualifies, candidates is empty and indexing it throws.
+		int ranNumber = UnityEngine.Random.Range(0, candidates.Count);
+		return candidates[ranNumber].GenerateCharacter(minLevel, maxLevel);
 	}
 	
 	public virtual void Clear(){ Array.Clear(Characters, 0, Characters.Length); }
