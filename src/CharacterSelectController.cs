@@ -148,8 +148,8 @@ public class CharacterSelectController : MonoBehaviour {
 			Destroy(p1character3dPortrait);
 		}
 		
-		GameObject subPrefab = (GameObject)Resources.Load("CharacterPortrait/" + (isSub ? Game.Manager.P1Sub.Name : Game.Manager.P1.Name) + " Portrait", typeof(GameObject));
-		p1character3dPortrait = (GameObject)Instantiate(subPrefab);
+		GameObject p1Prefab = (GameObject)Resources.Load("CharacterPortrait/" + (isSub ? Game.Manager.P1Sub.Name : Game.Manager.P1.Name) + " Portrait", typeof(GameObject));
+		p1character3dPortrait = (GameObject)Instantiate(p1Prefab);
 		p1character3dPortrait.transform.parent = p1character3dHolder.transform;
 		// Only the P1 portrait takes its rotation from p1Rot; p2Rot is not used here.
 		p1character3dPortrait.transform.localPosition = Vector3.zero;		p1character3dPortrait.transform.eulerAngles = p1Rot.eulerAngles;
@@ -169,8 +169,8 @@ public class CharacterSelectController : MonoBehaviour {
 			Destroy(p2character3dPortrait);
 		}
 		
-		GameObject subPrefab2 = (GameObject)Resources.Load("CharacterPortrait/" + Game.Manager.P2.Name + " Portrait", typeof(GameObject));
-		p2character3dPortrait = (GameObject)Instantiate(subPrefab2);
+		GameObject p2Prefab = (GameObject)Resources.Load("CharacterPortrait/" + Game.Manager.P2.Name + " Portrait", typeof(GameObject));
+		p2character3dPortrait = (GameObject)Instantiate(p2Prefab);
 		p2character3dPortrait.tag = "P2";
 		p2character3dPortrait.transform.parent = p2character3dHolder.transform;
 		p2character3dPortrait.transform.localPosition = Vector3.zero;
@@ -206,8 +206,7 @@ public class CharacterSelectController : MonoBehaviour {
 		if(Game.Mode == GameModes.Survival) Survival.Manager.AssignEnemy();
 		UpdatePanel();
 		
-		AudioClip Talk = null;
-		Talk = (AudioClip)Resources.Load("Audio/Callouts/" + (isSub ? Game.Manager.P1Sub.Name : Game.Manager.P1.Name));
+		AudioClip Talk = (AudioClip)Resources.Load("Audio/Callouts/" + (isSub ? Game.Manager.P1Sub.Name : Game.Manager.P1.Name));
 		if(Talk) Audio.PlaySound(Talk, false);			
 		
 		//analytics
@@ -218,12 +217,12 @@ public class CharacterSelectController : MonoBehaviour {
 		// sVal holds six comma-separated fields: level, health, attack, defense, throw, character
 		// index. Fewer than six throws IndexOutOfRange.
 		string[] sStats = sVal.Split(","[0]);
-		int lvl = UnityBuiltins.parseInt(sStats[5]);
+		int charIndex = UnityBuiltins.parseInt(sStats[5]);
 		int basicLvl = UnityBuiltins.parseInt(sStats[0]);
-		Game.P2Index = lvl;
+		Game.P2Index = charIndex;
 		// GenerateCharacter gets the level twice, then health and the three stats are overwritten
 		// from the string.
-		Game.Manager.P2 = Character.Manager.Characters[lvl].GenerateCharacter(basicLvl, basicLvl);
+		Game.Manager.P2 = Character.Manager.Characters[charIndex].GenerateCharacter(basicLvl, basicLvl);
 		Game.Manager.P2.Health = UnityBuiltins.parseInt(sStats[1]);
 		Game.Manager.P2.Attack = UnityBuiltins.parseFloat(sStats[2]);
 		Game.Manager.P2.Defense = UnityBuiltins.parseFloat(sStats[3]);
