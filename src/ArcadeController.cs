@@ -63,11 +63,11 @@ public class ArcadeController : MonoBehaviour
 
     public virtual void OnLocalize(Localization loc)
     {
-        string a = loc.Get("DlgFont");
-        if (a != "DlgFont" && ((UnityEngine.Object)charName.font).name != a)
+        string fontName = loc.Get("DlgFont");
+        if (fontName != "DlgFont" && ((UnityEngine.Object)charName.font).name != fontName)
         {
-            GameObject gameObject = (GameObject) RuntimeServices.Coerce(UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Fonts/", a)), typeof(GameObject));
-            charName.font = (UIFont)gameObject.GetComponent(typeof(UIFont));
+            GameObject fontPrefab = (GameObject) RuntimeServices.Coerce(UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Fonts/", fontName)), typeof(GameObject));
+            charName.font = (UIFont)fontPrefab.GetComponent(typeof(UIFont));
         }
         // Called from OnEnemySelect after P2 is set, since it reads P2's AltName.
         string Name = loc.Get(Game.Manager.P2.AltName);

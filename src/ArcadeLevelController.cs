@@ -22,26 +22,26 @@ public class ArcadeLevelController : MonoBehaviour
 
     public virtual void OnEnable()
     {
-        ArcadeController a = (ArcadeController) RuntimeServices.Coerce(UnityEngine.Object.FindObjectOfType(typeof(ArcadeController)), typeof(ArcadeController));
+        ArcadeController found = (ArcadeController) RuntimeServices.Coerce(UnityEngine.Object.FindObjectOfType(typeof(ArcadeController)), typeof(ArcadeController));
         // Takes the ArcadeController found in the scene; if none exists this line throws.
-        Controller = (ArcadeController) RuntimeServices.Coerce(((UnityEngine.Component)a).GetComponent(typeof(ArcadeController)), typeof(ArcadeController));
+        Controller = (ArcadeController) RuntimeServices.Coerce(((UnityEngine.Component)found).GetComponent(typeof(ArcadeController)), typeof(ArcadeController));
         if (Localization.instance != null) OnLocalize(Localization.instance);
         return;
     }
 
     public virtual void OnLocalize(Localization loc)
     {
-        string a = loc.Get("DlgFont");
-        if (a != "DlgFont" && ((UnityEngine.Object)Label.font).name != a)
+        string fontName = loc.Get("DlgFont");
+        if (fontName != "DlgFont" && ((UnityEngine.Object)Label.font).name != fontName)
         {
-            GameObject gameObject = (GameObject) RuntimeServices.Coerce(UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Fonts/", a)), typeof(GameObject));
-            Label.font = (UIFont)gameObject.GetComponent(typeof(UIFont));
+            GameObject fontPrefab = (GameObject) RuntimeServices.Coerce(UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Fonts/", fontName)), typeof(GameObject));
+            Label.font = (UIFont)fontPrefab.GetComponent(typeof(UIFont));
         }
-        string a2 = loc.Get(Prefix);
+        string prefixText = loc.Get(Prefix);
         // Keeps the old Prefix when the key has no translation; after a translation Prefix holds
         // that text, not the key.
-        if (a2 != Prefix)
-            Prefix = a2;
+        if (prefixText != Prefix)
+            Prefix = prefixText;
         return;
     }
 

@@ -20,20 +20,20 @@ public class ArcadeLevelGenerator : MonoBehaviour
         // An ArcadeLevel of zero or less makes no buttons.
         while (index < Game.Manager.P2.ArcadeLevel)
         {
-            GameObject gameObject1 = (GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)gridItem, Vector3.zero, Quaternion.identity);
-            ((UnityEngine.Object)gameObject1).name = Boo.Lang.Runtime.RuntimeServices.op_Addition("Level ", string.Format("{0:000}", (object)(index + 1)));
-            gameObject1.transform.parent = gridParent;
-            gameObject1.transform.localScale = Vector3.one;
-            UIDragObject component1 = (UIDragObject) gameObject1.GetComponent(typeof(UIDragObject));
-            component1.target = gridParent;
-            ArcadeLevelController component2 = (ArcadeLevelController) gameObject1.GetComponent(typeof(ArcadeLevelController));
+            GameObject button = (GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)gridItem, Vector3.zero, Quaternion.identity);
+            ((UnityEngine.Object)button).name = Boo.Lang.Runtime.RuntimeServices.op_Addition("Level ", string.Format("{0:000}", (object)(index + 1)));
+            button.transform.parent = gridParent;
+            button.transform.localScale = Vector3.one;
+            UIDragObject dragObject = (UIDragObject) button.GetComponent(typeof(UIDragObject));
+            dragObject.target = gridParent;
+            ArcadeLevelController levelController = (ArcadeLevelController) button.GetComponent(typeof(ArcadeLevelController));
             // Levels are numbered from 1, so button index 4 is EnemyLevel 5.
-            component2.EnemyLevel = index + 1;
-            component2.Initialize();
+            levelController.EnemyLevel = index + 1;
+            levelController.Initialize();
             ++index;
         }
-        UIGrid component = (UIGrid) gridParent.gameObject.GetComponent(typeof(UIGrid));
-        component.Reposition();
+        UIGrid grid = (UIGrid) gridParent.gameObject.GetComponent(typeof(UIGrid));
+        grid.Reposition();
         Vector3 localPosition = gridParent.transform.localPosition;
         // After Reposition the grid is moved back to a fixed y so the list opens at its top.
         localPosition.y = 138.5f;
@@ -49,7 +49,7 @@ public class ArcadeLevelGenerator : MonoBehaviour
         while (enumerator.MoveNext())
         {
             object current = enumerator.Current;
-            if (!(current is UnityEngine.Transform)) current = (object) RuntimeServices.Coerce(current, typeof(UnityEngine.Transform));
+            if (!(current is UnityEngine.Transform)) current = RuntimeServices.Coerce(current, typeof(UnityEngine.Transform));
             Transform item = (UnityEngine.Transform)current;
             // Destroy takes effect at the end of the frame, so the child list stays intact while
             // it is walked.
