@@ -94,7 +94,7 @@ public class MissionManager : MonoBehaviour
 
 		     // The portrait comes from the arena of the mission's first node, so every mission
 		     // needs at least one node.
-		     missionControl.Boss.spriteName = Arena.Manager.arenas[(int)Campaign.Manager.Missions[i].Nodes[0].LocationIndex].Name + " Portrait";
+		     missionControl.Boss.spriteName = Arena.Manager.arenas[Campaign.Manager.Missions[i].Nodes[0].LocationIndex].Name + " Portrait";
 		     
 		     // set if locked or not
 		     missionControl.MapState = (MapStates) (i+1);

@@ -51,7 +51,6 @@ public class SurvivalNodeController : MonoBehaviour
 		{
 			// We must set the locks or checks on individual nodes based on their type.
 			bool Locked;
-			Locked = new bool();
 			switch (nodeType)
 			{
 			case SurvivalNodeTypes.Enemy:
@@ -92,7 +91,7 @@ public class SurvivalNodeController : MonoBehaviour
 			LocCoins = loc.Get("Coins");
 			
 			// Builds text like "+50\nCoins!" for a reward worth 50 coins.
-			Count.text = (string)((string)((string)("+"+Survival.Manager.Rewards[nodeIndex].CoinValue+"\n")+LocCoins) + "!");
+			Count.text = "+"+Survival.Manager.Rewards[nodeIndex].CoinValue+"\n"+LocCoins + "!";
 		}
 	}
 	
