@@ -59,9 +59,8 @@ public class LevelController : MonoBehaviour
 		//Move items down	
 		for (int i = 0; i <= uniqueItem.Length -1 ; i++)
 		{
-			int iRef = i;	
 			// Items after MyRef move; each move shifts x by 125.
-			if(iRef > MyRef)
+			if(i > MyRef)
 			{
 				Transform itemTransform = uniqueItem[i].transform;
 				 float pos = itemTransform.localPosition.x + 125;
@@ -76,8 +75,8 @@ public class LevelController : MonoBehaviour
 
 	public virtual void Arrange()
 	{
-		UIGrid x = (Grid.GetComponent(typeof(UIGrid)) as UIGrid);
-		x.repositionNow = true;
+		UIGrid grid = (Grid.GetComponent(typeof(UIGrid)) as UIGrid);
+		grid.repositionNow = true;
 
 	}
 

@@ -234,11 +234,10 @@ public class TutorialController : MonoBehaviour
 	
 	public virtual void OnNextPress()
 	{
-		bool doCheck = true;
 		Debug.Log("ON NEXT");
 		if (NextDelay <= 0)
 		{
-			if (stateChanged == doCheck)
+			if (stateChanged)
 				return;
 			OnNext();
 		}		
