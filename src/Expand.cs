@@ -22,27 +22,18 @@ public class Expand : MonoBehaviour
 			Debug.Log("Open");
 			isSelected = true;
 			
-			int A = new int();
-			A = 255;
-			Color I = new Color();
-			I = Info.color;
+			Color infoColor = Info.color;
 			// Color alpha is 0–1, so 255 clamps to fully opaque in the widget.
-			I.a = A;
-			Info.color = I;
+			infoColor.a = 255;
+			Info.color = infoColor;
 				
-			int AA = new int();
-			AA = 255;
-			Color II = new Color();
-			II = ButtonImage.color;
-			II.a = AA;
-			ButtonImage.color = II;
+			Color buttonColor = ButtonImage.color;
+			buttonColor.a = 255;
+			ButtonImage.color = buttonColor;
 				
-			int AAA = new int();
-			AAA = 255;
-			Color III = new Color();
-			III = BuyLabel.color;
-			III.a = AAA;
-			BuyLabel.color = III;
+			Color buyLabelColor = BuyLabel.color;
+			buyLabelColor.a = 255;
+			BuyLabel.color = buyLabelColor;
 			
 				
 		
@@ -53,26 +44,17 @@ public class Expand : MonoBehaviour
 		Debug.Log("Close");
 		// Close always runs, even if not open, and hides the three widgets with alpha 0.
 		isSelected = false;
-		int A = new int();
-			A = 0;
-			Color I = new Color();
-			I = Info.color;
-			I.a = A;
-			Info.color = I;
+			Color infoColor = Info.color;
+			infoColor.a = 0;
+			Info.color = infoColor;
 				
-			int AA = new int();
-			AA = 0;
-			Color II = new Color();
-			II = ButtonImage.color;
-			II.a = AA;
-			ButtonImage.color = II;
+			Color buttonColor = ButtonImage.color;
+			buttonColor.a = 0;
+			ButtonImage.color = buttonColor;
 				
-			int AAA = new int();
-			AAA = 0;
-			Color III = new Color();
-			III = BuyLabel.color;
-			III.a = AAA;
-			BuyLabel.color = III;
+			Color buyLabelColor = BuyLabel.color;
+			buyLabelColor.a = 0;
+			BuyLabel.color = buyLabelColor;
 	}
 	
 	public virtual void ProcessPurchase()
