@@ -34,8 +34,8 @@ public class AlienBuyController : MonoBehaviour
     {
         if (Localization.instance != null) OnLocalize(Localization.instance);
         // Item 30 is the only item that shows the portrait sprite, matching OnItemSelect.
-        if (Game.SelectedItemIndex != 30) ((Component)Pic).gameObject.SetActive(false);
-        else ((Component)Pic).gameObject.SetActive(true);
+        if (Game.SelectedItemIndex != 30) Pic.gameObject.SetActive(false);
+        else Pic.gameObject.SetActive(true);
         return;
     }
 
@@ -43,17 +43,17 @@ public class AlienBuyController : MonoBehaviour
     {
         // A null locale keeps the previous one, so loc must already be set before the first call
         // with null.
-        if (((bool)(UnityEngine.Object)locale)) loc = locale;
-        string a = loc.Get("DlgFont");
+        if (locale) loc = locale;
+        string fontName = loc.Get("DlgFont");
         // Get returns the key itself when no translation exists, so "DlgFont" back means no font
         // override.
-        if (a != "DlgFont" && ((UnityEngine.Object)Name.font).name != a)
+        if (fontName != "DlgFont" && Name.font.name != fontName)
         {
-            GameObject gameObject = (GameObject) RuntimeServices.Coerce(UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Fonts/", a)), typeof(GameObject));
-            Name.font = (UIFont)gameObject.GetComponent(typeof(UIFont));
-            Price.font = (UIFont)gameObject.GetComponent(typeof(UIFont));
-            Desc.font = (UIFont)gameObject.GetComponent(typeof(UIFont));
-            Coins.font = (UIFont)gameObject.GetComponent(typeof(UIFont));
+            GameObject font = (GameObject)UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Fonts/", fontName));
+            Name.font = (UIFont)font.GetComponent(typeof(UIFont));
+            Price.font = (UIFont)font.GetComponent(typeof(UIFont));
+            Desc.font = (UIFont)font.GetComponent(typeof(UIFont));
+            Coins.font = (UIFont)font.GetComponent(typeof(UIFont));
         }
         return;
     }
@@ -69,24 +69,24 @@ public class AlienBuyController : MonoBehaviour
     {
         // Sets SelectedItemIndex, which OnBuyCharacter later reads for the price.
         Game.SelectedItemIndex = iVal;
-        ItemEntry itemEntry = (ItemEntry) RuntimeServices.Coerce(Item.Manager.Items[iVal], typeof(ItemEntry));
-        string Name = loc.Get(itemEntry.Name);
-        if (Name != this.Name.text)
-            this.Name.text = Name;
+        ItemEntry itemEntry = Item.Manager.Items[iVal];
+        string itemName = loc.Get(itemEntry.Name);
+        if (itemName != Name.text)
+            Name.text = itemName;
 
-        string Desc = loc.Get(Boo.Lang.Runtime.RuntimeServices.op_Addition(itemEntry.Name, " Item Desc"));
-        if (Desc != this.Desc.text)
-            this.Desc.text = Desc;
-        Price.text = ((object)itemEntry.Price).ToString();
+        string itemDesc = loc.Get(Boo.Lang.Runtime.RuntimeServices.op_Addition(itemEntry.Name, " Item Desc"));
+        if (itemDesc != Desc.text)
+            Desc.text = itemDesc;
+        Price.text = itemEntry.Price.ToString();
         // For item 30 the buy button is shown if at least one fighter is still locked; it is never
         // hidden here.
         if (iVal == 30)
         {
             Pic.spriteName = Boo.Lang.Runtime.RuntimeServices.op_Addition(itemEntry.Name, " Portrait");
-            ((Component)Pic).gameObject.SetActive(true);
+            Pic.gameObject.SetActive(true);
             int index = 0;
             CharacterSheet[] characters = Character.Manager.Characters;
-            for (int length = ((System.Array)characters).Length; index < length; ++index)
+            for (int length = characters.Length; index < length; ++index)
                 if (characters[index].Unlocked == false)
                 {
                     BuyButton.SetActive(true);
@@ -95,8 +95,8 @@ public class AlienBuyController : MonoBehaviour
 
         }
         else
-            ((Component)Pic).gameObject.SetActive(false);
-        ((Component)Game.Manager).gameObject.SendMessage("Report", Boo.Lang.Runtime.RuntimeServices.op_Addition("Alien Shop_selected_", itemEntry.Name), SendMessageOptions.DontRequireReceiver);
+            Pic.gameObject.SetActive(false);
+        Game.Manager.gameObject.SendMessage("Report", Boo.Lang.Runtime.RuntimeServices.op_Addition("Alien Shop_selected_", itemEntry.Name), SendMessageOptions.DontRequireReceiver);
     }
 
     /// <summary>
@@ -107,14 +107,13 @@ public class AlienBuyController : MonoBehaviour
         Game.P1Index = iVal;
         Game.Manager.P1 = Character.Manager.Characters[Game.P1Index];
         // Destroys the previous preview first so only one portrait sits under the holder.
-        if (((bool)(UnityEngine.Object)character3dPortrait)) UnityEngine.Object.Destroy((UnityEngine.Object)character3dPortrait);
+        if (character3dPortrait) UnityEngine.Object.Destroy(character3dPortrait);
         if (iVal > 0)
         {
-            AudioClip audioClip = null;
-            audioClip = (AudioClip)UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Audio/Callouts/", Game.Manager.P1.Name));
-            if (((bool)(UnityEngine.Object)audioClip)) Audio.PlaySound(audioClip, false);
+            AudioClip audioClip = (AudioClip)UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Audio/Callouts/", Game.Manager.P1.Name));
+            if (audioClip) Audio.PlaySound(audioClip, false);
             GameObject original = (GameObject)Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("CharacterPortrait/", Game.Manager.P1.Name), " Portrait"), typeof(GameObject));
-            character3dPortrait = (GameObject)(object)UnityEngine.Object.Instantiate((UnityEngine.Object)original);
+            character3dPortrait = (GameObject)UnityEngine.Object.Instantiate(original);
             character3dPortrait.transform.parent = character3dHolder.transform;
             character3dPortrait.transform.localPosition = Vector3.zero;
             BuyButton.SetActive(!Character.Manager.Characters[Game.P1Index].Unlocked);
@@ -178,17 +177,17 @@ public class AlienBuyController : MonoBehaviour
                 if (Game.P1Index == 6)
                 {
                     Debug.Log("Unity : UnlockCannonbolt");
-                    ((Component)Game.Manager).gameObject.SendMessage("Report", "UnlockCannonbolt", SendMessageOptions.DontRequireReceiver);
+                    Game.Manager.gameObject.SendMessage("Report", "UnlockCannonbolt", SendMessageOptions.DontRequireReceiver);
                 }
                 BuyButton.SetActive(!Character.Manager.Characters[Game.P1Index].Unlocked);
             }
-            ((Component)Game.Manager).gameObject.SendMessage("Report", Boo.Lang.Runtime.RuntimeServices.op_Addition("Alien Shop_purchased_", Item.Manager.Items[Game.SelectedItemIndex].Name), SendMessageOptions.DontRequireReceiver);
+            Game.Manager.gameObject.SendMessage("Report", Boo.Lang.Runtime.RuntimeServices.op_Addition("Alien Shop_purchased_", Item.Manager.Items[Game.SelectedItemIndex].Name), SendMessageOptions.DontRequireReceiver);
         }
         else
         {
-            GameObject gameObject = GameObject.FindWithTag("ShopControl");
-            if ((bool)(UnityEngine.Object)gameObject)
-                gameObject.SendMessage("OnNotice", ((Component)this).gameObject, SendMessageOptions.DontRequireReceiver);
+            GameObject shopControl = GameObject.FindWithTag("ShopControl");
+            if (shopControl)
+                shopControl.SendMessage("OnNotice", gameObject, SendMessageOptions.DontRequireReceiver);
         }
     }
     public new void Main()
