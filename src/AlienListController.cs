@@ -41,11 +41,11 @@ public class AlienListController : MonoBehaviour
     {
         P1 = Game.Manager.P1;
         P1Name.text = P1.Name;
-        P1Level.text = ((object)P1.Level).ToString();
-        P1Attack.text = ((object)P1.Attack).ToString();
-        P1Defense.text = ((object)P1.Defense).ToString();
-        P1Break.text = ((object)P1.Throw).ToString();
-        P1HP.text = ((object)P1.Health).ToString();
+        P1Level.text = P1.Level.ToString();
+        P1Attack.text = P1.Attack.ToString();
+        P1Defense.text = P1.Defense.ToString();
+        P1Break.text = P1.Throw.ToString();
+        P1HP.text = P1.Health.ToString();
         P1Image.spriteName = Boo.Lang.Runtime.RuntimeServices.op_Addition(P1.Name, " Portrait");
         // A type other than these three leaves the previous type sprite in place.
         if (P1.Type == CharacterType.Power)

@@ -77,10 +77,10 @@ public class PauseController : MonoBehaviour{
             Debug.Log("no internet connection");
             return;
         }
-        ((MonoBehaviour)Game.Manager).gameObject.SendMessage("Report", "customersupport", SendMessageOptions.DontRequireReceiver);
+        Game.Manager.gameObject.SendMessage("Report", "customersupport", SendMessageOptions.DontRequireReceiver);
     }
     public void OnMoreApps(){
-        ((MonoBehaviour)Game.Manager).gameObject.SendMessage("Report", "moreapps", SendMessageOptions.DontRequireReceiver);
+        Game.Manager.gameObject.SendMessage("Report", "moreapps", SendMessageOptions.DontRequireReceiver);
     }
     public IEnumerator DisplayVersion(){
         yield return new WaitForSeconds(0.4f);

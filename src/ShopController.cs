@@ -53,10 +53,10 @@ public class ShopController : MonoBehaviour{
     }
 
     public IEnumerator OnFreeCoins() {
-        ((MonoBehaviour)Game.Manager).gameObject.SendMessage("Report", "offers", SendMessageOptions.DontRequireReceiver);
+        Game.Manager.gameObject.SendMessage("Report", "offers", SendMessageOptions.DontRequireReceiver);
         // The offer wall report is sent half a second after the offers report.
         yield return new WaitForSeconds(0.5f);
-        ((MonoBehaviour)Game.Manager).gameObject.SendMessage("Report", "offerwall", SendMessageOptions.DontRequireReceiver);
+        Game.Manager.gameObject.SendMessage("Report", "offerwall", SendMessageOptions.DontRequireReceiver);
     }
 
     public void OnExit() {
