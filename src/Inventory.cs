@@ -41,7 +41,6 @@ public class Item : MonoBehaviour {
                 ArrayPrefs.SetIntArray("Inventory", Inventory);
         }
  
-        Inventory = new int[Items.Length];
         Inventory = ArrayPrefs.GetIntArray("Inventory");
  
         for (int i = 0;i<Items.Length && i<Inventory.Length; i++)

@@ -52,7 +52,7 @@ public class StatBuyController : MonoBehaviour
 	public virtual void Update ()
 	{
 		// Refreshed every frame so the balance follows coins spent here or granted anywhere else.
-		Coins.text = (string)(Game.Coins+string.Empty);
+		Coins.text = Game.Coins+string.Empty;
 	}
 	
 	public virtual void OnItemSelect (int iVal)
@@ -67,13 +67,13 @@ public class StatBuyController : MonoBehaviour
 		if (txt != Name.text)
 			Name.text = txt;
 		
-		string txt2 = loc.Get((string)(CurrentItem.Name+" Item Desc"));
+		string txt2 = loc.Get(CurrentItem.Name+" Item Desc");
 		if (txt2 != Desc.text)
 			Desc.text = txt2;
 
 			
 		Price.text = CurrentItem.Price.ToString ();	
-		Qty.text = (string)("x"+CurrentItem.Quantity.ToString ());
+		Qty.text = "x"+CurrentItem.Quantity.ToString ();
 		
 		Pic.spriteName=CurrentItem.Name+" Portrait";
 		
@@ -90,13 +90,11 @@ public class StatBuyController : MonoBehaviour
 			Game.Coins -= Item.Manager.Items[Game.SelectedItemIndex].Price;
 			SecurePrefs.SetInt("Coins", Game.Coins);
 
-			Qty.text = (string)("x"+Item.Manager.Items[Game.SelectedItemIndex].Quantity.ToString ());
+			Qty.text = "x"+Item.Manager.Items[Game.SelectedItemIndex].Quantity.ToString ();
 			
 			// The whole inventory is saved as one array of quantities in item order, so reordering
 			// Items changes which saved count belongs to which item.
-			int[] invList= null;
-		
-			invList=new int[Item.Manager.Items.Length];
+			int[] invList=new int[Item.Manager.Items.Length];
 			for ( int i=0;i<Item.Manager.Items.Length;i++)
 			{
 				invList[i]=(Item.Manager.Items[i].Quantity);

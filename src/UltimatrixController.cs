@@ -112,8 +112,7 @@ public class UltimatrixController : MonoBehaviour
 		Defense.text = Game.Manager.P1.Defense.ToString();	
 		Break.text = Game.Manager.P1.Throw.ToString();
 		
-		AudioClip CharacterCall = null;
-		CharacterCall = (AudioClip)Resources.Load("Audio/Callouts/"+Game.Manager.P1.Name);		
+		AudioClip CharacterCall = (AudioClip)Resources.Load("Audio/Callouts/"+Game.Manager.P1.Name);		
 		if (CharacterCall)
 			Audio.PlaySound(CharacterCall, false);
 		
