@@ -23,8 +23,8 @@ public class Audio : MonoBehaviour {
         defaultEmitter = gameObject.AddComponent(typeof(AudioSource)) as AudioSource;
 	}
 
-    public virtual void Mute(bool which) {
-		defaultEmitter.mute = which;
+    public virtual void Mute(bool muted) {
+		defaultEmitter.mute = muted;
     }
 
     // # Start()
