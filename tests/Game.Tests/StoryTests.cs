@@ -87,7 +87,7 @@ public class StoryTests
 	{
 		using (TestGame game = new TestGame())
 		{
-			// What won battles (results' ProcessActions, built later) and the shop's mission pack leave.
+			// What won battles (the results' ProcessActions) and the shop's mission pack leave.
 			Campaign.Manager.Missions[0].Finished = true;
 			Campaign.Manager.Missions[3].Unlocked = true;
 			Campaign.Manager.Missions[2].Nodes[0].Finished = true;

@@ -89,7 +89,7 @@ public class SurvivalTests
 		using (TestGame game = new TestGame())
 		{
 			game.Run("tap Survival", "wait 2", "tap Node 1", "wait 1");
-			// What winning the node's last battle runs (the battle scenes come later).
+			// What winning the node's last battle runs.
 			Survival.Manager.ProcessNodeResults();
 			string screen = game.Run("key escape", "wait 2", "tap Survival", "wait 2", "tap Reward 1", "wait 1", "show");
 			Assert.Contains("Map/Node 2/Count: 4", screen);
