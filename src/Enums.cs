@@ -47,7 +47,7 @@ public enum Advantage
 	Bad
 }
 
-// Attack1-3 must be 2-4: CheckStates plays (AnimGroup)(rndSeed + 1) and Random.Range(2,5).
+// Attack1-3 must be 2-4: Battle and CheckStates play (AnimGroup)Random.Range(2, 5).
 public enum AnimGroup
 {
 	Idle = 0,
