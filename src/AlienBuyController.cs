@@ -177,17 +177,17 @@ public class AlienBuyController : MonoBehaviour
                 if (Game.P1Index == 6)
                 {
                     Debug.Log("Unity : UnlockCannonbolt");
-                    Game.Manager.gameObject.SendMessage("Report", "UnlockCannonbolt", SendMessageOptions.DontRequireReceiver);
+                    ((Component)Game.Manager).gameObject.SendMessage("Report", "UnlockCannonbolt", SendMessageOptions.DontRequireReceiver);
                 }
                 BuyButton.SetActive(!Character.Manager.Characters[Game.P1Index].Unlocked);
             }
-            Game.Manager.gameObject.SendMessage("Report", Boo.Lang.Runtime.RuntimeServices.op_Addition("Alien Shop_purchased_", Item.Manager.Items[Game.SelectedItemIndex].Name), SendMessageOptions.DontRequireReceiver);
+            ((Component)Game.Manager).gameObject.SendMessage("Report", Boo.Lang.Runtime.RuntimeServices.op_Addition("Alien Shop_purchased_", Item.Manager.Items[Game.SelectedItemIndex].Name), SendMessageOptions.DontRequireReceiver);
         }
         else
         {
-            GameObject shopControl = GameObject.FindWithTag("ShopControl");
-            if (shopControl)
-                shopControl.SendMessage("OnNotice", gameObject, SendMessageOptions.DontRequireReceiver);
+            GameObject gameObject = GameObject.FindWithTag("ShopControl");
+            if ((bool)(UnityEngine.Object)gameObject)
+                gameObject.SendMessage("OnNotice", ((Component)this).gameObject, SendMessageOptions.DontRequireReceiver);
         }
     }
     public new void Main()

@@ -90,9 +90,10 @@ public class ItemBuyController : MonoBehaviour
 			
 			Qty.text = "x" + Item.Manager.Items[Game.SelectedItemIndex].Quantity;
 			
+			int[] inventory  = null;
 			// The whole inventory is saved as quantities in Items order, so reordering Items
 			// changes which saved count belongs to which item.
-			int[] inventory = new int[Item.Manager.Items.Length];
+			inventory = new int[Item.Manager.Items.Length];
 			for (int i = 0; i < Item.Manager.Items.Length; i++)
 				inventory[i] = Item.Manager.Items[i].Quantity;
 			

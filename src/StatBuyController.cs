@@ -90,11 +90,13 @@ public class StatBuyController : MonoBehaviour
 			Game.Coins -= Item.Manager.Items[Game.SelectedItemIndex].Price;
 			SecurePrefs.SetInt("Coins", Game.Coins);
 
-			Qty.text = "x"+Item.Manager.Items[Game.SelectedItemIndex].Quantity.ToString ();
+			Qty.text = (string)("x"+Item.Manager.Items[Game.SelectedItemIndex].Quantity.ToString ());
 			
 			// The whole inventory is saved as one array of quantities in item order, so reordering
 			// Items changes which saved count belongs to which item.
-			int[] invList=new int[Item.Manager.Items.Length];
+			int[] invList= null;
+		
+			invList=new int[Item.Manager.Items.Length];
 			for ( int i=0;i<Item.Manager.Items.Length;i++)
 			{
 				invList[i]=(Item.Manager.Items[i].Quantity);
