@@ -64,9 +64,9 @@ public class ArcadeController : MonoBehaviour
     public virtual void OnLocalize(Localization loc)
     {
         string fontName = loc.Get("DlgFont");
-        if (fontName != "DlgFont" && ((UnityEngine.Object)charName.font).name != fontName)
+        if (fontName != "DlgFont" && charName.font.name != fontName)
         {
-            GameObject fontPrefab = (GameObject) RuntimeServices.Coerce(UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Fonts/", fontName)), typeof(GameObject));
+            GameObject fontPrefab = (GameObject)UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Fonts/", fontName));
             charName.font = (UIFont)fontPrefab.GetComponent(typeof(UIFont));
         }
         // Called from OnEnemySelect after P2 is set, since it reads P2's AltName.
@@ -89,9 +89,9 @@ public class ArcadeController : MonoBehaviour
         if (Localization.instance != null) OnLocalize(Localization.instance);
         Game.Manager.FadeToObject(EnemySelector, LevelSelector);
         // The old enemy preview is destroyed so only the newest stays under the holder.
-        if (((bool)(UnityEngine.Object)character3dPortrait)) UnityEngine.Object.Destroy((UnityEngine.Object)character3dPortrait);
+        if (character3dPortrait) UnityEngine.Object.Destroy(character3dPortrait);
         GameObject original = (GameObject)Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("CharacterPortrait/", Game.Manager.P2.Name), " Portrait"), typeof(GameObject));
-        character3dPortrait = (GameObject)(object)UnityEngine.Object.Instantiate((UnityEngine.Object)original);
+        character3dPortrait = (GameObject)UnityEngine.Object.Instantiate(original);
         // Assumes the portrait prefab carries a RotateObject component.
         if (character3dPortrait.GetComponent<RotateObject>().omnitrix != null)
             character3dPortrait.GetComponent<RotateObject>().omnitrix.SetActive(false);
@@ -100,7 +100,7 @@ public class ArcadeController : MonoBehaviour
         character3dPortrait.transform.parent = character3dHolder.transform;
         character3dPortrait.transform.localPosition = Vector3.zero;
         BackFunction = new BackCallback(OnLevelBack);
-        ((Component)Game.Manager).gameObject.SendMessage("Report", Boo.Lang.Runtime.RuntimeServices.op_Addition("Arcade Select_enemySelected_", Game.Manager.P2.Name), SendMessageOptions.DontRequireReceiver);
+        Game.Manager.gameObject.SendMessage("Report", Boo.Lang.Runtime.RuntimeServices.op_Addition("Arcade Select_enemySelected_", Game.Manager.P2.Name), SendMessageOptions.DontRequireReceiver);
     }
 
     public virtual void OnLevelBack()
@@ -118,7 +118,7 @@ public class ArcadeController : MonoBehaviour
         Game.Manager.P2Sub = Character.Manager.GenerateCharacter(iVal, iVal, new int[] { 11, 13, 14 });
         Game.Manager.FadeToObject(LevelSelector, CharacterSelector);
         BackFunction = new BackCallback(OnCharacterBack);
-        ((Component)Game.Manager).gameObject.SendMessage("Report", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Arcade Select_levelSelected_", (object)iVal), "_enemy_"), Game.Manager.P2.Name), SendMessageOptions.DontRequireReceiver);
+        Game.Manager.gameObject.SendMessage("Report", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Arcade Select_levelSelected_", iVal), "_enemy_"), Game.Manager.P2.Name), SendMessageOptions.DontRequireReceiver);
     }
 
     public virtual void OnCharacterBack()

@@ -22,9 +22,9 @@ public class ArcadeLevelController : MonoBehaviour
 
     public virtual void OnEnable()
     {
-        ArcadeController found = (ArcadeController) RuntimeServices.Coerce(UnityEngine.Object.FindObjectOfType(typeof(ArcadeController)), typeof(ArcadeController));
+        ArcadeController found = (ArcadeController)UnityEngine.Object.FindObjectOfType(typeof(ArcadeController));
         // Takes the ArcadeController found in the scene; if none exists this line throws.
-        Controller = (ArcadeController) RuntimeServices.Coerce(((UnityEngine.Component)found).GetComponent(typeof(ArcadeController)), typeof(ArcadeController));
+        Controller = (ArcadeController)found.GetComponent(typeof(ArcadeController));
         if (Localization.instance != null) OnLocalize(Localization.instance);
         return;
     }
@@ -32,9 +32,9 @@ public class ArcadeLevelController : MonoBehaviour
     public virtual void OnLocalize(Localization loc)
     {
         string fontName = loc.Get("DlgFont");
-        if (fontName != "DlgFont" && ((UnityEngine.Object)Label.font).name != fontName)
+        if (fontName != "DlgFont" && Label.font.name != fontName)
         {
-            GameObject fontPrefab = (GameObject) RuntimeServices.Coerce(UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Fonts/", fontName)), typeof(GameObject));
+            GameObject fontPrefab = (GameObject)UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Fonts/", fontName));
             Label.font = (UIFont)fontPrefab.GetComponent(typeof(UIFont));
         }
         string prefixText = loc.Get(Prefix);
@@ -49,13 +49,13 @@ public class ArcadeLevelController : MonoBehaviour
     {
         // Label reads Prefix, a space, then the level, e.g. "Level 3"; localize first so Prefix is
         // translated.
-        Label.text = Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Prefix, " "), (object)EnemyLevel);
+        Label.text = Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Prefix, " "), EnemyLevel);
         return;
     }
 
     public virtual void OnSelect()
     {
-        ((Component)Controller).SendMessage("OnLevelSelect", (object)EnemyLevel, SendMessageOptions.DontRequireReceiver);
+        Controller.SendMessage("OnLevelSelect", EnemyLevel, SendMessageOptions.DontRequireReceiver);
         return;
     }
     public new void Main()

@@ -20,8 +20,8 @@ public class ArcadeLevelGenerator : MonoBehaviour
         // An ArcadeLevel of zero or less makes no buttons.
         while (index < Game.Manager.P2.ArcadeLevel)
         {
-            GameObject button = (GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)gridItem, Vector3.zero, Quaternion.identity);
-            ((UnityEngine.Object)button).name = Boo.Lang.Runtime.RuntimeServices.op_Addition("Level ", string.Format("{0:000}", (object)(index + 1)));
+            GameObject button = (GameObject)UnityEngine.Object.Instantiate(gridItem, Vector3.zero, Quaternion.identity);
+            button.name = Boo.Lang.Runtime.RuntimeServices.op_Addition("Level ", string.Format("{0:000}", index + 1));
             button.transform.parent = gridParent;
             button.transform.localScale = Vector3.one;
             UIDragObject dragObject = (UIDragObject) button.GetComponent(typeof(UIDragObject));
@@ -45,7 +45,7 @@ public class ArcadeLevelGenerator : MonoBehaviour
     /// </summary>
     public virtual void OnDisable()
     {
-        System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator((object)gridParent.transform);
+        System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(gridParent.transform);
         while (enumerator.MoveNext())
         {
             object current = enumerator.Current;
@@ -53,8 +53,8 @@ public class ArcadeLevelGenerator : MonoBehaviour
             Transform item = (UnityEngine.Transform)current;
             // Destroy takes effect at the end of the frame, so the child list stays intact while
             // it is walked.
-            UnityEngine.Object.Destroy((UnityEngine.Object)((Component)item).gameObject);
-            UnityRuntimeServices.Update(enumerator, (object)item);
+            UnityEngine.Object.Destroy(item.gameObject);
+            UnityRuntimeServices.Update(enumerator, item);
         }
     }
 
